@@ -1,0 +1,9 @@
+/*
+ * Declares an empty internal class with no members in this namespace.
+ */
+namespace Cognex.Checker.SDK.Utilities
+{
+    internal class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,3 @@
+internal class StringSwitchTable {
+    internal static System.Collections.Generic.Dictionary<string, int> Map;
+}
