@@ -1,4 +1,4 @@
-namespace Properties
+namespace Cognex.VS03.Properties
 {
 
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
