@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace Cognex.Checker.SDK.Core.RPC
 {
-    internal sealed class NetworkConfiguration : XmlSerializable
+    public sealed class NetworkConfiguration : XmlSerializable
     {
         #region Variables
 

@@ -5,7 +5,7 @@ using Cognex.Checker.SDK.Core;
 
 namespace Cognex.Checker.SDK.Core.RPC
 { 
-  enum AuthenticationResult
+  public enum AuthenticationResult
   { 
     AuthOK = 0,
     AuthAdminOK = 1,
@@ -16,7 +16,7 @@ namespace Cognex.Checker.SDK.Core.RPC
     AuthBadPassword = 6
   }
 
-  enum BootCause
+  public enum BootCause
   { 
     NormalBoot = 0,
     FlashBoot,
@@ -27,7 +27,7 @@ namespace Cognex.Checker.SDK.Core.RPC
     MemoryExhaused
   }
 
-  enum ChatterType
+  public enum ChatterType
   { 
     ChatterTypeJobChange = 0,
     ChatterTypeRetrain,
@@ -100,13 +100,13 @@ namespace Cognex.Checker.SDK.Core.RPC
     ICheckerCommServices CommService { get; }
   }
 
-  interface IXmlSerializationSurrogate
+  public interface IXmlSerializationSurrogate
   { 
     object ReadXml(XmlReader reader);
     void WriteXml(object obj, XmlWriter writer);
   }
 
-  enum OperatingCategory
+  public enum OperatingCategory
   {
     NullCategory,
     StandByCategory,
@@ -124,7 +124,7 @@ namespace Cognex.Checker.SDK.Core.RPC
     OutputCoilCustom
   }
 
-  enum ProcessorType
+  public enum ProcessorType
   { 
     UnknownProcessor = 0,
     Blackfin531,

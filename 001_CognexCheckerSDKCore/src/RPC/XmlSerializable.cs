@@ -19,7 +19,7 @@ namespace Cognex.Checker.SDK.Core.RPC
     /// An XML element is written for each field, and the fields are read from elements.
     /// </remarks>
     [Serializable]
-    internal abstract class XmlSerializable : IXmlSerializable
+    public abstract class XmlSerializable : IXmlSerializable
     {
         /// <summary>
         /// Surrogate serializer registry

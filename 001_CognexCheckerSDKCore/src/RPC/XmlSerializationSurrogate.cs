@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Cognex.Checker.SDK.Core.RPC
 {
-    internal class PointXmlSerializationSurrogate : IXmlSerializationSurrogate
+    public class PointXmlSerializationSurrogate : IXmlSerializationSurrogate
     {
         public object ReadXml(XmlReader reader)
         {
@@ -23,7 +23,7 @@ namespace Cognex.Checker.SDK.Core.RPC
         }
     }
 
-    internal class SizeXmlSerializationSurrogate : IXmlSerializationSurrogate
+    public class SizeXmlSerializationSurrogate : IXmlSerializationSurrogate
     {
         public object ReadXml(XmlReader reader)
         {
@@ -41,7 +41,7 @@ namespace Cognex.Checker.SDK.Core.RPC
         }
     }
 
-    internal class RectangleXmlSerializationSurrogate : IXmlSerializationSurrogate
+    public class RectangleXmlSerializationSurrogate : IXmlSerializationSurrogate
     {
         public object ReadXml(XmlReader reader)
         {
@@ -63,7 +63,7 @@ namespace Cognex.Checker.SDK.Core.RPC
         }
     }
 
-    internal class VersionXmlSerializationSurrogate : IXmlSerializationSurrogate
+    public class VersionXmlSerializationSurrogate : IXmlSerializationSurrogate
     {
         public object ReadXml(XmlReader reader)
         {
