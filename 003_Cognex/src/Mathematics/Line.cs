@@ -4,6 +4,7 @@
  * direction (cos, sin) has unit length.
  */
 using System;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 
 namespace Cognex.Mathematics {
     public sealed class Line {

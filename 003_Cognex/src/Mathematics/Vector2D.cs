@@ -10,6 +10,7 @@
 #region Using directives
 
 using System;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using System.Drawing;
 using System.Globalization;
 using System.Xml;
@@ -294,6 +295,11 @@ namespace Cognex.Mathematics
             // Return string.
             return (string.Format(CultureInfo.CurrentCulture,
                 "{0},{1}", X, Y));
+        }
+
+        public static Vector2D operator +(Vector2D v)
+        {
+            return v;
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace Cognex.Utilities
                 {
                     for (int h = 0; h < Height; ++h)
                     {
-                        Marshal.Copy((IntPtr)((int)bmd.Scan0 + bmd.Stride * h), pixels_, h * size_.Width, size_.Width);
+                        Marshal.Copy((IntPtr)((long)bmd.Scan0 + bmd.Stride * h), pixels_, h * size_.Width, size_.Width);
                     }
                 }
                 bm.UnlockBits(bmd);
@@ -260,7 +260,7 @@ namespace Cognex.Utilities
                 Marshal.Copy(Pixels, Offset, bmd.Scan0, size_.Width * size_.Height);
             } else {
                 for (int h = 0; h < Height; ++h) {
-                    Marshal.Copy(Pixels, Offset + h * stride_, (IntPtr)((int)bmd.Scan0 + bmd.Stride * h), size_.Width);
+                    Marshal.Copy(Pixels, Offset + h * stride_, (IntPtr)((long)bmd.Scan0 + bmd.Stride * h), size_.Width);
                 }
             }
             result.UnlockBits(bmd);

@@ -4,6 +4,7 @@
  * blended output pixels and the start position, and it allocates the row buffer. compLineVals_
  * then reads those fields to build one output row from one source row.
  */
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
@@ -100,6 +101,55 @@ namespace Cognex.Utilities
 			val0 = ((uint)srcRow[srcXSz_-1])<<12;
 			for (; x < dstXSz_; x++)
 				*pline++ = val0;
+		}
+
+		/// <summary>
+		/// Scales a compact 8-bit gray image into a 32-bit BGRA destination.
+		/// </summary>
+		unsafe public void Scale(byte* gray, Size srcSize, byte* dst, Size dstSize)
+		{
+			ScaleRGB(gray, gray, gray, srcSize, dst, dstSize, 1, 1, 1);
+		}
+
+		/// <summary>
+		/// Scales three compact 8-bit planes into a 32-bit BGRA destination, each channel
+		/// multiplied by its gain and clamped at 255.
+		/// </summary>
+		unsafe public void ScaleRGB(byte* red, byte* green, byte* blue, Size srcSize, byte* dst, Size dstSize,
+			double redGain, double greenGain, double blueGain)
+		{
+			computeUpsamplingConstants(srcSize, dstSize);
+			byte*[] planes = { blue, green, red };
+			double[] gains = { blueGain, greenGain, redGain };
+			fixed (uint* lines = linesArray_)
+			{
+				for (int y = 0; y < dstYSz_; y++)
+				{
+					// Rows before y0_ and from y1_ on repeat the edge row, as compLineVals_ does
+					// with columns.
+					int row = y < y0_ ? 0 : srcYSz_ - 1;
+					uint w = 0;
+					if (y >= y0_ && y < y1_)
+					{
+						uint pos = yStartPos_ + (uint)(y - y0_) * yStep_;
+						row = (int)(pos >> 12);
+						w = pos & 0xFFF;
+					}
+					int next = Math.Min(row + 1, srcYSz_ - 1);
+					byte* d = dst + y * dstXSz_ * 4;
+					for (int c = 0; c < 3; c++)
+					{
+						uint* l0 = lines + 2 * c * dstXSz_;
+						uint* l1 = l0 + dstXSz_;
+						compLineVals_(planes[c] + row * srcXSz_, l0);
+						compLineVals_(planes[c] + next * srcXSz_, l1);
+						for (int x = 0; x < dstXSz_; x++)
+							d[x * 4 + c] = (byte)Math.Min(255.0, ((ulong)l0[x] * (0x1000 - w) + (ulong)l1[x] * w) / 16777216.0 * gains[c]);
+					}
+					for (int x = 0; x < dstXSz_; x++)
+						d[x * 4 + 3] = 255;
+				}
+			}
 		}
 
 		/// <summary>

@@ -144,7 +144,7 @@ namespace Cognex.Utilities
                 else
                 {
                     for (int y = 0; y < this.Height; ++y)
-                        Marshal.Copy(new IntPtr(srcData.Scan0.ToInt32() + srcData.Stride * y), this.redPixels_, y * this.size_.Width, this.size_.Width);
+                        Marshal.Copy(new IntPtr(srcData.Scan0.ToInt64() + srcData.Stride * y), this.redPixels_, y * this.size_.Width, this.size_.Width);
                 }
                 bm.UnlockBits(srcData);
                 Array.Copy(this.redPixels_, this.greenPixels_, this.redPixels_.Length);

@@ -111,6 +111,11 @@ namespace Cognex.Utilities
       return bm;
     }
     //---------------------------------------------------------------------------
+    private static bool IsWindows
+    {
+      get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+    }
+    //---------------------------------------------------------------------------
     public static Cursor LoadColorCursor(byte[] bytes)
     {
       string tempCurPath = Path.GetTempFileName();
@@ -118,7 +123,7 @@ namespace Cognex.Utilities
 
       Cursor cursor;
       using ( new DisposableAction(delegate { File.Delete(tempCurPath); }) )
-        cursor = new Cursor(SafeNativeMethods.LoadCursorFromFile(tempCurPath));
+        cursor = IsWindows ? new Cursor(SafeNativeMethods.LoadCursorFromFile(tempCurPath)) : new Cursor(new MemoryStream(bytes));
 
       return cursor;
     }
@@ -126,6 +131,8 @@ namespace Cognex.Utilities
     public static System.Drawing.Icon GetIcon(string fileName, bool large,
       bool selected)
     {
+      if (!IsWindows)
+        return null;
       NativeMethods.SHFILEINFO shinfo = new NativeMethods.SHFILEINFO();
 
       NativeMethods.SHGFI flags = NativeMethods.SHGFI.SHGFI_ICON |
@@ -336,6 +343,8 @@ namespace Cognex.Utilities
     //---------------------------------------------------------------------------
     public static void SetSystemBusy(bool value)
     {
+      if (!IsWindows)
+        return;
       if (value)
       {
         SafeNativeMethods.SetThreadExecutionState(

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
+using Cognex.Checker.SDK.Core.RPC;
 
 namespace Cognex.Utilities
 {

@@ -227,7 +227,7 @@ namespace Cognex.Windows.Forms
             return Math.Min(Math.Max(0.0, val), range) / range;
         }
 
-        double RelativeLocation(double v)
+        internal double RelativeLocation(double v)
         {
             return RelativeValue(v) * (DrawingRect.Width - 2.0f * ZeroOffset) + ZeroOffset;
         }

@@ -6,6 +6,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -24,10 +25,21 @@ namespace Cognex.Windows.Forms
 		IntPtr dib_;
 		IntPtr dc_;
 		Size size_;
+		Bitmap bitmap_;
 
 		public DirectBufferedGraphics(Graphics target, Size size)
 		{
 			size_ = size;
+			if (typeof(BufferedGraphicsContext).GetMethod("CreateCompatibleDIB", BindingFlags.Instance | BindingFlags.NonPublic) == null)
+			{
+				// Where the runtime lacks that method (Mono), a 32-bit bitmap over memory of our
+				// own stands in for the DIB.
+				bitCount_ = 32;
+				pixels_ = Marshal.AllocHGlobal(size.Width * size.Height * 4);
+				bitmap_ = new Bitmap(size.Width, size.Height, size.Width * 4, PixelFormat.Format32bppArgb, pixels_);
+				graphics_ = Graphics.FromImage(bitmap_);
+				return;
+			}
 			IntPtr targetDC = target.GetHdc();
 			using (new DisposableAction(() => target.ReleaseHdc(targetDC)))
 			{
@@ -63,6 +75,11 @@ namespace Cognex.Windows.Forms
 
 		public void Render(Graphics target)
 		{
+			if (bitmap_ != null)
+			{
+				target.DrawImageUnscaled(bitmap_, 0, 0);
+				return;
+			}
 			IntPtr targetDC = target.GetHdc();
 			SafeNativeMethods.BitBlt(targetDC, 0, 0, size_.Width, size_.Height, dc_, 0, 0, SafeNativeMethods.TernaryRasterOperations.SRCCOPY);
 			target.ReleaseHdcInternal(targetDC);
@@ -84,6 +101,13 @@ namespace Cognex.Windows.Forms
 			// deleted.
 			if (disposing)
 				graphics_.Dispose();
+			if (bitmap_ != null)
+			{
+				if (disposing)
+					bitmap_.Dispose();
+				Marshal.FreeHGlobal(pixels_);
+				return;
+			}
 			SafeNativeMethods.DeleteObject(dib_);
 			SafeNativeMethods.DeleteDC(dc_);
 		}

@@ -10,6 +10,7 @@
  * rebuilt on the next paint.
  */
 using System;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;

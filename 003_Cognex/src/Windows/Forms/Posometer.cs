@@ -1,4 +1,5 @@
 using System;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;

@@ -1,4 +1,5 @@
 using System;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
