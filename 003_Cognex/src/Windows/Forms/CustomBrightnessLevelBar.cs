@@ -44,6 +44,7 @@ namespace Cognex.Windows.Forms
             /// Do not draw a cursor.
             /// </summary>
             None,
+            Triangle = Small,
         };
 
         #region CustomProperties

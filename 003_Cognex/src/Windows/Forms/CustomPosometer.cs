@@ -934,7 +934,9 @@ namespace Cognex.Windows.Forms
             Small,                              // defines a compact cursor
             Line,                               // defines the standard cursor
             Sketch,                             // defines a freehand sketch cursor
-            None                                // no cursor; the default is Line
+            None,                               // no cursor; the default is Line
+            LeftArrow = Large,
+            Diamond = Small
         }
     }
 }

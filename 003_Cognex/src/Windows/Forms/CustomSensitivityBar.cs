@@ -272,7 +272,8 @@ namespace Cognex.Windows.Forms
             ///<summary>Sketch</summary>
             Sketch,
             ///<summary>None</summary>
-            None
+            None,
+            Arrow = Large
         }
 
         // This sets the default value for the cursor style

@@ -128,7 +128,7 @@ namespace Cognex.Windows.Forms
         }
       }
     }
-    public enum CursorStyleValue { Large, Small, Thin, Line, Sketch, None }
+    public enum CursorStyleValue { Large, Small, Thin, Line, Sketch, None, Arrow = Large, Triangle = Small, Diamond = Thin }
     private CursorStyleValue cursorStyle_;
     [Category("Custom"), DefaultValue(CursorStyleValue.Large), Description("Cursors can be a large or small style.")]
     public CursorStyleValue CursorStyle
