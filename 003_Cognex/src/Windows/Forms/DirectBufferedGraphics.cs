@@ -32,11 +32,10 @@ namespace Cognex.Windows.Forms
 			size_ = size;
 			if (typeof(BufferedGraphicsContext).GetMethod("CreateCompatibleDIB", BindingFlags.Instance | BindingFlags.NonPublic) == null)
 			{
-				// Where the runtime lacks that method (Mono), a 32-bit bitmap over memory of our
-				// own stands in for the DIB.
-				bitCount_ = 32;
-				pixels_ = Marshal.AllocHGlobal(size.Width * size.Height * 4);
-				bitmap_ = new Bitmap(size.Width, size.Height, size.Width * 4, PixelFormat.Format32bppArgb, pixels_);
+				// Where the runtime lacks that method (Mono), a managed bitmap stands in for the DIB;
+				// it has no pixel pointer, so callers draw through Graphics.
+				bitCount_ = 24;
+				bitmap_ = new Bitmap(size.Width, size.Height, PixelFormat.Format24bppRgb);
 				graphics_ = Graphics.FromImage(bitmap_);
 				return;
 			}
@@ -105,7 +104,6 @@ namespace Cognex.Windows.Forms
 			{
 				if (disposing)
 					bitmap_.Dispose();
-				Marshal.FreeHGlobal(pixels_);
 				return;
 			}
 			SafeNativeMethods.DeleteObject(dib_);
