@@ -40,6 +40,13 @@ namespace Cognex.Windows.Forms {
 			// tableLayoutPanel1
 			//
 			resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+			// Set here, not in the resources, which Mono cannot read for a TableLayoutPanel.
+			this.tableLayoutPanel1.ColumnCount = 1;
+			this.tableLayoutPanel1.RowCount = 3;
+			this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100));
+			this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100));
+			this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 24));
+			this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.AutoSize));
 			this.tableLayoutPanel1.Controls.Add(this.cancelButton_, 0, 2);
 			this.tableLayoutPanel1.Controls.Add(this.lblText_, 0, 0);
 			this.tableLayoutPanel1.Controls.Add(this.progressBar1, 0, 1);

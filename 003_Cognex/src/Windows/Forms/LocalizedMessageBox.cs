@@ -214,6 +214,15 @@ namespace Cognex.Windows.Forms {
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
             resources.ApplyResources(this.tblMain_, "tblMain_");
+            // Column and row styles are set here, not in the resources, which Mono cannot read
+            // for a TableLayoutPanel.
+            this.tblMain_.ColumnCount = 6;
+            this.tblMain_.RowCount = 3;
+            foreach (float width in new float[] { 50, 0, 0, 0, 0, 50 })
+                this.tblMain_.ColumnStyles.Add(width > 0 ? new ColumnStyle(SizeType.Percent, width) : new ColumnStyle(SizeType.AutoSize));
+            this.tblMain_.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
+            this.tblMain_.RowStyles.Add(new RowStyle(SizeType.Absolute, 8));
+            this.tblMain_.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             this.tblMain_.Controls.Add(this.cmdOK_, 3, 2);
             this.tblMain_.Controls.Add(this.cmdCancel_, 4, 2);
             this.tblMain_.Controls.Add(this.cmdYes_, 1, 2);
@@ -237,6 +246,10 @@ namespace Cognex.Windows.Forms {
             this.cmdNo_.Name = "cmdNo_";
             this.cmdNo_.UseVisualStyleBackColor = true;
             resources.ApplyResources(this.tableLayoutPanel2, "tableLayoutPanel2");
+            this.tableLayoutPanel2.ColumnCount = 2;
+            this.tableLayoutPanel2.RowCount = 1;
+            this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             this.tblMain_.SetColumnSpan(this.tableLayoutPanel2, 6);
             this.tableLayoutPanel2.Controls.Add(this.pictureBox1, 0, 0);
             this.tableLayoutPanel2.Controls.Add(this.lblText_, 1, 0);

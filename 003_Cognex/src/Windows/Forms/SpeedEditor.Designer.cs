@@ -27,6 +27,11 @@ namespace Cognex.Windows.Forms
 			// tableLayoutPanel1
 			// 
 			resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+			// Set here, not in the resources, which Mono cannot read for a TableLayoutPanel.
+			this.tableLayoutPanel1.ColumnCount = 2;
+			this.tableLayoutPanel1.RowCount = 1;
+			this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50));
+			this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50));
 			this.tableLayoutPanel1.Controls.Add(this.numberUpDown1, 0, 0);
 			this.tableLayoutPanel1.Controls.Add(this.comboBox1, 1, 0);
 			this.tableLayoutPanel1.Name = "tableLayoutPanel1";
