@@ -98,6 +98,9 @@ namespace Cognex.Utilities
         /// </remarks>
         private void SetupHandle()
         {
+            // Device notification is Windows only; elsewhere no device is listed.
+            if (!Utility.IsWindows)
+                return;
             // If we already have a handle, destroy it and
             // release the notification.
             if (Handle != IntPtr.Zero)
@@ -166,6 +169,11 @@ namespace Cognex.Utilities
 
             // Set up the window handle.
             SetupHandle();
+            if (!Utility.IsWindows)
+            {
+                disposed_ = true;
+                return;
+            }
             
             // Enumerate through list of existing devices.
             IntPtr deviceInfoSet = SafeNativeMethods.SetupDiGetClassDevs(ref guid_,

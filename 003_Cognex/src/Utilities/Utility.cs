@@ -111,7 +111,7 @@ namespace Cognex.Utilities
       return bm;
     }
     //---------------------------------------------------------------------------
-    private static bool IsWindows
+    internal static bool IsWindows
     {
       get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
     }
