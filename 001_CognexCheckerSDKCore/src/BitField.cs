@@ -1,5 +1,4 @@
 using System;
-using Cognex.Checker.SDK.Core.Data;
 
 
 namespace Cognex.Checker.SDK.Core

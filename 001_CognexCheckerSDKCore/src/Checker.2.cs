@@ -114,14 +114,17 @@ namespace Cognex.Checker.SDK.Core
   {
     Found,
     NotFound,
-    NotSupportedChecker
+    NotSupportedChecker,
+    SuccessfullyDiscovered = Found
   }
 
   public enum LoggedIn
   {
     Nobody,
     Admin,
-    User
+    User,
+    Engineer = Admin,
+    Operator = User
   }
 
   public enum LoginResult
@@ -144,6 +147,18 @@ namespace Cognex.Checker.SDK.Core
     Pass = 0x01,
     Found = 0x02,
     Circle = 0x04
+  }
+
+  /// <summary>SensorDataFlag values under the names the user interface reads.</summary>
+  public static class SensorFlags
+  {
+    public const SensorDataFlag IsRoundGadget = SensorDataFlag.Circle;
+  }
+
+  public static class GadgetResult
+  {
+    public const SensorDataFlag Pass = SensorDataFlag.Pass;
+    public const SensorDataFlag Found = SensorDataFlag.Found;
   }
 
   public enum ConnectionReopenResult 
@@ -171,6 +186,29 @@ namespace Cognex.Checker.SDK.Core
     eAreaPositionDetector,
     eEdgePositionDetector,
     eColorDetector,
+
+    // the names the user interface draws by
+    PartFinder = ePartFinderDetector,
+    RectangleFinder = eColorDetector,
+    CircleFinder = eBrightnessDetector,
+    CirclePositionFinder = ePatternPresenceDetector,
+    LineFinder = eContrastDetector,
+    EdgeFinder = eEdgePresenceDetector,
+    HeightFinder = eHeightMeasurementDetector,
+    WidthFinder = eWidthMeasurementDetector,
+    DiameterFinder = eDiameterMeasurementDetector,
+    LocatePattern = ePatternPositionDetector,
+    LocateEdge = eEdgePositionDetector,
+    LocateArea = eAreaPositionDetector,
+
+    // the names the user interface picks icons by
+    PatternPosition = ePatternPositionDetector,
+    WidthDetector = eBrightnessDetector,
+    ContrastDetector = eContrastDetector,
+    EdgeDetector = eEdgePresenceDetector,
+    EdgePositionDetector = eEdgePositionDetector,
+    BlobDetector = eAreaPositionDetector,
+    ColorDetector = eColorDetector,
   }
   #endregion types
 }

@@ -17,6 +17,7 @@ namespace Cognex.Checker.SDK.Core
 		public abstract void Disconnect();
 		public abstract Boolean ConnectionReopenEnabled { get; set; }
 		protected abstract void ConnectionStealedFromSDK();
+		public abstract Boolean ChangeJob( Job job );
 
 		protected const int defaulFrameRate = 8;
 

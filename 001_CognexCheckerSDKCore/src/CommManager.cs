@@ -3,7 +3,6 @@ using System.Text;
 
 using Cognex.Checker.SDK.Utilities;
 using Cognex.Checker.SDK.Core.RPC;
-using Cognex.Cnx.Common;
 
 namespace Cognex.Checker.SDK.Core
 {
@@ -43,7 +42,7 @@ namespace Cognex.Checker.SDK.Core
     DiscreteXmlID,
   }
 
-  enum CheckMateEventID
+  public enum CheckMateEventID
   {
     CheckResultDataID = -1007,
     CheckMateOutputFiredID = -1006,
@@ -63,7 +62,7 @@ namespace Cognex.Checker.SDK.Core
     CheckMateProductionStatsID = -1
   }
 
-  internal struct HostMessageHeader
+  public struct HostMessageHeader
   {
     public int ID;
     public int SequenceNumber;
@@ -71,7 +70,7 @@ namespace Cognex.Checker.SDK.Core
     public int HeaderLength; // header fixed part
   };
 
-  internal struct CheckerMessageHeader
+  public struct CheckerMessageHeader
   {
     public int SequenceNumber;
     public UInt32 CycleCountLow;
@@ -115,7 +114,8 @@ namespace Cognex.Checker.SDK.Core
 	Checker4G7S,
 	Checker4G7C,
 
-	Unknown		// For internal use by SDK only!!
+	Unknown,		// For internal use by SDK only!!
+	XACTV
 };
   #endregion internals
 }

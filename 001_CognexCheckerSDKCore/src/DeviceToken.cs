@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using Cognex.Telvaren.Net.Implementation;
+using TelvarenCogNamerDevice = Cognex.Cnx.Net.Implementation.CnxCogNamerDevice;
 
 namespace Cognex.Checker.SDK.Core
 {

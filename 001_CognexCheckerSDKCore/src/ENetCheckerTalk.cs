@@ -3,7 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using Cognex.Checker.SDK.Core.RPC;
 using Cognex.Checker.SDK.Utilities;
-using Cognex.Telvaren.Net.Implementation;
+using TelvarenCogNamerDevice = Cognex.Cnx.Net.Implementation.CnxCogNamerDevice;
 
 namespace Cognex.Checker.SDK.Core
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Cognex.Telvaren.Net.Implementation;
+using TelvarenCogNamerDevice = Cognex.Cnx.Net.Implementation.CnxCogNamerDevice;
 using System.Diagnostics;
 
 namespace Cognex.Checker.SDK.Core

@@ -7,7 +7,6 @@ using Cognex.Checker.SDK.Utilities;
 using Cognex.Cnx;
 using Cognex.Cnx.Net;
 using Cognex.Cnx.Net.Implementation;
-using Cognex.Cnx.Net.Implementation.Attributes;
 
 namespace Cognex.Checker.SDK.Core {
 

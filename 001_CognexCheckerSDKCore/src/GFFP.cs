@@ -9,7 +9,26 @@ namespace Cognex.Checker.SDK.Core
   enum GFFPErrorReason
   {
     WResend,		// host protocol violation while resending
-    EDeviceNotResponding
+    EDeviceNotResponding,
+    resetting = WResend,
+    failed = EDeviceNotResponding
+  }
+
+  static class GFFPError
+  {
+    internal const GFFPErrorReason Resend = GFFPErrorReason.WResend;
+  }
+
+  internal class GFFPErrorEventArgs : EventArgs
+  {
+    internal GFFPErrorEventArgs(string checkerName, GFFPErrorReason reason)
+    {
+      CheckerName = checkerName;
+      ErrorReason = reason;
+    }
+
+    internal string CheckerName { get; private set; }
+    internal GFFPErrorReason ErrorReason { get; private set; }
   }
 
   interface IGFFP : IDisposable

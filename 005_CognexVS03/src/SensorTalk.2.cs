@@ -14,7 +14,7 @@ public class SensorTimeoutException : Exception {
 }
 
 [Serializable]
-public class SensorIOException : IOException {
+public class SensorIOException : Cognex.Checker.SDK.Core.CheckerIOException {
 	public SensorIOException() : base() { }
 	public SensorIOException(string message) : base(message) { }
 	public SensorIOException(string message, Exception innerException) : base(message, innerException) { }

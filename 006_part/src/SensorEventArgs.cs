@@ -3,24 +3,13 @@ using System;
 namespace
 Cognex.VS03 {
 
+/// <summary>001's CheckerEventArgs under 005's name.</summary>
 public class
-SensorEventArgs : EventArgs
+SensorEventArgs : Cognex.Checker.SDK.Core.CheckerEventArgs
 {
-	public SensorEventArgs(int eventID, byte[] data)
+	public SensorEventArgs(int eventID, byte[] data) : base(eventID, data)
 	{
-		eventID_ = eventID;
-
-		data_ = data;
 	}
-
-	/// <summary>
-	/// The fields stay public alongside their properties, so either can be used to read them.
-	/// </summary>
-	public int					eventID_;
-	public int EventID { get { return eventID_; } }
-
-	public byte[]				data_;
-	public byte[] Data { get { return data_; } }
 }
 
 }

@@ -13,7 +13,9 @@ namespace Cognex.Checker.SDK.Core.RPC
     AuthUserOKButSetup = 3,
     AuthViewerOK = 4,
     AuthViewerOKButSetup = 5,
-    AuthBadPassword = 6
+    AuthBadPassword = 6,
+    AuthAlreadyLoggedInUser = 7,
+    AuthUnknownError = 8
   }
 
   public enum BootCause

@@ -4,8 +4,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Security.Permissions;
-using Checker.Network;
-using Checker.Common;
 using System.Globalization;
 
 namespace Cognex.Checker.SDK.Core.RPC
