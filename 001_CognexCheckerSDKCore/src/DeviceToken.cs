@@ -43,6 +43,18 @@ namespace Cognex.Checker.SDK.Core
             return this.name_;
         }
 
+        /// <summary>Tokens of one device (the same MAC address) are equal.</summary>
+        public override bool Equals(object obj)
+        {
+            DeviceToken other = obj as DeviceToken;
+            return other != null && String.Equals(other.macAddress_, this.macAddress_, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return (this.macAddress_ ?? "").ToUpperInvariant().GetHashCode();
+        }
+
         #endregion
 
         #region Properties
