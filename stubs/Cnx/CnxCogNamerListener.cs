@@ -5,7 +5,7 @@
 //          default 127.0.0.1), port QueryPort (appSettings "CnxDiscoveryPort", default 50022):
 //          the single line "cognamer?"
 //   answer device -> the sender's address and port, one datagram per device, key=value lines:
-//          host=NAME  serial=SERIAL  model=MODEL (e.g. 4G7X)  ip=A.B.C.D
+//          host=NAME  serial=SERIAL  model=MODEL (e.g. "Checker 4G7X"; "Checker 4G7C" is colour)  ip=A.B.C.D
 //          mac=00:D0:24:01:02:03  type=CnxNetworkDeviceType name or number (e.g. CheckerBase)
 //          port.SERVICE=PORT (e.g. port.Checker=50023; missing, 0 or -1 means the default)
 //   Answers arriving within the reply timeout count; unknown keys are ignored.
