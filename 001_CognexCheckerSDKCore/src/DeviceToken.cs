@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using Cognex.Telvaren.Net.Implementation;
+using TelvarenCogNamerDevice = Cognex.Cnx.Net.Implementation.CnxCogNamerDevice;
 
 namespace Cognex.Checker.SDK.Core
 {
@@ -41,6 +41,18 @@ namespace Cognex.Checker.SDK.Core
         public override string ToString()
         {
             return this.name_;
+        }
+
+        /// <summary>Tokens of one device (the same MAC address) are equal.</summary>
+        public override bool Equals(object obj)
+        {
+            DeviceToken other = obj as DeviceToken;
+            return other != null && String.Equals(other.macAddress_, this.macAddress_, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return (this.macAddress_ ?? "").ToUpperInvariant().GetHashCode();
         }
 
         #endregion
