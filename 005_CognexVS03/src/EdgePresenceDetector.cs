@@ -204,11 +204,11 @@ namespace Cognex.VS03
       using (var pen = ((Pen)(dashed ? Gadget.DashedBorderPen : Gadget.BorderPen).Clone()))
       {
         pen.Width = 3;
-        Cognex.VS03Shared.Gadget.DrawLineWithArrowHeads(graphics, pen,
+        Gadget.DrawLineWithArrowHeads(graphics, pen,
           displayFromSearchRegion * new Vector2D(-.5, -searchRegionHeight / 2 - 2 / s),
           displayFromSearchRegion * new Vector2D(.5, -searchRegionHeight / 2 - 2 / s),
           false, true, 8, 8);
-        Cognex.VS03Shared.Gadget.DrawLineWithArrowHeads(graphics, pen,
+        Gadget.DrawLineWithArrowHeads(graphics, pen,
           displayFromSearchRegion * new Vector2D(-.5, searchRegionHeight / 2 + 1 / s),
           displayFromSearchRegion * new Vector2D(.5, searchRegionHeight / 2 + 1 / s),
           false, true, 8, 8);
@@ -217,11 +217,11 @@ namespace Cognex.VS03
       {
         pen.Width = 1;
         pen.Color = Color.FromArgb(255, pen.Color);
-        Cognex.VS03Shared.Gadget.DrawLineWithArrowHeads(graphics, pen,
+        Gadget.DrawLineWithArrowHeads(graphics, pen,
           displayFromSearchRegion * new Vector2D(-.5, -searchRegionHeight / 2 - 2 / s),
           displayFromSearchRegion * new Vector2D(.5, -searchRegionHeight / 2 - 2 / s),
           false, true, 7, 7);
-        Cognex.VS03Shared.Gadget.DrawLineWithArrowHeads(graphics, pen,
+        Gadget.DrawLineWithArrowHeads(graphics, pen,
           displayFromSearchRegion * new Vector2D(-.5, searchRegionHeight / 2 + 1 / s),
           displayFromSearchRegion * new Vector2D(.5, searchRegionHeight / 2 + 1 / s),
           false, true, 7, 7);

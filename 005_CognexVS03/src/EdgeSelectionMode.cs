@@ -11,7 +11,10 @@ namespace Cognex.VS03
         SizeHandle2,
         LeftBlade,
         RightBlade,
-        RotationHandle
+        RotationHandle,
+        Blade1 = LeftBlade,
+        Blade2 = RightBlade,
+        InteriorWithOffDisplayBlade = Interior
     }
 
     /// <summary>
@@ -23,7 +26,8 @@ namespace Cognex.VS03
         Interior,
         SizeHandleLeft,
         SizeHandleRight,
-        RotationHandle
+        RotationHandle,
+        Shaft
     }
 
     internal enum HitKind
@@ -32,7 +36,8 @@ namespace Cognex.VS03
         SizeHandlePartFinder,
         SizeHandleTopLeft,
         SizeHandleBottomRight,
-        RotationHandle
+        RotationHandle,
+        InteriorArea = Perimeter
     }
 
 }

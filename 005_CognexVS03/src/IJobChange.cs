@@ -19,6 +19,8 @@ namespace Cognex.VS03
     public enum ColorModelTrainingActionType
     {
         AddColorRange,
-        SubtractColorRange
+        SubtractColorRange,
+        AddColor = AddColorRange,
+        SubtractColor = SubtractColorRange
     }
 }

@@ -7,5 +7,5 @@ namespace Cognex.VS03 {
 
     public enum SearchBoxSide {Top, Bottom, Left, Right};
 
-    public enum SearchBoxCorner {TopLeft, TopRight, BottomLeft, BottomRight};
+    public enum SearchBoxCorner {TopLeft, TopRight, BottomLeft, BottomRight, UpperLeft = TopLeft, LowerRight = BottomRight};
 }
