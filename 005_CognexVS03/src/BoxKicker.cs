@@ -3,7 +3,6 @@ using Cognex.Mathematics;
 using System.Windows.Forms;
 using Cognex.Windows.Forms;
 using System.Drawing;
-using Cognex.Windows.Forms.Floating;
 
 namespace Cognex.VS03
 {

@@ -2,7 +2,6 @@ namespace Cognex.VS03 {
 using System;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
-using Cognex.EdgeDetector;
 using Cognex.CheckMate;
 using System.Diagnostics;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Xml;
-using Cognex.VS03.UiImplementation;
 using Cognex.VS03Shared;
 using System.Windows;
 

@@ -11,7 +11,6 @@ using Cognex.Cnx.Operations;
 
 using Cognex.Cnx.Operations.Sensorwise;
 
-using Cognex.VS;
 
 #endregion
 namespace Cognex.VS03

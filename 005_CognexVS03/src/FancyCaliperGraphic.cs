@@ -4,7 +4,6 @@ using System.Drawing;
 using Cognex.Mathematics;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
-using Cognex.VS;
 
 namespace Cognex.VS03
     {

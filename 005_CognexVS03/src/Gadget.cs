@@ -17,7 +17,6 @@ using System.ComponentModel;
 using Cognex.Mathematics;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
-using Cognex.VS03Cpp;
 using Cognex.VS03Shared;
 using System.Windows.Forms;
 

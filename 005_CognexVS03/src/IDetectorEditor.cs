@@ -1,4 +1,3 @@
-using SensorView;
 using Cognex.VS03Shared;
 using Cognex.VS03;
 using Cognex.Windows.Forms;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Cognex.Mathematics;
 using Cognex.Utilities;
-using SensorView;
 using Cognex.VS03Shared;
 using Cognex.VS03;
 

@@ -1,12 +1,5 @@
 using System;
-using Cognex.Win.SFC.Controls;
-using Cognex.InSight;
-using Cognex.InSight.RpcLib;
 using Cognex.VS03Shared;
-using SensorView;
-using Cognex.VS03.PresentationModel;
-using Cognex.Framework;
-using Cognex.VS03.PresentationModel.SensorControlTypes;
 
 namespace Cognex.VS03
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Drawing;
-using Cognex.InSight;
-using Cognex.InSight.RpcLib;
 using Cognex.Mathematics;
-using SensorView;
 using Cognex.VS03Shared;
 using Cognex.Utilities;
 using Cognex.VS03;
+using AuthenticationResult = Cognex.Checker.SDK.Core.RPC.AuthenticationResult;
+using ChatterType = Cognex.Checker.SDK.Core.RPC.ChatterType;
+using NetworkConfiguration = Cognex.Checker.SDK.Core.RPC.NetworkConfiguration;
 
 
 namespace Cognex.VS03

@@ -18,7 +18,6 @@ using Cognex.Utilities;
 using Cognex.Windows.Forms;
 using Cognex.Cnx.Net.Implementation.Attributes;
 using Cognex.VS03.Properties;
-using Cognex.VS03.Config;
 using System.Collections;
 
 namespace Cognex.VS03

@@ -7,9 +7,6 @@ using Cognex.Cnx.Common;
 using Cognex.Cnx.Exceptions;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
-using Cognex.FileOperations;
-using Cognex.Design;
-using Cognex.Extensibility.SensorInterface;
 
 namespace Cognex.VS03
 {

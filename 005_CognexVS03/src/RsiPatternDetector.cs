@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Cognex.Mathematics;
-using Cognex.SmartImage.Sensor;
 using Cognex.VS03Shared;
 using Cognex.Utilities;
 

@@ -5,7 +5,6 @@ using Cognex.Windows.Forms;
 using System.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.Mathematics;
-using Cognex.Mathematics.Geometry;
 using Cognex.VS03;
 using Cognex.VS03Shared;
 

@@ -20,6 +20,9 @@ namespace Cognex.VS03
   using System.Xml.Serialization;
   using System.Net;
   using Cognex.Cnx.Common.Implementation;
+  using BootCause = Cognex.Checker.SDK.Core.RPC.BootCause;
+  using OperatingCategory = Cognex.Checker.SDK.Core.RPC.OperatingCategory;
+  using ProcessorType = Cognex.Checker.SDK.Core.RPC.ProcessorType;
 
 
   /// <summary>
@@ -993,6 +996,24 @@ namespace Cognex.VS03
         return (hostAddr_ == -1); 
       } 
     }
+  }
+
+  /// <summary>
+  /// The sensor's IP settings; addresses are kept packed in ints as in SessionInfo.
+  /// </summary>
+  public
+  sealed
+  class IPConfig :
+    XmlSerializable
+  {
+    public bool DHCP;
+    public string DomainName;
+    private int ipAddr_;
+    private int subnetMask_;
+    private int gateway_;
+    public IPAddress IPAddr { get { return new IPAddress(BitConverter.GetBytes(ipAddr_)); } set { ipAddr_ = BitConverter.ToInt32(value.GetAddressBytes(), 0); } }
+    public IPAddress SubnetMask { get { return new IPAddress(BitConverter.GetBytes(subnetMask_)); } set { subnetMask_ = BitConverter.ToInt32(value.GetAddressBytes(), 0); } }
+    public IPAddress Gateway { get { return new IPAddress(BitConverter.GetBytes(gateway_)); } set { gateway_ = BitConverter.ToInt32(value.GetAddressBytes(), 0); } }
   }
 
   /// <summary>

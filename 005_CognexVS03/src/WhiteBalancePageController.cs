@@ -2,13 +2,7 @@ using System;
 using System.Windows.Forms;
 using Cognex.Cnx.Exceptions;
 using Cognex.Utilities;
-using Cognex.FileOperations;
-using Cognex.Extensibility;
-using Cognex.Extensibility.SensorInterface;
-using Cognex.Extensibility.ImageDatabase;
-using Cognex.Design;
 using Cognex.Windows.Forms;
-using Cognex.Windows.Interfaces;
 using IO = System.IO;
 
 namespace Cognex.VS03

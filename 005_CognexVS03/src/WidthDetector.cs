@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Cognex.Mathematics;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
-using Cognex.Windows.Forms.Floating;
 using Cognex.VS03;
 using Properties;
 

@@ -1,6 +1,4 @@
-using Cognex.Gadgets;
 using Cognex.Mathematics;
-using Cognex.Math;
 using Cognex.Utilities;
 
 namespace

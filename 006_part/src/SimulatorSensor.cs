@@ -1,16 +1,9 @@
 using System;
-using Cognex.Vision;
-using Cognex.Imaging;
 
 using DriverInterface;
 using Cognex.Windows.Forms;
 using Cognex.Mathematics;
-using Cognex.Math;
 using Cognex.Utilities;
-using Cognex.Geometry;
-using Cognex.Graphics;
-using Cognex.Gadgets;
-using Cognex.Image;
 
 namespace
 Cognex.VS03 {
