@@ -548,6 +548,12 @@ namespace Cognex.VS03
                 OnShapeCollectionChanged();
         }
 
+        /// <summary>A redraw with no run.</summary>
+        internal void GadgetChanged()
+        {
+            GadgetChanged(DocumentRunMode.None, true);
+        }
+
         [field: NonSerialized]
         public event EventHandler Ran;
 

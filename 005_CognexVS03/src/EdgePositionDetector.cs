@@ -109,6 +109,12 @@ namespace Cognex.VS03
 			}
 		}
 
+		static Image image_;
+		public override Image Image
+		{
+			get { return image_ ?? (image_ = Properties.Resources.EdgePositionImage); }
+		}
+
 		public override string RemoteTypeName
 		{
 			get { return "EdgePositionDetector"; }

@@ -290,6 +290,11 @@ namespace Cognex.VS03
         Document.GadgetChanged(runModeRequired, displayUpdateRequired);
   }
 
+  protected void OnPropertyChanged(string propName, DocumentRunMode runModeRequired)
+  {
+    OnPropertyChanged(propName, runModeRequired, false);
+  }
+
   #endregion
 
   #region Properties

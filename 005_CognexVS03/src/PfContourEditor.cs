@@ -190,4 +190,12 @@ namespace Cognex.VS03 {
 
         #endregion
     }
+
+    /// <summary>The contour editor as a PfContourPositionDetector creates it.</summary>
+    [System.ComponentModel.ToolboxItem(false)]
+    public class PfContourPositionEditor : PfContourEditor {
+        public PfContourPositionEditor(PfContourPositionDetector detector, UndoBuffer<Document> undoBuffer)
+            : base(detector, undoBuffer) {
+        }
+    }
 }

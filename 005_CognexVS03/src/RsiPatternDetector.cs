@@ -10,7 +10,7 @@ using Cognex.Utilities;
 namespace Cognex.VS03 {
 
     [Serializable]
-    public sealed class RsiPatternDetector : RectangularDetector {
+    public class RsiPatternDetector : RectangularDetector {
 
         public RsiPatternDetector() {}
 
@@ -398,5 +398,10 @@ namespace Cognex.VS03 {
         protected override Cognex.Windows.Forms.ShapeHitInfo HitTest(Vector2D point, Cognex.Windows.Forms.Display display) {
             return HitTest(point, display, RectangleBox, !this.FastMode , true);
         }
+    }
+
+    /// <summary>The sensor's "TemplateDetector": an RsiPatternDetector created under that type name.</summary>
+    [Serializable]
+    public sealed class PatternDetector : RsiPatternDetector {
     }
 }

@@ -43,7 +43,7 @@ public class TemplateEditor : System.Windows.Forms.UserControl, IDetectorEditor 
 
 	///<summary> Pattern being edited </summary>
 	//==========================================================================
-	PatternDetector patternDetector_;
+	RsiPatternDetector patternDetector_;
 	private System.ComponentModel.IContainer components;
 	private System.Windows.Forms.PictureBox pictureBoxImage_;
 	private CustomGroupBox customGroupBox1;
@@ -75,7 +75,7 @@ public class TemplateEditor : System.Windows.Forms.UserControl, IDetectorEditor 
 	/// Initializes a new instance bound to the given pattern detector.
 	/// </summary>
 	//==========================================================================
-	public TemplateEditor(PatternDetector detector, Cognex.Utilities.UndoBuffer<Document> undoBuffer) : this() {
+	public TemplateEditor(RsiPatternDetector detector, Cognex.Utilities.UndoBuffer<Document> undoBuffer) : this() {
 		patternDetector_ = detector;
 		txtName_.Detector = detector;
 		thermometer_.Subject = detector;
@@ -253,4 +253,11 @@ public class TemplateEditor : System.Windows.Forms.UserControl, IDetectorEditor 
 	}
 	#endregion
 	//==========================================================================
+}
+
+/// <summary>The TemplateEditor as RsiPatternDetector creates it.</summary>
+public class RsiTemplateEditor : TemplateEditor {
+	public RsiTemplateEditor(RsiPatternDetector detector, Cognex.Utilities.UndoBuffer<Document> undoBuffer, Display display)
+		: base(detector, undoBuffer) {
+	}
 }}

@@ -66,4 +66,28 @@ namespace Cognex.VS03
         Setup = Snap, Raw = Snap, MustbeOnline = Snap, Retraining = Snap, NeedsTraining = Snap, Input = Snap, Both = Snap,
         Design = Snap, OnlyCurrent = Snap
     }
+
+    public enum UserLevel { User, Developer }
+
+    /// <summary>Record types of the hex flash images (type byte of each record).</summary>
+    internal static class SRecordTypes
+    {
+        public const byte Data = 0;
+        public const byte EndOfFile = 1;
+        public const byte ExtendedAddress = 4;
+    }
+
+    /// <summary>Sensor models by product identity: the models of this family count from 1024.</summary>
+    internal static class CheckerModels
+    {
+        public static bool DoesSupportFirmware(int productIdentity, Version firmwareVersion)
+        {
+            return productIdentity >= 1024 && firmwareVersion != null;
+        }
+
+        public static string ConvertIDToString(int productIdentity)
+        {
+            return productIdentity.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
 }

@@ -304,6 +304,12 @@ RleImage : XmlSerializable, IEnumerable<RleScanline>, ICloneable
 	}
 }
 
+/// <summary>A run-length mask placed at an offset in the image.</summary>
+public interface IMask {
+	Size Offset { get; }
+	RleImage Rle();
+}
+
 //
 // Templated image class (manifests a particular rle image and offset in a
 // compile-time type system). Used like C++ rle_image<> in IMC library.
