@@ -391,14 +391,14 @@ namespace Cognex.VS03
 
 			HitKind kind = (HitKind)hitInfo;
 
-			if (kind == Gadget.HitKind.SizeHandleBottomRight || kind == Gadget.HitKind.SizeHandleTopLeft)
+			if (kind == HitKind.SizeHandleBottomRight || kind == HitKind.SizeHandleTopLeft)
 			{
-			    SearchBoxCorner box = (kind == Gadget.HitKind.SizeHandleBottomRight
+			    SearchBoxCorner box = (kind == HitKind.SizeHandleBottomRight
 			                               ? SearchBoxCorner.BottomRight
 			                               : SearchBoxCorner.TopLeft);
 				size = new Vector2D(CalcNewGeometryFromResize(imageFromDisplay*currentPosition, box, out centre));
 			}
-			else if (kind == Gadget.HitKind.RotationHandle)
+			else if (kind == HitKind.RotationHandle)
 			{
 				Transform2D leftFromImage = new Transform2D(Angle, 1, DisplayedCentre);
 				Transform2D imageFromLeft = leftFromImage.Inverse();
@@ -465,9 +465,9 @@ namespace Cognex.VS03
 
 			HitKind kind = (HitKind)hitInfo;
 
-			if (kind == Gadget.HitKind.SizeHandleBottomRight || kind == Gadget.HitKind.SizeHandleTopLeft)
+			if (kind == HitKind.SizeHandleBottomRight || kind == HitKind.SizeHandleTopLeft)
 			{
-			    SearchBoxCorner box = kind == Gadget.HitKind.SizeHandleBottomRight
+			    SearchBoxCorner box = kind == HitKind.SizeHandleBottomRight
 			                              ? SearchBoxCorner.BottomRight
 			                              : SearchBoxCorner.TopLeft;
 			    System.Drawing.Size size = CalcNewGeometryFromResize(imageFromDisplay*dragEnd, box, out centre);
@@ -475,7 +475,7 @@ namespace Cognex.VS03
 				w = (int)(PassFailSize.X);
 				h = (int)PassFailSize.Y;
 			}
-			else if (kind == Gadget.HitKind.RotationHandle)
+			else if (kind == HitKind.RotationHandle)
 			{
 				// if rotation was used, we might be out of bounds
 				return;

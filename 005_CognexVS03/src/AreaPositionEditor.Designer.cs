@@ -191,7 +191,7 @@ namespace Cognex.VS03
         private System.Windows.Forms.ToolTip toolTip1;
         private System.Windows.Forms.Label lblMatch_;
         private System.Windows.Forms.Label lblY_;
-        private Cognex.Windows.Forms.Label lblX_;
+        private Cognex.Windows.Forms.CustomLabel lblX_;
         private Cognex.Windows.Forms.CustomTableLayoutPanel tblButtons_;
         private Cognex.Windows.Forms.CustomCheckButton chkAutoThreshold_;
         private System.Windows.Forms.Label lblSensorName_;
@@ -220,7 +220,7 @@ namespace Cognex.VS03
             this.gbAreaPositionEditor_ = new Cognex.Windows.Forms.CustomGroupBox();
             this.tableTop_ = new Cognex.Windows.Forms.CustomTableLayoutPanel();
             this.tblButtons_ = new Cognex.Windows.Forms.CustomTableLayoutPanel();
-            this.lblX_ = new Cognex.Windows.Forms.Label();
+            this.lblX_ = new Cognex.Windows.Forms.CustomLabel();
             this.Led_ = new Cognex.Windows.Forms.RealisticLed();
             this.yPosometer_ = new Cognex.Windows.Forms.CustomPosometer();
             this.xPosometer_ = new Cognex.Windows.Forms.CustomPosometer();

@@ -3,6 +3,7 @@ using System.Drawing;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 
 namespace Cognex.VS03
 {

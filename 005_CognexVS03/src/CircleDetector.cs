@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cognex.VS03Shared;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
 
@@ -324,7 +325,7 @@ namespace Cognex.VS03
                 double d1 = Math.Abs(p1.Length - displayFromImage.Element00 * InnerDiameter / 2.0);
                 Vector2D p2 = point - displayFromImage * DisplayedCentre;
                 double d2 = Math.Abs(p2.Length - displayFromImage.Element00 * OuterDiameter / 2.0);
-                d = Mathematics.XMath.Min(d1, d2);
+                d = XMath.Min(d1, d2);
             }
 
             if (IsFound)
@@ -641,7 +642,7 @@ namespace Cognex.VS03
 
         public int MinimumSeparation
         {
-            get { return Mathematics.XMath.IRound(0.02127659574468085 * LocalSensor.ImageSize.Width); }
+            get { return XMath.IRound(0.02127659574468085 * LocalSensor.ImageSize.Width); }
         }
 
         public Vector2D ClipCentre(Vector2D centre)

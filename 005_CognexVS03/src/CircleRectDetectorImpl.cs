@@ -1,5 +1,6 @@
 using System;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03Shared;
 using Cognex.Windows.Forms;
 

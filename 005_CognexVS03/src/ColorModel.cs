@@ -723,7 +723,7 @@ namespace Cognex.VS03
         public static void Copy(ColorModel lhs, ColorModel rhs)
         {
             lhs.trainingMaskOffset_ = rhs.TrainingMask.Offset;
-            lhs.trainingMaskRle_ = (RleImage)rhs.TrainingMask.Rle().Clone();
+            lhs.trainingMaskRle_ = (RleImage)((ICloneable)rhs.TrainingMask.Rle()).Clone();
 
             // Goes through the TrainingHistory setter, which copies the actions and already raises
             // one TrainingHistory notification with the array as sender.

@@ -105,7 +105,7 @@ namespace Cognex.VS03
             {
                 // set opacity button image: plus for transparent are to keep opaque, minus for opaque are to remove
                 swatchView_.BackgroundImage =
-                    (subject_.Op == ColorModelTrainingAction.OperationType.KEEP_OPAQUE_AREA ?
+                    (subject_.Op == ColorModelTrainingActionType.AddColorRange ?
                         Properties.Resources.add :
                         Properties.Resources.subtract);
 

@@ -16,6 +16,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
 using Cognex.Windows.Forms;

@@ -31,7 +31,6 @@ using Cognex.Mathematics;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
 using Cognex.Windows.Forms;
-using Cognex.Cnx.Common;
 
 namespace Cognex.VS03
 {

@@ -17,6 +17,7 @@ using Cognex.VS03Shared;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 
 namespace Cognex.VS03
 {
@@ -112,7 +113,7 @@ namespace Cognex.VS03
 		static Image image_;
 		public override Image Image
 		{
-			get { return image_ ?? (image_ = Properties.Resources.EdgePositionImage); }
+			get { return image_ ?? (image_ = (Image)Properties.Resources.ResourceManager.GetObject("EdgePositionImage")); }
 		}
 
 		public override string RemoteTypeName
@@ -408,7 +409,7 @@ namespace Cognex.VS03
 		{
 			get
 			{
-				return Cognex.Mathematics.XMath.IRound(AnalogToDegrees(AnalogOutTheta));
+				return XMath.IRound(AnalogToDegrees(AnalogOutTheta));
 			}
 		}
 

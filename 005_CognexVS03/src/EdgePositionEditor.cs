@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03Shared;
 using PointD = System.Drawing.PointF;
 #endregion

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03Shared;
 
 namespace Cognex.VS03

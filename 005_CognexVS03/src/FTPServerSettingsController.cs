@@ -34,7 +34,7 @@ namespace Cognex.VS03
         private TextBox txtPassword_;
         private TextBox txtPasswordAgain_;
         private CustomNumericUpDown updFTPPort_;
-        private Cognex.Windows.Forms.Label lblRun_;
+        private Cognex.Windows.Forms.CustomLabel lblRun_;
         private CustomButton btnStartStop_;
         private CustomCheckBox cbStartOnStartup_;
         private FolderBrowserDialog dlgRoot_;
@@ -58,7 +58,7 @@ namespace Cognex.VS03
                                            TextBox txtPassword,
                                            TextBox txtPasswordAgain,
                                            CustomNumericUpDown updFTPPort,
-                                           Cognex.Windows.Forms.Label lblRun,
+                                           Cognex.Windows.Forms.CustomLabel lblRun,
                                            CustomButton btnStartStop,
                                            CustomCheckBox cbStartOnStartup,
                                            FolderBrowserDialog dlgRoot,

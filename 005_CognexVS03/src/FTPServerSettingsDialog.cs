@@ -97,9 +97,9 @@ namespace Cognex.VS03
             this.lblFTPPassword_ = new System.Windows.Forms.Label();
             this.lblFTPPasswordAgain_ = new System.Windows.Forms.Label();
             this.tblFTPServerProperties_ = new System.Windows.Forms.TableLayoutPanel();
-            this.lblFTPPort_ = new Cognex.Windows.Forms.Label();
+            this.lblFTPPort_ = new Cognex.Windows.Forms.CustomLabel();
             this.updFTPPort_ = new Cognex.Windows.Forms.CustomNumericUpDown();
-            this.lblFTPRun_ = new Cognex.Windows.Forms.Label();
+            this.lblFTPRun_ = new Cognex.Windows.Forms.CustomLabel();
             this.btnFTPStartStop_ = new Cognex.Windows.Forms.CustomButton();
             this.cbStartOnStartup_ = new Cognex.Windows.Forms.CustomCheckBox();
             this.tblOKCancel_ = new System.Windows.Forms.TableLayoutPanel();
@@ -326,9 +326,9 @@ namespace Cognex.VS03
         private Label lblFTPPassword_;
         private Label lblFTPPasswordAgain_;
         private TableLayoutPanel tblFTPServerProperties_;
-        private Cognex.Windows.Forms.Label lblFTPPort_;
+        private Cognex.Windows.Forms.CustomLabel lblFTPPort_;
         private Cognex.Windows.Forms.CustomNumericUpDown updFTPPort_;
-        private Cognex.Windows.Forms.Label lblFTPRun_;
+        private Cognex.Windows.Forms.CustomLabel lblFTPRun_;
         private Cognex.Windows.Forms.CustomButton btnFTPStartStop_;
         private Cognex.Windows.Forms.CustomCheckBox cbStartOnStartup_;
         private Cognex.Windows.Forms.CustomInlayPanel FTPServerSettingsInlay_;

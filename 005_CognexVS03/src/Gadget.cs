@@ -15,6 +15,7 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.VS03Shared;

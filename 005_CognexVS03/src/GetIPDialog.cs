@@ -99,7 +99,7 @@ namespace Cognex.VS03
       this.tlpMain_ = new System.Windows.Forms.TableLayoutPanel();
       this.tlpTopRow_ = new System.Windows.Forms.TableLayoutPanel();
       this.ipaAddress_ = new Cognex.Windows.Forms.IPAddressControl();
-      this.lblSensorIP_ = new Cognex.Windows.Forms.Label();
+      this.lblSensorIP_ = new Cognex.Windows.Forms.CustomLabel();
       this.tlpButtons_ = new System.Windows.Forms.TableLayoutPanel();
       this.cmdCancel_ = new Cognex.Windows.Forms.CustomButton();
       this.cmdOK_ = new Cognex.Windows.Forms.CustomButton();
@@ -197,7 +197,7 @@ namespace Cognex.VS03
     private Cognex.Windows.Forms.CustomButton cmdOK_;
     private Cognex.Windows.Forms.CustomPanel panMain_;
     private Cognex.Windows.Forms.IPAddressControl ipaAddress_;
-    private Cognex.Windows.Forms.Label lblSensorIP_;
+    private Cognex.Windows.Forms.CustomLabel lblSensorIP_;
     private System.Windows.Forms.TableLayoutPanel tlpButtons_;
     private System.Windows.Forms.TableLayoutPanel tlpMain_;
     private System.Windows.Forms.TableLayoutPanel tlpTopRow_;

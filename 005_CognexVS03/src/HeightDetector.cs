@@ -5,7 +5,6 @@ using Cognex.Mathematics;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.VS03;
-using Properties;
 
 namespace Cognex.VS03
 {

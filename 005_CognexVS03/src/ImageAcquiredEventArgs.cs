@@ -8,7 +8,6 @@ using System;
 using Cognex.VS03Shared;
 using Cognex.Mathematics;
 using Cognex.Utilities;
-using Cognex.Cnx;
 using System.Runtime.InteropServices;
 
 namespace Cognex.VS03

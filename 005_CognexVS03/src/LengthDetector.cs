@@ -8,6 +8,7 @@ namespace Cognex.VS03 {
 	using System.Windows.Forms;
 
 	using Cognex.Mathematics;
+	using Cognex.Checker.SDK.Utilities.Mathematics;
 	using Cognex.Utilities;
 	using Cognex.VS03Shared;
 	using Cognex.Windows.Forms;

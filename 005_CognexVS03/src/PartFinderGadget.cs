@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using Cognex.Windows.Forms;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
 
@@ -231,7 +232,7 @@ namespace Cognex.VS03
       Box sboxSize = new Box(this.SearchRegion.Width, this.SearchRegion.Height);
       if (this.Document.TriggerMode != GadgetConfigTriggerMode.Internal)
       {
-        if (this.SearchBox.HandleHitTest(point, display.HitDistance, sboxSize, window, SearchBoxCorner.BottomRight, ref dist))
+        if (SearchBox.HandleHitTest(point, display.HitDistance, sboxSize, window, SearchBoxCorner.BottomRight, ref dist))
         {
           return new ShapeHitInfo(dist, HitKind.SizeHandlePartFinder);
         }
@@ -239,13 +240,13 @@ namespace Cognex.VS03
       else
       {
         SearchBoxSide useSide = this.Document.MachineDirectionHorizontal ? SearchBoxSide.Right : SearchBoxSide.Bottom;
-        if (this.SearchBox.HandleHitTest(point, display.HitDistance, sboxSize, window, useSide, ref dist))
+        if (SearchBox.HandleHitTest(point, display.HitDistance, sboxSize, window, useSide, ref dist))
         {
           return new ShapeHitInfo(dist, HitKind.SizeHandlePartFinder);
         }
       }
 
-      dist = this.SearchBox.BoxHitTest(point, sboxSize, window);
+      dist = SearchBox.BoxHitTest(point, sboxSize, window);
       return new ShapeHitInfo(dist, HitKind.Perimeter);
     }
 
@@ -346,7 +347,7 @@ namespace Cognex.VS03
       Box sboxSize = new Box(tmpSize.Width, tmpSize.Height);
       Transform2D SearchBoxToWindow = new Transform2D(Angle.FromDegrees(0), 1, centre);
       Transform2D window = detToWindow * SearchBoxToWindow;
-      this.SearchBox.DrawBox(graphics, sboxSize, window, detToWindow, false, this.Pass, false);
+      SearchBox.DrawBox(graphics, sboxSize, window, detToWindow, false, this.Pass, false);
       this.AnimatedSize = tmpSize;
       this.AnimatedCenter = centre;
       this.UpdateAnimationString(true);

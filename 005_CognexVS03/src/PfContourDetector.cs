@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03Shared;
 using Cognex.Windows.Forms;
 using Utility = Cognex.Utilities.Utility;
@@ -10,8 +11,6 @@ using IShape = Cognex.Windows.Forms.IShape;
 using System.Globalization;
 using System.Resources;
 using Cognex.Utilities;
-using XImageInfo = Cognex.Windows.Forms.IImageInfo;
-using Cognex.Cnx.Core;
 
 namespace Cognex.VS03
 {

@@ -8,8 +8,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Cognex.Windows.Forms;
-using Cognex.Cnx.Core;
-using Cognex.Cnx.Common;
 using Cognex.Utilities;
 
 #endregion

@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Cognex.Cnx.Core;
-using Cognex.Cnx.Common;
-using Cognex.Cnx.Exceptions;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
 

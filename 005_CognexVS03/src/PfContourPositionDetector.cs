@@ -2,8 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Cognex.Cnx.Common;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
 using Cognex.VS03Shared;

@@ -5,6 +5,7 @@ using Cognex.Windows.Forms;
 using System.Windows.Forms;
 using Cognex.Utilities;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03;
 using Cognex.VS03Shared;
 

@@ -9,12 +9,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
-using Cognex.Cnx.Net;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Cognex.VS03Shared;
 using NetworkConfiguration = Cognex.Checker.SDK.Core.RPC.NetworkConfiguration;
-using XmlRpcException = Cognex.Checker.SDK.Core.RPC.XmlRpcException;
 
 namespace Cognex.VS03
 {
@@ -143,7 +141,7 @@ namespace Cognex.VS03
     /// <summary>
     /// A sensor or the simulator; Rpc calls go to it as XML (message 3).
     /// </summary>
-    public class Sensor
+    public partial class Sensor
     {
         public const string DefaultUsername = "admin";
         private const int RpcMessageID = 3;
@@ -157,27 +155,17 @@ namespace Cognex.VS03
         {
             sensor_ = sensor;
             rpc_ = (ISensorRpc)new RpcProxy(this).GetTransparentProxy();
-            SensorTalk talk = sensor as SensorTalk;
-            if (talk != null)
-            {
-                talk.DisconnectEvent += delegate { talk.BeginReconnect(); };
-                talk.ReconnectEvent += delegate { StartSession(talk); };
-                StartSession(talk);
-            }
+            StartTalk();
             imageSize_ = rpc_.GetJobImageSize();
         }
 
-        private void StartSession(SensorTalk talk)
-        {
-            SessionInfo info = talk.NewSession(DefaultUsername);
-            if (info != null)
-                rpc_.StartSession(info);
-            rpc_.SetChatterEnable(true);
-        }
+        /// <summary>A real sensor: session, chatter, reconnection (SensorSession.cs).</summary>
+        partial void StartTalk();
+        /// <summary>Throws the reply's &lt;Fault&gt; as an exception (SensorSession.cs).</summary>
+        partial void ThrowFault(XmlReader fault);
 
         public ISensor ISensor { get { return sensor_; } }
         public ISensorRpc Rpc { get { return rpc_; } }
-        public bool IsSimulator { get { return sensor_ is SimulatorSensor; } }
         public Size ImageSize { get { return imageSize_; } }
         public int ProductIdentity { get { return rpc_.GetProductIdentity(); } }
         public string Name { get { return rpc_.GetCheckerName(); } }
@@ -256,7 +244,6 @@ namespace Cognex.VS03
             int[] c = rpc_.GetGadgetConstants();
             Gadget.UpdateGadgetConstants(c[0], c[1]);
         }
-        public CnxCogNamerDevice CogNamerDevice { get { return ((ENetSensorTalk)sensor_).Device; } }
 
         public static Size ResolutionToXY(ResolutionEnum resolution)
         {
@@ -301,11 +288,7 @@ namespace Cognex.VS03
             r.WhitespaceHandling = WhitespaceHandling.None;
             r.Read();
             if (r.Name == "Fault")
-            {
-                XmlRpcException ex = new XmlRpcException();
-                ((IXmlSerializable)ex).ReadXml(r);
-                throw ex;
-            }
+                ThrowFault(r);
             return returnType == typeof(void) ? null : XmlSerializable.DeserializeObject(r, returnType);
         }
 

@@ -19,7 +19,6 @@ namespace Cognex.VS03
   using Cognex.VS03Shared;
   using System.Xml.Serialization;
   using System.Net;
-  using Cognex.Cnx.Common.Implementation;
   using BootCause = Cognex.Checker.SDK.Core.RPC.BootCause;
   using OperatingCategory = Cognex.Checker.SDK.Core.RPC.OperatingCategory;
   using ProcessorType = Cognex.Checker.SDK.Core.RPC.ProcessorType;

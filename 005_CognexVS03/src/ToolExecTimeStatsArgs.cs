@@ -10,7 +10,6 @@ using Cognex.Mathematics;
 using System.Runtime.InteropServices;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
-using Cognex.Cnx;
 
 namespace Cognex.VS03
 {

@@ -69,6 +69,9 @@ namespace Cognex.VS03
 
     public enum UserLevel { User, Developer }
 
+    /// <summary>A range of a degree of freedom as a combo box item.</summary>
+    internal class DofItem { public double range; }
+
     /// <summary>Record types of the hex flash images (type byte of each record).</summary>
     internal static class SRecordTypes
     {

@@ -16,6 +16,28 @@ namespace Cognex.VS03
         private const int FILE_READ_DATA = (0x0001);
         private const uint METHOD_OUT_DIRECT = 2;
 
+        /// <summary>The kernel32 calls that drive the watchdog device.</summary>
+        private static unsafe class NativeMethods
+        {
+            [Flags] public enum EFileAccess : uint { GenericRead = 0x80000000, GenericWrite = 0x40000000 }
+            [Flags] public enum EFileShare : uint { Read = 1, Write = 2 }
+            public enum ECreationDisposition : uint { OpenExisting = 3 }
+            [Flags] public enum EFileAttributes : uint { }
+
+            [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+            public static extern Microsoft.Win32.SafeHandles.SafeFileHandle CreateFile(string fileName, EFileAccess access,
+                EFileShare share, IntPtr security, ECreationDisposition disposition, EFileAttributes attributes, IntPtr template);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern bool DeviceIoControl(Microsoft.Win32.SafeHandles.SafeFileHandle device, uint ioControlCode,
+                byte* inBuffer, int inSize, byte* outBuffer, int outSize, int* bytesReturned, NativeOverlapped* overlapped);
+
+            public static uint CTL_CODE(uint deviceType, uint function, uint method, int access)
+            {
+                return (deviceType << 16) | ((uint)access << 14) | (function << 2) | method;
+            }
+        }
+
         private readonly string watchdogPath_ = "\\\\.\\vortexwd";
 
         private readonly int kickInterval_;

@@ -1,0 +1,40 @@
+using System.Xml;
+using System.Xml.Serialization;
+using Cognex.Cnx.Net;
+using XmlRpcException = Cognex.Checker.SDK.Core.RPC.XmlRpcException;
+
+namespace Cognex.VS03
+{
+    /// <summary>The parts of Sensor that use the device link (SensorTalk), the simulator and 001's RPC fault.</summary>
+    public partial class Sensor
+    {
+        partial void StartTalk()
+        {
+            SensorTalk talk = sensor_ as SensorTalk;
+            if (talk == null)
+                return;
+            talk.DisconnectEvent += delegate { talk.BeginReconnect(); };
+            talk.ReconnectEvent += delegate { StartSession(talk); };
+            StartSession(talk);
+        }
+
+        private void StartSession(SensorTalk talk)
+        {
+            SessionInfo info = talk.NewSession(DefaultUsername);
+            if (info != null)
+                rpc_.StartSession(info);
+            rpc_.SetChatterEnable(true);
+        }
+
+        partial void ThrowFault(XmlReader fault)
+        {
+            XmlRpcException ex = new XmlRpcException();
+            ((IXmlSerializable)ex).ReadXml(fault);
+            throw ex;
+        }
+
+        public bool IsSimulator { get { return sensor_ is SimulatorSensor; } }
+
+        public CnxCogNamerDevice CogNamerDevice { get { return ((ENetSensorTalk)sensor_).Device; } }
+    }
+}
