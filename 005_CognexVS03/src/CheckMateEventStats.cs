@@ -4,6 +4,7 @@ using Cognex.Utilities;
 using Cognex.VS03Shared;
 using Cognex.CheckMate;
 using System.Diagnostics;
+using CheckMateEventID = Cognex.Checker.SDK.Core.CheckMateEventID;
 
 
 /// <summary>

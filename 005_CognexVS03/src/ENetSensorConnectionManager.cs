@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using Cognex.Cnx.Net.Implementation;
-using Cognex.Cnx.Net.Implementation.Attributes;
 using Cognex.Utilities;
 
 namespace Cognex.VS03

@@ -166,6 +166,7 @@ namespace Cognex.VS03
 
         public ISensor ISensor { get { return sensor_; } }
         public ISensorRpc Rpc { get { return rpc_; } }
+        public bool IsSimulator { get { return sensor_ is SimulatorSensor; } }
         public Size ImageSize { get { return imageSize_; } }
         public int ProductIdentity { get { return rpc_.GetProductIdentity(); } }
         public string Name { get { return rpc_.GetCheckerName(); } }

@@ -1,11 +1,11 @@
 using System.Xml;
 using System.Xml.Serialization;
-using Cognex.Cnx.Net;
+using Cognex.Cnx.Net.Implementation;
 using XmlRpcException = Cognex.Checker.SDK.Core.RPC.XmlRpcException;
 
 namespace Cognex.VS03
 {
-    /// <summary>The parts of Sensor that use the device link (SensorTalk), the simulator and 001's RPC fault.</summary>
+    /// <summary>The parts of Sensor that use the device link (SensorTalk), and 001's RPC fault.</summary>
     public partial class Sensor
     {
         partial void StartTalk()
@@ -32,8 +32,6 @@ namespace Cognex.VS03
             ((IXmlSerializable)ex).ReadXml(fault);
             throw ex;
         }
-
-        public bool IsSimulator { get { return sensor_ is SimulatorSensor; } }
 
         public CnxCogNamerDevice CogNamerDevice { get { return ((ENetSensorTalk)sensor_).Device; } }
     }

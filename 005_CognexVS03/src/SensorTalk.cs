@@ -12,6 +12,8 @@ using Cognex.Utilities;
 using Cognex.Windows.Forms;
 using Cognex.Cnx.Net;
 using Cognex.Cnx.Net.Implementation;
+using HostMessageHeader = Cognex.Checker.SDK.Core.HostMessageHeader;
+using SensorMessageHeader = Cognex.Checker.SDK.Core.CheckerMessageHeader;
 
 
 namespace Cognex.VS03
