@@ -145,7 +145,6 @@ namespace Cognex.VS03
     {
         public const string DefaultUsername = "admin";
         private const int RpcMessageID = 3;
-        private static volatile bool resetCancelled_;
 
         private ISensor sensor_;
         private ISensorRpc rpc_;
@@ -185,9 +184,15 @@ namespace Cognex.VS03
         public string IOMode { get { return rpc_.GetIOMode(); } }
         public void setIOMode(string value) { rpc_.SetIOMode(value); }
         public string[] SupportedIOModes { get { return rpc_.GetSupportedIOModes(); } }
+        /// <summary>Sets those given (null leaves one as it is); true when one changed, so the sensor must reboot.</summary>
         public bool SetIOModeAndPersonality(string personality, string ioMode)
         {
-            return rpc_.SetIOMode(ioMode) && rpc_.SetPersonality(personality) == 0;
+            bool changed = false;
+            if (ioMode != null && ioMode != IOMode)
+                changed = rpc_.SetIOMode(ioMode);
+            if (personality != null && personality != Personality)
+                changed = rpc_.SetPersonality(personality) == 0 || changed;
+            return changed;
         }
         public bool SupportsChangeBetweenIOModeAndEncoder() { return rpc_.GetChangeBetweenIOModeAndEncoder(); }
         public NetworkConfiguration NetworkConfig
@@ -258,13 +263,9 @@ namespace Cognex.VS03
             return ResolutionEnum.Default;
         }
 
-        /// <summary>Stand-in: the power-cycle password reset is the device's sign-in service, not done here.</summary>
-        public static bool ResetPassword(Sensor sensor, string ipAddress)
-        {
-            resetCancelled_ = false;
-            return false;
-        }
-        public static void CancelResetPassword() { resetCancelled_ = true; }
+        /// <summary>Stand-in: the power-cycle password reset is the device's sign-in service; it never resets here.</summary>
+        public static bool ResetPassword(Sensor sensor, string ipAddress) { return false; }
+        public static void CancelResetPassword() { }
         public static void ShowIPConfigError(IWin32Window owner, Exception ex)
         {
             MessageBox.Show(owner, ex.Message, Properties.Resources.ErrorMsg, MessageBoxButtons.OK, MessageBoxIcon.Error);
