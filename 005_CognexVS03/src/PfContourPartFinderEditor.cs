@@ -2,14 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Cognex.Cnx.Core;
-using Cognex.Cnx.Common;
-using Cognex.Cnx.Exceptions;
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
-using Cognex.FileOperations;
-using Cognex.Design;
-using Cognex.Extensibility.SensorInterface;
 
 namespace Cognex.VS03
 {
