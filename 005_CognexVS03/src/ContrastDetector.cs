@@ -30,13 +30,13 @@ namespace Cognex.VS03
 
         public override string NameRoot
         {
-            get { return Properties.Resources.ResourceManager.GetString("ContrastName"); }
+            get { return Properties.Resources.ContrastName; }
         }
 
         public override string PlacementStart(Display display)
         {
             if (placementCursor_ == null)
-                placementCursor_ = Utility.LoadColorCursor((byte[])Properties.Resources.ResourceManager.GetObject("Contrast"));
+                placementCursor_ = Utility.LoadColorCursor(Properties.Resources.Contrast);
             display.Cursor = placementCursor_;
             return Properties.Resources.CreateSensorInstructions;
         }
@@ -63,7 +63,7 @@ namespace Cognex.VS03
 
         public override Image Image
         {
-            get { return image_ ?? (image_ = (Image)Properties.Resources.ResourceManager.GetObject("ContrastImage")); }
+            get { return image_ ?? (image_ = Properties.Resources.ContrastImage); }
         }
 
         internal override void Download(Sensor sensor)

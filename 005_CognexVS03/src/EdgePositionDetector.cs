@@ -113,7 +113,7 @@ namespace Cognex.VS03
 		static Image image_;
 		public override Image Image
 		{
-			get { return image_ ?? (image_ = (Image)Properties.Resources.ResourceManager.GetObject("EdgePositionImage")); }
+			get { return image_ ?? (image_ = Properties.Resources.EdgePositionImage); }
 		}
 
 		public override string RemoteTypeName

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 namespace Cognex.Checker.SDK.Core.RPC
 {
     [Serializable]
-    internal sealed class XmlRpcException : Exception, IXmlSerializable
+    public sealed class XmlRpcException : Exception, IXmlSerializable
     {
         private int errorCode_;
 

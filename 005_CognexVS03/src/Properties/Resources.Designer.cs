@@ -33,6 +33,7 @@ namespace Cognex.VS03.Properties
         internal static string BadLoaderEOF { get { return S("BadLoaderEOF"); } }
         internal static string BadLoaderFirmwareName { get { return S("BadLoaderFirmwareName"); } }
         internal static string BadLoaderRecord { get { return S("BadLoaderRecord"); } }
+        internal static string ContrastName { get { return S("ContrastName"); } }
         internal static string BrightName { get { return S("BrightName"); } }
         internal static string ColorName { get { return S("ColorName"); } }
         internal static string ConnectToPost { get { return S("ConnectToPost"); } }
@@ -109,6 +110,8 @@ namespace Cognex.VS03.Properties
         internal static Bitmap AreaEitherImage { get { return B("AreaEitherImage"); } }
         internal static Bitmap AreaLightImage { get { return B("AreaLightImage"); } }
         internal static Bitmap bar1 { get { return B("bar1"); } }
+        internal static Bitmap ContrastImage { get { return B("ContrastImage"); } }
+        internal static Bitmap EdgePositionImage { get { return B("EdgePositionImage"); } }
         internal static Bitmap BrightnessImage { get { return B("BrightnessImage"); } }
         internal static Bitmap Caution { get { return B("Caution"); } }
         internal static Bitmap circle { get { return B("circle"); } }
@@ -144,6 +147,7 @@ namespace Cognex.VS03.Properties
         internal static Bitmap square { get { return B("square"); } }
         internal static Bitmap subtract { get { return B("subtract"); } }
         internal static byte[] AreaPositionCursor { get { return C("AreaPositionCursor"); } }
+        internal static byte[] Contrast { get { return C("Contrast"); } }
         internal static byte[] Bright { get { return C("Bright"); } }
         internal static byte[] CircleCursor { get { return C("CircleCursor"); } }
         internal static byte[] ColorAddCursor { get { return C("ColorAddCursor"); } }
