@@ -1,0 +1,50 @@
+// Stand-in for the device: TCP framing of the command channel.
+// Host to device: int32 message ID, sequence number, body length, header length (16), then the body.
+// Device to host: int32 sequence number, uint32 cycle count low, high, int32 body length, then the body;
+// header and body go out in one write. Integers are little-endian.
+using System;
+using System.IO;
+
+namespace CheckerDevice
+{
+    static class Framing
+    {
+        public const int MaxBody = 1 << 20;
+
+        static byte[] ReadFully(Stream s, int n)
+        {
+            byte[] b = new byte[n];
+            for (int got = 0, r; got < n; got += r)
+                if ((r = s.Read(b, got, n - got)) <= 0)
+                    throw new EndOfStreamException();
+            return b;
+        }
+
+        /// <summary>Reads one host message; returns its body.</summary>
+        public static byte[] Read(Stream s, out int id, out int seq)
+        {
+            byte[] h = ReadFully(s, 16);
+            id = BitConverter.ToInt32(h, 0);
+            seq = BitConverter.ToInt32(h, 4);
+            int len = BitConverter.ToInt32(h, 8), hl = BitConverter.ToInt32(h, 12);
+            if (len < 0 || len > MaxBody || hl < 16)
+                throw new InvalidDataException("bad header");
+            ReadFully(s, hl - 16);
+            return ReadFully(s, len);
+        }
+
+        /// <summary>Writes one device message (a reply, or an event with a negative ID).</summary>
+        public static void Write(Stream s, int seq, ulong cycle, byte[] body)
+        {
+            if (body.Length > MaxBody)
+                throw new ArgumentException("body over 1 MiB");
+            byte[] m = new byte[16 + body.Length];
+            BitConverter.GetBytes(seq).CopyTo(m, 0);
+            BitConverter.GetBytes(cycle).CopyTo(m, 4);
+            BitConverter.GetBytes(body.Length).CopyTo(m, 12);
+            body.CopyTo(m, 16);
+            lock (s)
+                s.Write(m, 0, m.Length);
+        }
+    }
+}
