@@ -12,7 +12,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Cognex.Checker.SDK.Core;
-using UtilitiesCpp;
 using System.Drawing;
 
 namespace Cognex.Checker.SDK.UserInterface

@@ -51,10 +51,12 @@ namespace Cognex.Checker.SDK.UserInterface
                         return Images.color;
 
                     default:
-                        return null;
+                        return none_;
                 }
             }
         }
+
+        static readonly System.Drawing.Image none_ = new Bitmap(1, 1);
 
         public bool IsPass
         {

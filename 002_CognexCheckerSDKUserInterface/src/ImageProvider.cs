@@ -10,9 +10,7 @@ using System;
 using System.Windows.Forms;
 using Cognex.Checker.SDK.Core;
 using System.Drawing;
-using UtilitiesCpp;
 using System.ComponentModel;
-using Cognex.Utilities;
 
 namespace Cognex.Checker.SDK.UserInterface
 {

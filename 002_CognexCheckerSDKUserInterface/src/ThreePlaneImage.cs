@@ -445,9 +445,9 @@ namespace Cognex.Checker.SDK.UserInterface
                                 CalculateWhiteBalancedValue(centerGreenValue, greenWB);
 
                             // Store the computed values into the buffers
-                            firstColorPlane[col] = (byte)measuredRedValue;
-                            greenPixels[col] = (byte)centerGreenValue;
-                            secondColorPlane[col] = (byte)lastRedMinusOne;
+                            firstColorPlane[row * rgbiRowUpdate + col] = (byte)measuredRedValue;
+                            greenPixels[row * rgbiRowUpdate + col] = (byte)centerGreenValue;
+                            secondColorPlane[row * rgbiRowUpdate + col] = (byte)lastRedMinusOne;
                             greenPixel = centerGreenValue;
                         }
                         else
@@ -472,7 +472,7 @@ namespace Cognex.Checker.SDK.UserInterface
                                 CalculateWhiteBalancedValue(belowGreenValue, greenWB);
                             lastRedMinusOne =
                                 CalculateAveragedValue(aboveGreenValue, belowGreenValue);
-                            greenPixels[col] =
+                            greenPixels[row * rgbiRowUpdate + col] =
                                 (byte)CalculateAveragedValue(lastRedMinusOne, measuredRedValue);
 
                             // The color value measured at this cell
@@ -480,7 +480,7 @@ namespace Cognex.Checker.SDK.UserInterface
                                 bayerImagePixels[bayerRowBufferEnd + col];
                             colorValue =
                                 CalculateWhiteBalancedValue(colorValue, firstColorWB);
-                            firstColorPlane[col] = (byte)colorValue;
+                            firstColorPlane[row * rgbiRowUpdate + col] = (byte)colorValue;
 
                             measuredRedValue = greenPlaceRedValue;
                             if (col < bayerWidth - 1)
@@ -497,14 +497,14 @@ namespace Cognex.Checker.SDK.UserInterface
                                     CalculateAveragedValue(aboveNextValue, belowNextValue);
                             }
 
-                            secondColorPlane[col] =
+                            secondColorPlane[row * rgbiRowUpdate + col] =
                                 (byte)CalculateAveragedValue(greenPlaceRedValue, measuredRedValue);
                             greenPixel = colorValue;
                         }
 
-                        int grayscale = (secondColorPlane[col] * secondColorWeight) +
-                            (greenPixels[col] * greenW) + (firstColorPlane[col] * firstColorWeight);
-                        greyscalePixels[col] = (byte)(grayscale >> kWeightShift);
+                        int grayscale = (secondColorPlane[row * rgbiRowUpdate + col] * secondColorWeight) +
+                            (greenPixels[row * rgbiRowUpdate + col] * greenW) + (firstColorPlane[row * rgbiRowUpdate + col] * firstColorWeight);
+                        greyscalePixels[row * rgbiRowUpdate + col] = (byte)(grayscale >> kWeightShift);
                     }
                 }
                 else
@@ -546,7 +546,7 @@ namespace Cognex.Checker.SDK.UserInterface
                                 CalculateWhiteBalancedValue(belowGreen, greenWB);
                             measuredRedValue =
                                 CalculateAveragedValue(aboveGreen, belowGreen);
-                            greenPixels[col] =
+                            greenPixels[row * rgbiRowUpdate + col] =
                                 (byte)CalculateAveragedValue(measuredRedValue, averagedGreenBlue);
 
                             // The color value measured at this cell
@@ -554,7 +554,7 @@ namespace Cognex.Checker.SDK.UserInterface
                                 bayerImagePixels[bayerRowBufferEnd + col];
                             colorValue =
                                 CalculateWhiteBalancedValue(colorValue, firstColorWB);
-                            firstColorPlane[col] = (byte)colorValue;
+                            firstColorPlane[row * rgbiRowUpdate + col] = (byte)colorValue;
 
                             averagedGreenBlue = previousRedValue;
                             if (col < bayerWidth - 1)
@@ -571,7 +571,7 @@ namespace Cognex.Checker.SDK.UserInterface
                                     CalculateAveragedValue(secondLeftPixel, belowNext);
                             }
 
-                            secondColorPlane[col] =
+                            secondColorPlane[row * rgbiRowUpdate + col] =
                                 (byte)CalculateAveragedValue(previousRedValue, averagedGreenBlue);
                             firstLeftPixel = colorValue;
                         }
@@ -598,21 +598,21 @@ namespace Cognex.Checker.SDK.UserInterface
                             measuredRedValue =
                                 CalculateAveragedValue(secondLeftPixel, belowValue);
 
-                            firstColorPlane[col] = (byte)averagedGreenBlue;
+                            firstColorPlane[row * rgbiRowUpdate + col] = (byte)averagedGreenBlue;
 
                             // The green value measured at this cell
                             int greenValue =
                                 bayerImagePixels[bayerRowBufferEnd + col];
                             greenValue =
                                 CalculateWhiteBalancedValue(greenValue, greenWB);
-                            greenPixels[col] = (byte)greenValue;
-                            secondColorPlane[col] = (byte)measuredRedValue;
+                            greenPixels[row * rgbiRowUpdate + col] = (byte)greenValue;
+                            secondColorPlane[row * rgbiRowUpdate + col] = (byte)measuredRedValue;
                             firstLeftPixel = greenValue;
                         }
 
-                        int grayscale = (secondColorPlane[col] * secondColorWeight) +
-                            (greenPixels[col] * greenW) + (firstColorPlane[col] * firstColorWeight);
-                        greyscalePixels[col] = (byte)(grayscale >> kWeightShift);
+                        int grayscale = (secondColorPlane[row * rgbiRowUpdate + col] * secondColorWeight) +
+                            (greenPixels[row * rgbiRowUpdate + col] * greenW) + (firstColorPlane[row * rgbiRowUpdate + col] * firstColorWeight);
+                        greyscalePixels[row * rgbiRowUpdate + col] = (byte)(grayscale >> kWeightShift);
                     }
                 }
             }
