@@ -1,0 +1,38 @@
+using System.Drawing;
+using System.Linq;
+using Cognex.Checker.SDK.UserInterface;
+using Cognex.UtilitiesCpp;
+using Xunit;
+
+public class SdkBayerTests
+{
+    // A BGGR frame of blue 40, green 100, red 120 (row 0: B G, row 1: G R).
+    static byte[] Frame(int w, int h, int offset)
+    {
+        byte[] f = new byte[offset + w * h];
+        for (int y = 0; y < h; y++)
+            for (int x = 0; x < w; x++)
+                f[offset + y * w + x] = (byte)new[] { 40, 100, 120 }[(x & 1) + (y & 1)];
+        return f;
+    }
+
+    [Fact]
+    public void UniformFrameGivesUniformBalancedColours()
+    {
+        byte[] r, g, b, gray;
+        CvtHelpers.BayerToThreePlaneAndGrayWithWhiteBalance(Frame(6, 4, 3), 3, new Size(6, 4), out r, out g, out b, out gray, 1.5, 3.0, 1.0);
+        Assert.All(r, v => Assert.Equal(180, v));
+        Assert.All(g, v => Assert.Equal(255, v));
+        Assert.All(b, v => Assert.Equal(40, v));
+        Assert.All(gray, v => Assert.InRange(v, 208, 209));
+    }
+
+    [Fact]
+    public void ThreePlaneBayerConversionFillsEveryRow()
+    {
+        byte[] r, g, b, gray;
+        new ThreePlaneImage().ConvertBayer8ToWhiteBalancedRGBI(6, 4, Frame(6, 4, 0), 6, ThreePlaneImage.cip_bayerType.cip_bayerType_BayerBG,
+            1, 1, 1, 0.3, 0.59, 0.11, out r, out g, out b, out gray, 6);
+        Assert.All(gray.Skip(18), v => Assert.NotEqual(0, v));
+    }
+}
