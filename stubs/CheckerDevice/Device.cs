@@ -229,7 +229,7 @@ namespace CheckerDevice
             for (int i = 0; i < tools.Length; i++)
             {
                 int[] t = tools[i];
-                int[] rec = { t[0], 3, t[1], t[2], t[3], t[4], t[1], t[2], t[3], t[4], 0, 0 };
+                int[] rec = { t[0], 3, t[1], t[2], t[3], t[4], 0, t[1], t[2], t[3], t[4], 0 };
                 Buffer.BlockCopy(rec, 0, res, 4 + 48 * i, 48);
             }
             Send(holder_, -1007, res);
