@@ -15,7 +15,7 @@ namespace CheckerDevice
     {
         public const int Width = 640, Height = 480, Head = 2;
         readonly object lock_ = new object();
-        readonly string dir_, password_;
+        readonly string dir_, password_, name_;
         readonly Dictionary<string, string> state_ = new Dictionary<string, string>();
         string[] jobs_ = new string[0];
         int current_ = -1, jobChanges_, triggers_, passes_;
@@ -28,6 +28,7 @@ namespace CheckerDevice
         public Device(string name, string dir, string model, string password)
         {
             dir_ = dir;
+            name_ = name;
             password_ = password;
             Model = model;
             state_["CheckerName"] = X(name);
@@ -50,7 +51,7 @@ namespace CheckerDevice
         }
 
         public string Model { get; }
-        public string Serial { get { return "SI" + Math.Abs(dir_.GetHashCode() % 100000); } }
+        public string Serial { get { return "SN-" + name_; } }
 
         static string X(string s) { return new XText(s ?? "").ToString(); }
         static XElement E(string n, object v) { return new XElement(n, v ?? ""); }
