@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
 using System.Xml.Linq;
 
 namespace CheckerDevice
@@ -61,6 +60,8 @@ namespace CheckerDevice
         void LoadJobs()
         {
             jobs_ = Directory.GetFiles(dir_, "*.job").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+            if (current_ >= jobs_.Length)
+                current_ = -1;
         }
 
         /// <summary>Tool lines of a job file: "tool TYPE CX CY W H" (other lines are ignored).</summary>

@@ -58,7 +58,7 @@ namespace CheckerDevice
 
         static void Loop(Action a)
         {
-            new Thread(() => { while (true) try { a(); } catch (SocketException) { } }) { IsBackground = true }.Start();
+            new Thread(() => { while (true) try { a(); } catch (Exception e) { Console.Error.WriteLine(e.Message); } }) { IsBackground = true }.Start();
         }
 
         static void Serve(Device d, TcpClient c)
