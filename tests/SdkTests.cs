@@ -64,7 +64,7 @@ public class SdkTests : IDisposable
     {
         if (repository_ != null)
             repository_.Dispose();
-        if (device_ != null)
+        if (device_ != null && !device_.HasExited)
             device_.Kill();
         if (Directory.Exists(dir_))
             Directory.Delete(dir_, true);
