@@ -1,0 +1,247 @@
+/*
+ * Stand-in for the native vision engine: it answers the sensor's XML calls
+ * (<Method><param>value</param></Method>, reply <r>value</r> or <Fault>code</Fault>) by keeping
+ * the job's state as the calls set it. Values are kept as the XML text they were sent in; a value
+ * never set answers its entry in Defaults.xml. It computes nothing a vision engine would.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+
+namespace DriverInterface
+{
+    public class Engine
+    {
+        public const string FirmwareName = "CheckMate";
+        public const string FirmwareVersion = "8.1.271.0";
+        /// <summary>Jobs older than this are translated before they are loaded.</summary>
+        public const string PartiallyCompatibleVersion = "8.0.0.0";
+        /// <summary>Document-level values that travel with the job; the others belong to the sensor.</summary>
+        static readonly string[] jobKeys_ = { "BrightnessSliderPosition", "FieldOfView", "FieldOfViewUnits", "LineSpeed",
+            "LineSpeedUnits", "TriggerMode", "Resolution", "WindowMode", "JobImageSize", "AcqFormatSize",
+            "MaximumFramesPerPartExternal", "MachineDirectionHorizontal", "Illumination", "HDREnabled" };
+        static Dictionary<string, string> defaults_;
+
+        class Gadget { public string Name, Type; public bool PartFinder; }
+
+        readonly int productId_;
+        readonly List<Gadget> gadgets_ = new List<Gadget>();
+        /// <summary>Values by scope (gadget name, "" for the document and sensor) and key.</summary>
+        readonly Dictionary<Tuple<string, string>, string> values_ = new Dictionary<Tuple<string, string>, string>();
+        /// <summary>The sensor meter table: PositionOfSensorMeter values by gadget name.</summary>
+        readonly Dictionary<string, string> meter_ = new Dictionary<string, string>();
+
+        public Engine(int productId)
+        {
+            productId_ = productId;
+            lock (typeof(Engine))
+                if (defaults_ == null)
+                    defaults_ = XElement.Load(typeof(Engine).Assembly.GetManifestResourceStream("DriverInterface.Defaults.xml"))
+                        .Elements().ToDictionary(e => e.Name.LocalName, Inner);
+        }
+
+        /// <summary>Message 3 is an XML call; other messages are acknowledged with an empty reply.</summary>
+        public byte[] SendAndReceive(int messageID, byte[] body)
+        {
+            return messageID == 3 ? Encoding.UTF8.GetBytes(Call(Encoding.UTF8.GetString(body))) : new byte[0];
+        }
+
+        public string Call(string request)
+        {
+            lock (this)
+            {
+                XElement call = XElement.Parse(request);
+                string r = Answer(call.Name.LocalName, call.Elements().ToArray());
+                return r == null ? "<Fault>1</Fault>" : "<r>" + r + "</r>";
+            }
+        }
+
+        static string Inner(XElement e)
+        {
+            return string.Concat(e.Nodes().Select(n => n.ToString(SaveOptions.DisableFormatting)));
+        }
+
+        static string Text(string s) { return SecurityElement.Escape(s); }
+
+        Gadget PartFinder { get { return gadgets_.FirstOrDefault(g => g.PartFinder); } }
+
+        string Get(string scope, string key, string method)
+        {
+            string v;
+            return values_.TryGetValue(Tuple.Create(scope, key), out v) ? v : Default(method);
+        }
+
+        static string Default(string method)
+        {
+            string v;
+            return defaults_.TryGetValue(method, out v) ? v : "";
+        }
+
+        void Set(string scope, string key, string value) { values_[Tuple.Create(scope, key)] = value; }
+
+        void Forget(Func<string, bool> scope)
+        {
+            foreach (var k in values_.Keys.Where(k => scope(k.Item1)).ToList())
+                values_.Remove(k);
+        }
+
+        void Remove(Gadget g)
+        {
+            gadgets_.Remove(g);
+            Forget(s => s == g.Name);
+            meter_.Remove(g.Name);
+        }
+
+        string Answer(string method, XElement[] p)
+        {
+            string name = p.Length > 0 && p[0].Name == "name" ? p[0].Value : null;
+            switch (method)
+            {
+                case "GetProductIdentity": return productId_.ToString();
+                case "GetFirmwareName": return FirmwareName;
+                case "GetFirmwareVersion": return FirmwareVersion;
+                case "GetAppCompatibleVersions":
+                    return "<Partial>" + PartiallyCompatibleVersion + "</Partial><Full>" + FirmwareVersion + "</Full>";
+                case "CreateDocument":
+                    foreach (var g in gadgets_.ToList()) Remove(g);
+                    return "";
+                case "CreateDetector":
+                case "CreatePartFinder":
+                    bool pf = method == "CreatePartFinder";
+                    foreach (var g in gadgets_.Where(g => g.Name == p[0].Value || (pf && g.PartFinder)).ToList()) Remove(g);
+                    gadgets_.Add(new Gadget { Name = p[0].Value, Type = p[1].Value, PartFinder = pf });
+                    return "";
+                case "DeleteDetector":
+                    foreach (var g in gadgets_.Where(g => g.Name == name && !g.PartFinder).ToList()) Remove(g);
+                    return "";
+                case "DeleteDetectors":
+                case "DeletePartFinder":
+                    foreach (var g in gadgets_.Where(g => g.PartFinder == (method == "DeletePartFinder")).ToList()) Remove(g);
+                    return "";
+                case "ListDetectors":
+                case "ListPartFinders":
+                    return string.Concat(gadgets_.Where(g => g.PartFinder == (method == "ListPartFinders")).Select(g =>
+                        "<element><Name>" + Text(g.Name) + "</Name><TypeName>" + Text(g.Type) + "</TypeName></element>"));
+                case "SetGadgetName":
+                    string to = p[1].Value;
+                    foreach (var g in gadgets_.Where(g => g.Name == name)) g.Name = to;
+                    foreach (var k in values_.Keys.Where(k => k.Item1 == name).ToList())
+                    {
+                        values_[Tuple.Create(to, k.Item2)] = values_[k];
+                        values_.Remove(k);
+                    }
+                    string m;
+                    if (meter_.TryGetValue(name, out m))
+                    {
+                        var e = XElement.Parse("<m>" + m + "</m>");
+                        e.SetElementValue("sensorName", to);
+                        meter_.Remove(name);
+                        meter_[to] = Inner(e);
+                    }
+                    return "";
+                case "SetPositionInSensorMeterTable":
+                    meter_[p[0].Element("sensorName").Value] = Inner(p[0]);
+                    return "";
+                case "GetPositionInSensorMeterTable":
+                    return meter_.TryGetValue(name, out m) ? m : Default(method);
+                case "DelGadgetFromSensorMeterTable":
+                    foreach (var k in meter_.Where(kv => XElement.Parse("<m>" + kv.Value + "</m>").Element("pos").Value == p[0].Value).ToList())
+                        meter_.Remove(k.Key);
+                    return "";
+                case "SetResolution":
+                    foreach (var k in new[] { "Resolution", "JobImageSize", "AcqFormatSize" })
+                        Set("", k, Inner(p[0]));
+                    Set("", "WindowMode", p[1].Value);
+                    return "true";
+                case "SetTemplateDetectorImage":
+                    Set(name, "TemplateDetectorImage", Inner(p[1]));
+                    Set(name, "TemplateDetectorModelSize", Inner(p[2]));
+                    Set(name, "TemplateDetectorTrainedAngle", Inner(p[3]));
+                    return "";
+                case "AutoPlacePartFinder":
+                case "ManualPlacePartFinder":
+                    Set(PartFinder == null ? "" : PartFinder.Name, "PartFinderIsTrained", "true");
+                    return "";
+                case "Retrain":
+                case "RetrainFromBox":
+                    return "Success";
+                case "UploadJob": return Text(UploadJob());
+                case "DownloadJob":
+                    DownloadJob(p[0].Value);
+                    return "";
+                case "GetJobCompatibility": return Compatibility(p[0].Value, p[1].Value);
+            }
+            if (method.StartsWith("Set", StringComparison.Ordinal) && p.Length > 0)
+            {
+                string key = method.Substring(3);
+                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
+                Set(scope, key, Inner(p[name == null ? 0 : 1]));
+                return defaults_.ContainsKey(method) ? Default(method) : "";
+            }
+            if (method.StartsWith("Get", StringComparison.Ordinal))
+            {
+                string key = method.Substring(3);
+                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
+                return Get(scope, key, method);
+            }
+            return defaults_.ContainsKey(method) ? Default(method) : "";
+        }
+
+        /// <summary>
+        /// The whole job: the version block, image size and window mode that a job check reads
+        /// first, then the job's values, gadgets and meter table.
+        /// </summary>
+        string UploadJob()
+        {
+            var sb = new StringBuilder("<CheckerJob><fileVersionInfo><Creator><Name>" + FirmwareName + "</Name><Version>" + FirmwareVersion
+                + "</Version></Creator><ReadabilityFirmwareVersions><Partial>" + FirmwareVersion + "</Partial><Full>" + FirmwareVersion
+                + "</Full></ReadabilityFirmwareVersions></fileVersionInfo>");
+            sb.Append("<imageSize>" + Get("", "JobImageSize", "GetJobImageSize") + "</imageSize>");
+            sb.Append("<windowMode>" + (XmlConvert.ToBoolean(Get("", "WindowMode", "GetWindowMode")) ? 1 : 0) + "</windowMode>");
+            sb.Append("<personality>" + Text(Get("", "Personality", "GetPersonality")) + "</personality>");
+            foreach (var g in gadgets_)
+                sb.Append("<gadget name=\"" + Text(g.Name) + "\" type=\"" + Text(g.Type) + "\" partFinder=\"" + (g.PartFinder ? "true" : "false") + "\" />");
+            foreach (var kv in values_.Where(kv => kv.Key.Item1 != "" || jobKeys_.Contains(kv.Key.Item2)))
+                sb.Append("<value scope=\"" + Text(kv.Key.Item1) + "\" key=\"" + kv.Key.Item2 + "\">" + kv.Value + "</value>");
+            foreach (var m in meter_.Values)
+                sb.Append("<meter>" + m + "</meter>");
+            return sb.Append("</CheckerJob>").ToString();
+        }
+
+        void DownloadJob(string job)
+        {
+            XElement j = XElement.Parse(job);
+            foreach (var g in gadgets_.ToList()) Remove(g);
+            Forget(s => s != "");
+            foreach (var k in jobKeys_) values_.Remove(Tuple.Create("", k));
+            foreach (var g in j.Elements("gadget"))
+                gadgets_.Add(new Gadget { Name = (string)g.Attribute("name"), Type = (string)g.Attribute("type"), PartFinder = (bool)g.Attribute("partFinder") });
+            foreach (var v in j.Elements("value"))
+                Set((string)v.Attribute("scope"), (string)v.Attribute("key"), Inner(v));
+            foreach (var m in j.Elements("meter"))
+                meter_[m.Element("sensorName").Value] = Inner(m);
+        }
+
+        /// <summary>
+        /// A job that needs newer firmware than this is too new; one written before the partially
+        /// compatible version, and not translatable from minTranslatableVersion, is too old.
+        /// </summary>
+        string Compatibility(string job, string minTranslatableVersion)
+        {
+            XElement j = XElement.Parse(job);
+            XElement info = j.DescendantsAndSelf("fileVersionInfo").First();
+            Version created = new Version(info.Element("Creator").Element("Version").Value);
+            Version readable = new Version(info.Element("ReadabilityFirmwareVersions").Element("Partial").Value);
+            string failure = new Version(FirmwareVersion) < readable ? "TooNew"
+                : created < new Version(PartiallyCompatibleVersion) && (minTranslatableVersion == "" || created < new Version(minTranslatableVersion)) ? "TooOld" : null;
+            return "<filename></filename><compatibilityFailures>" + (failure == null ? "" : "<element>" + failure + "</element>")
+                + "</compatibilityFailures><missingCapabilities></missingCapabilities><requiredCapabilities></requiredCapabilities><jobPersonality>"
+                + Text((string)j.Element("personality") ?? Get("", "Personality", "GetPersonality")) + "</jobPersonality>";
+        }
+    }
+}
