@@ -175,6 +175,7 @@ namespace DriverInterface
                     DownloadJob(p[0].Value);
                     return "";
                 case "GetJobCompatibility": return Compatibility(p[0].Value, p[1].Value);
+                case "Run": return Run();
             }
             if (method.StartsWith("Set", StringComparison.Ordinal) && p.Length > 0)
             {
@@ -190,6 +191,21 @@ namespace DriverInterface
                 return Get(scope, key, method);
             }
             return defaults_.ContainsKey(method) ? Default(method) : "";
+        }
+
+        /// <summary>
+        /// One result per gadget, as an element named after its type: found nothing, failed, and
+        /// where the gadget was placed.
+        /// </summary>
+        string Run()
+        {
+            var sb = new StringBuilder("<Time>0</Time>");
+            foreach (var g in gadgets_)
+                sb.Append("<" + g.Type + "><Pass>false</Pass><AnalogOut>0</AnalogOut><Time>0</Time>" + (g.PartFinder
+                    ? "<Position>" + Get(g.Name, "PartFinderNominalCenter", "GetPartFinderNominalCenter") + "</Position>"
+                    : "<Name>" + Text(g.Name) + "</Name><Center>" + Get(g.Name, "DetectorCenter", "GetDetectorCenter")
+                      + "</Center><Angle>" + Get(g.Name, "DetectorAngle", "GetDetectorAngle") + "</Angle>") + "</" + g.Type + ">");
+            return sb.ToString();
         }
 
         /// <summary>
