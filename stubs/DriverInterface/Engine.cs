@@ -199,7 +199,7 @@ namespace DriverInterface
         /// </summary>
         string Run()
         {
-            var sb = new StringBuilder("<Time>0</Time>");
+            var sb = new StringBuilder();
             foreach (var g in gadgets_)
                 sb.Append("<" + g.Type + "><Pass>false</Pass><AnalogOut>0</AnalogOut><Time>0</Time>" + (g.PartFinder
                     ? "<Position>" + Get(g.Name, "PartFinderNominalCenter", "GetPartFinderNominalCenter") + "</Position>"
