@@ -16,7 +16,7 @@ namespace Cognex.Cnx.Net.Implementation
             values_ = values;
         }
 
-        private string Get(string key)
+        internal string Get(string key)
         {
             string v;
             return values_.TryGetValue(key, out v) ? v : "";
@@ -25,7 +25,18 @@ namespace Cognex.Cnx.Net.Implementation
         public string HostName { get { return Get("host"); } }
         public string SerialNumber { get { return Get("serial"); } }
         public string ModelNumber { get { return Get("model"); } }
-        public IPAddress IPAddress { get { IPAddress a; return IPAddress.TryParse(Get("ip"), out a) ? a : IPAddress.None; } }
+        private IPAddress Address(string key, IPAddress missing)
+        {
+            IPAddress a;
+            return IPAddress.TryParse(Get(key), out a) ? a : missing;
+        }
+
+        public IPAddress IPAddress { get { return Address("ip", IPAddress.None); } }
+        public IPAddress SubnetMask { get { return Address("subnet", IPAddress.Any); } }
+        public IPAddress DefaultGateway { get { return Address("gateway", IPAddress.Any); } }
+        public IPAddress DnsServer { get { return Address("dns", IPAddress.Any); } }
+        public string DomainName { get { return Get("domain"); } }
+        public bool IsDhcpEnabled { get { return Get("dhcp") == "1"; } }
         public string MacAddress { get { return Get("mac"); } }
 
         public long MacAddressLong
@@ -44,6 +55,12 @@ namespace Cognex.Cnx.Net.Implementation
                 try { return (CnxNetworkDeviceType)Enum.Parse(typeof(CnxNetworkDeviceType), Get("type"), true); }
                 catch (ArgumentException) { return CnxNetworkDeviceType.Unknown; }
             }
+        }
+
+        /// <summary>The same device (same MAC address).</summary>
+        public bool Matches(CnxCogNamerDevice other)
+        {
+            return other != null && other.MacAddressLong == MacAddressLong;
         }
 
         /// <summary>The port of a service ("port.NAME" line), -1 when the device names none.</summary>

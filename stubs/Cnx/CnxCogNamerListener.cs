@@ -8,7 +8,14 @@
 //          host=NAME  serial=SERIAL  model=MODEL (e.g. "Checker 4G7X"; "Checker 4G7C" is colour)  ip=A.B.C.D
 //          mac=00:D0:24:01:02:03  type=CnxNetworkDeviceType name or number (e.g. CheckerBase)
 //          port.SERVICE=PORT (e.g. port.Checker=50023; missing, 0 or -1 means the default)
-//   Answers arriving within the reply timeout count; unknown keys are ignored.
+//          dhcp=1|0  subnet=A.B.C.D  gateway=A.B.C.D  dns=A.B.C.D  domain=NAME
+//   Answers arriving within the reply timeout count; unknown keys are ignored. A device whose ip is
+//   missing or unreadable (misconfigured) is kept only when DiscoverMisconfiguredDevices is set.
+// SendSetNetwork: host -> the device's ip, port QueryPort: the line "setnetwork" then key=value lines
+//          mac= user= password= host= dhcp=1|0 ip= subnet= gateway= dns= domain= restart=1|0
+//   The device with that mac applies them and answers the sender "result=Ok", or "result=" a
+//   CnxCogNamerErrorCode name: CommandLoginNotSet (a password is set and none was sent),
+//   CommandNotAllowed (wrong user or password). No answer within the reply timeout: CnxCommunicationException.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,6 +24,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Cognex.Cnx.Exceptions;
+using Cognex.Cnx.Net.Implementation.Attributes;
 
 namespace Cognex.Cnx.Net.Implementation
 {
@@ -32,6 +41,9 @@ namespace Cognex.Cnx.Net.Implementation
         /// <summary>The kinds of device Refresh keeps (all when null).</summary>
         public CnxNetworkDeviceType[] DeviceTypes { get; set; }
 
+        /// <summary>Keeps devices whose address is unreadable (IPAddress.None).</summary>
+        public bool DiscoverMisconfiguredDevices { get; set; }
+
         public event PropertyChangedEventHandler HostsChanged;
 
         public ICollection<CnxCogNamerDevice> Hosts
@@ -44,7 +56,8 @@ namespace Cognex.Cnx.Net.Implementation
         {
             if (disposed_)
                 throw new ObjectDisposedException(GetType().Name);
-            List<CnxCogNamerDevice> found = Query().FindAll(d => DeviceTypes == null || Array.IndexOf(DeviceTypes, d.Type) >= 0);
+            List<CnxCogNamerDevice> found = Query().FindAll(d => (DeviceTypes == null || Array.IndexOf(DeviceTypes, d.Type) >= 0)
+                && (DiscoverMisconfiguredDevices || !d.IPAddress.Equals(IPAddress.None)));
             bool changed;
             lock (hosts_)
             {
@@ -81,6 +94,36 @@ namespace Cognex.Cnx.Net.Implementation
         private CnxCogNamerDevice Find(Predicate<CnxCogNamerDevice> match)
         {
             return disposed_ ? null : Query().Find(match);
+        }
+
+        /// <summary>Sends new network settings to a device and waits for its answer.</summary>
+        public void SendSetNetwork(CnxCogNamerDevice device, string user, string password, string hostName, bool dhcp,
+                                   IPAddress address, IPAddress subnetMask, IPAddress gateway, IPAddress dns, string domain, bool restart)
+        {
+            string msg = "setnetwork\nmac=" + device.MacAddress + "\nuser=" + user + "\npassword=" + password + "\nhost=" + hostName
+                + "\ndhcp=" + (dhcp ? 1 : 0) + "\nip=" + address + "\nsubnet=" + subnetMask + "\ngateway=" + gateway
+                + "\ndns=" + dns + "\ndomain=" + domain + "\nrestart=" + (restart ? 1 : 0) + "\n";
+            using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
+            {
+                byte[] b = Encoding.UTF8.GetBytes(msg);
+                udp.Client.ReceiveTimeout = ReplyTimeoutMs * 4;
+                IPEndPoint from = null;
+                string result;
+                try
+                {
+                    udp.Send(b, b.Length, new IPEndPoint(device.IPAddress, QueryPort));
+                    result = Parse(Encoding.UTF8.GetString(udp.Receive(ref from))).Get("result");
+                }
+                catch (SocketException e)
+                {
+                    throw new CnxCommunicationException(e.Message);
+                }
+                CnxCogNamerErrorCode code;
+                if (!Enum.TryParse(result, out code))
+                    code = CnxCogNamerErrorCode.CommandFailed;
+                if (code != CnxCogNamerErrorCode.Ok)
+                    throw new CnxCogNamerException(code);
+            }
         }
 
         private static string Key(IEnumerable<CnxCogNamerDevice> devices)
