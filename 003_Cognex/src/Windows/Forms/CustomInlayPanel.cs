@@ -93,3 +93,11 @@ namespace Cognex.Windows.Forms
         private ButtonBackground inlay_ = new ButtonBackground();
     }
 }
+
+namespace Cognex.Windows.Forms
+{
+    /// <summary>The panel the screens name CustomPanel: the inlay panel (InsetDepth) under its other name.</summary>
+    public class CustomPanel : CustomInlayPanel
+    {
+    }
+}
