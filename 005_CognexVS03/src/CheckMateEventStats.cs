@@ -2,9 +2,9 @@ namespace Cognex.VS03 {
 using System;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
-using Cognex.EdgeDetector;
 using Cognex.CheckMate;
 using System.Diagnostics;
+using CheckMateEventID = Cognex.Checker.SDK.Core.CheckMateEventID;
 
 
 /// <summary>

@@ -31,7 +31,6 @@ using Cognex.Mathematics;
 using Cognex.Utilities;
 using Cognex.VS03Shared;
 using Cognex.Windows.Forms;
-using Cognex.Cnx.Common;
 
 namespace Cognex.VS03
 {
@@ -546,6 +545,12 @@ namespace Cognex.VS03
             OnDocumentChanged(runRequired);
             if (displayUpdateRequired)
                 OnShapeCollectionChanged();
+        }
+
+        /// <summary>A redraw with no run.</summary>
+        internal void GadgetChanged()
+        {
+            GadgetChanged(DocumentRunMode.None, true);
         }
 
         [field: NonSerialized]

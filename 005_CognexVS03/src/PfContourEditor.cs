@@ -8,8 +8,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Cognex.Windows.Forms;
-using Cognex.Cnx.Core;
-using Cognex.Cnx.Common;
 using Cognex.Utilities;
 
 #endregion
@@ -189,5 +187,13 @@ namespace Cognex.VS03 {
         PfContourDetector detector_;
 
         #endregion
+    }
+
+    /// <summary>The contour editor as a PfContourPositionDetector creates it.</summary>
+    [System.ComponentModel.ToolboxItem(false)]
+    public class PfContourPositionEditor : PfContourEditor {
+        public PfContourPositionEditor(PfContourPositionDetector detector, UndoBuffer<Document> undoBuffer)
+            : base(detector, undoBuffer) {
+        }
     }
 }
