@@ -49,8 +49,19 @@ namespace Cognex.Cnx.Net.Implementation
             services.AddSingleton<IMembershipProvider>(new Membership(user_, password_));
             provider_ = services.BuildServiceProvider();
             IFtpServerHost host = provider_.GetRequiredService<IFtpServerHost>();
-            Task t = Task.Run(() => { Directory.CreateDirectory(root_); return host.StartAsync(CancellationToken.None); })
-                .ContinueWith(r => { if (r.IsFaulted) Fail(r.Exception.GetBaseException()); });
+            IFtpServer server = provider_.GetRequiredService<IFtpServer>();
+            bool listening = false;
+            server.ListenerStarted += (s, e) => listening = true;
+            // The package starts listening after StartAsync returns and stops quietly when the port is taken.
+            Task t = Task.Run(async () =>
+            {
+                Directory.CreateDirectory(root_);
+                await host.StartAsync(CancellationToken.None);
+                for (int i = 0; i < 500 && !listening && server.Status != FtpServiceStatus.Stopped; i++)
+                    await Task.Delay(20);
+                if (!listening)
+                    throw new IOException("The FTP server cannot listen on port " + Port + ".");
+            }).ContinueWith(r => { if (r.IsFaulted) Fail(r.Exception.GetBaseException()); });
             if (wait)
                 t.Wait();
         }
@@ -61,7 +72,8 @@ namespace Cognex.Cnx.Net.Implementation
             provider_ = null;
             if (p == null)
                 return;
-            Task t = p.GetRequiredService<IFtpServerHost>().StopAsync(CancellationToken.None).ContinueWith(r => p.Dispose());
+            // The provider is left undisposed: its dispose can race the package's closing connections.
+            Task t = p.GetRequiredService<IFtpServerHost>().StopAsync(CancellationToken.None);
             if (wait)
                 t.Wait();
         }
