@@ -15,9 +15,9 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Cognex.Mathematics;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Windows.Forms;
 using Cognex.Utilities;
-using Cognex.VS03Cpp;
 using Cognex.VS03Shared;
 using System.Windows.Forms;
 
@@ -289,6 +289,11 @@ namespace Cognex.VS03
     OnPropertyChanged(propName);
     if (Document != null)
         Document.GadgetChanged(runModeRequired, displayUpdateRequired);
+  }
+
+  protected void OnPropertyChanged(string propName, DocumentRunMode runModeRequired)
+  {
+    OnPropertyChanged(propName, runModeRequired, false);
   }
 
   #endregion

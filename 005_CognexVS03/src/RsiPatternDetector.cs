@@ -4,14 +4,14 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Cognex.Mathematics;
-using Cognex.SmartImage.Sensor;
+using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.VS03Shared;
 using Cognex.Utilities;
 
 namespace Cognex.VS03 {
 
     [Serializable]
-    public sealed class RsiPatternDetector : RectangularDetector {
+    public class RsiPatternDetector : RectangularDetector {
 
         public RsiPatternDetector() {}
 
@@ -399,5 +399,10 @@ namespace Cognex.VS03 {
         protected override Cognex.Windows.Forms.ShapeHitInfo HitTest(Vector2D point, Cognex.Windows.Forms.Display display) {
             return HitTest(point, display, RectangleBox, !this.FastMode , true);
         }
+    }
+
+    /// <summary>The sensor's "TemplateDetector": an RsiPatternDetector created under that type name.</summary>
+    [Serializable]
+    public sealed class PatternDetector : RsiPatternDetector {
     }
 }
