@@ -82,7 +82,14 @@ namespace DriverInterface
             return defaults_.TryGetValue(method, out v) ? v : "";
         }
 
-        void Set(string scope, string key, string value) { values_[Tuple.Create(scope, key)] = value; }
+        void Set(string scope, string key, string value)
+        {
+            // An image sent without pixels is no image: it reads back as its default.
+            if (value.Contains("<image_ />") || value.Contains("<image_></image_>"))
+                values_.Remove(Tuple.Create(scope, key));
+            else
+                values_[Tuple.Create(scope, key)] = value;
+        }
 
         void Forget(Func<string, bool> scope)
         {
@@ -112,8 +119,10 @@ namespace DriverInterface
                     return "";
                 case "CreateDetector":
                 case "CreatePartFinder":
+                    // Created again under its name, a gadget keeps its values; a sensor holds one part finder.
                     bool pf = method == "CreatePartFinder";
-                    foreach (var g in gadgets_.Where(g => g.Name == p[0].Value || (pf && g.PartFinder)).ToList()) Remove(g);
+                    foreach (var g in gadgets_.Where(g => pf && g.PartFinder && g.Name != p[0].Value).ToList()) Remove(g);
+                    gadgets_.RemoveAll(g => g.Name == p[0].Value);
                     gadgets_.Add(new Gadget { Name = p[0].Value, Type = p[1].Value, PartFinder = pf });
                     return "";
                 case "DeleteDetector":
@@ -217,9 +226,11 @@ namespace DriverInterface
             var sb = new StringBuilder("<CheckerJob><fileVersionInfo><Creator><Name>" + FirmwareName + "</Name><Version>" + FirmwareVersion
                 + "</Version></Creator><ReadabilityFirmwareVersions><Partial>" + FirmwareVersion + "</Partial><Full>" + FirmwareVersion
                 + "</Full></ReadabilityFirmwareVersions></fileVersionInfo>");
-            sb.Append("<imageSize>" + Get("", "JobImageSize", "GetJobImageSize") + "</imageSize>");
-            sb.Append("<windowMode>" + (XmlConvert.ToBoolean(Get("", "WindowMode", "GetWindowMode")) ? 1 : 0) + "</windowMode>");
+            // A job check reads on from each of these blocks to the next one's name, so none follows right after another.
             sb.Append("<personality>" + Text(Get("", "Personality", "GetPersonality")) + "</personality>");
+            sb.Append("<imageSize>" + Get("", "JobImageSize", "GetJobImageSize") + "</imageSize>");
+            sb.Append("<productIdentity>" + productId_ + "</productIdentity>");
+            sb.Append("<windowMode>" + (XmlConvert.ToBoolean(Get("", "WindowMode", "GetWindowMode")) ? 1 : 0) + "</windowMode>");
             foreach (var g in gadgets_)
                 sb.Append("<gadget name=\"" + Text(g.Name) + "\" type=\"" + Text(g.Type) + "\" partFinder=\"" + (g.PartFinder ? "true" : "false") + "\" />");
             foreach (var kv in values_.Where(kv => kv.Key.Item1 != "" || jobKeys_.Contains(kv.Key.Item2)))
