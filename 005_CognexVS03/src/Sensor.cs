@@ -160,8 +160,13 @@ namespace Cognex.VS03
 
         /// <summary>A real sensor: session, chatter, reconnection (SensorSession.cs).</summary>
         partial void StartTalk();
-        /// <summary>Throws the reply's &lt;Fault&gt; as an exception (SensorSession.cs).</summary>
-        partial void ThrowFault(XmlReader fault);
+        /// <summary>Throws the reply's &lt;Fault&gt; as an exception.</summary>
+        private static void ThrowFault(XmlReader fault)
+        {
+            var ex = new Cognex.Checker.SDK.Core.RPC.XmlRpcException();
+            ((IXmlSerializable)ex).ReadXml(fault);
+            throw ex;
+        }
 
         public ISensor ISensor { get { return sensor_; } }
         public ISensorRpc Rpc { get { return rpc_; } }

@@ -1,11 +1,8 @@
-using System.Xml;
-using System.Xml.Serialization;
 using Cognex.Cnx.Net.Implementation;
-using XmlRpcException = Cognex.Checker.SDK.Core.RPC.XmlRpcException;
 
 namespace Cognex.VS03
 {
-    /// <summary>The parts of Sensor that use the device link (SensorTalk), and 001's RPC fault.</summary>
+    /// <summary>The parts of Sensor that use the device link (SensorTalk).</summary>
     public partial class Sensor
     {
         partial void StartTalk()
@@ -24,13 +21,6 @@ namespace Cognex.VS03
             if (info != null)
                 rpc_.StartSession(info);
             rpc_.SetChatterEnable(true);
-        }
-
-        partial void ThrowFault(XmlReader fault)
-        {
-            XmlRpcException ex = new XmlRpcException();
-            ((IXmlSerializable)ex).ReadXml(fault);
-            throw ex;
         }
 
         public CnxCogNamerDevice CogNamerDevice { get { return ((ENetSensorTalk)sensor_).Device; } }

@@ -4,6 +4,7 @@ using DriverInterface;
 using Cognex.Windows.Forms;
 using Cognex.Mathematics;
 using Cognex.Utilities;
+using Cognex.VS03Shared;
 
 namespace
 Cognex.VS03 {
