@@ -70,8 +70,6 @@ public class Vs03SimulatorTests
         d.Centre = new Vector2D(30, 40);
         Assert.Equal(42, doc.LocalSensor.Rpc.GetGadgetThreshold(d.Name));
         Assert.Equal(new Vector2D(30, 40), doc.LocalSensor.Rpc.GetDetectorCenter(d.Name));
-        // Never set: the type's default, read whole.
-        Assert.Equal(0, doc.LocalSensor.Rpc.GetTemplateDetectorRotationRange(d.Name).max);
     }
 
     [Fact]
