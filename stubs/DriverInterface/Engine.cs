@@ -55,9 +55,16 @@ namespace DriverInterface
         {
             lock (this)
             {
-                XElement call = XElement.Parse(request);
-                string r = Answer(call.Name.LocalName, call.Elements().ToArray());
-                return r == null ? "<Fault>1</Fault>" : "<r>" + r + "</r>";
+                try
+                {
+                    XElement call = XElement.Parse(request);
+                    return "<r>" + Answer(call.Name.LocalName, call.Elements().ToArray()) + "</r>";
+                }
+                catch (Exception)
+                {
+                    // A call it cannot read, or one missing its parameters.
+                    return "<Fault>1</Fault>";
+                }
             }
         }
 
