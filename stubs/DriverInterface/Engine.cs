@@ -193,20 +193,14 @@ namespace DriverInterface
                 case "GetJobCompatibility": return Compatibility(p[0].Value, p[1].Value);
                 case "Run": return Run();
             }
+            // Set<X> keeps a value that Get<X> reads back: a gadget's when the first parameter names it,
+            // else the part finder's or the sensor's.
+            string scope = name ?? (method.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
             if (method.StartsWith("Set", StringComparison.Ordinal) && p.Length > 0)
-            {
-                string key = method.Substring(3);
-                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
-                Set(scope, key, Inner(p[name == null ? 0 : 1]));
-                return defaults_.ContainsKey(method) ? Default(method) : "";
-            }
-            if (method.StartsWith("Get", StringComparison.Ordinal))
-            {
-                string key = method.Substring(3);
-                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
-                return Get(scope, key, method);
-            }
-            return defaults_.ContainsKey(method) ? Default(method) : "";
+                Set(scope, method.Substring(3), Inner(p[name == null ? 0 : 1]));
+            else if (method.StartsWith("Get", StringComparison.Ordinal))
+                return Get(scope, method.Substring(3), method);
+            return Default(method);
         }
 
         /// <summary>
