@@ -112,7 +112,7 @@ public class Vs03SimulatorTests
         bool dirty = false;
         using (var timer = new Timer { Interval = 50 })
         {
-            timer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) { n++; f.Close(); } };
+            timer.Tick += delegate { foreach (Form f in Application.OpenForms.OfType<LocalizedMessageBox>().ToList()) { n++; f.Close(); } };
             timer.Start();
             string result = Document.CheckDocumentContents(null, sensor, job, false, false, null, null, out status, ref dirty);
             shown = n;
