@@ -55,9 +55,16 @@ namespace DriverInterface
         {
             lock (this)
             {
-                XElement call = XElement.Parse(request);
-                string r = Answer(call.Name.LocalName, call.Elements().ToArray());
-                return r == null ? "<Fault>1</Fault>" : "<r>" + r + "</r>";
+                try
+                {
+                    XElement call = XElement.Parse(request);
+                    return "<r>" + Answer(call.Name.LocalName, call.Elements().ToArray()) + "</r>";
+                }
+                catch (Exception)
+                {
+                    // A call it cannot read, or one missing its parameters.
+                    return "<Fault>1</Fault>";
+                }
             }
         }
 
@@ -82,7 +89,14 @@ namespace DriverInterface
             return defaults_.TryGetValue(method, out v) ? v : "";
         }
 
-        void Set(string scope, string key, string value) { values_[Tuple.Create(scope, key)] = value; }
+        void Set(string scope, string key, string value)
+        {
+            // An image sent without pixels is no image: it reads back as its default.
+            if (value.Contains("<image_ />") || value.Contains("<image_></image_>"))
+                values_.Remove(Tuple.Create(scope, key));
+            else
+                values_[Tuple.Create(scope, key)] = value;
+        }
 
         void Forget(Func<string, bool> scope)
         {
@@ -112,8 +126,10 @@ namespace DriverInterface
                     return "";
                 case "CreateDetector":
                 case "CreatePartFinder":
+                    // Created again under its name, a gadget keeps its values; a sensor holds one part finder.
                     bool pf = method == "CreatePartFinder";
-                    foreach (var g in gadgets_.Where(g => g.Name == p[0].Value || (pf && g.PartFinder)).ToList()) Remove(g);
+                    foreach (var g in gadgets_.Where(g => pf && g.PartFinder && g.Name != p[0].Value).ToList()) Remove(g);
+                    gadgets_.RemoveAll(g => g.Name == p[0].Value);
                     gadgets_.Add(new Gadget { Name = p[0].Value, Type = p[1].Value, PartFinder = pf });
                     return "";
                 case "DeleteDetector":
@@ -177,20 +193,14 @@ namespace DriverInterface
                 case "GetJobCompatibility": return Compatibility(p[0].Value, p[1].Value);
                 case "Run": return Run();
             }
+            // Set<X> keeps a value that Get<X> reads back: a gadget's when the first parameter names it,
+            // else the part finder's or the sensor's.
+            string scope = name ?? (method.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
             if (method.StartsWith("Set", StringComparison.Ordinal) && p.Length > 0)
-            {
-                string key = method.Substring(3);
-                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
-                Set(scope, key, Inner(p[name == null ? 0 : 1]));
-                return defaults_.ContainsKey(method) ? Default(method) : "";
-            }
-            if (method.StartsWith("Get", StringComparison.Ordinal))
-            {
-                string key = method.Substring(3);
-                string scope = name ?? (key.Contains("PartFinder") && PartFinder != null ? PartFinder.Name : "");
-                return Get(scope, key, method);
-            }
-            return defaults_.ContainsKey(method) ? Default(method) : "";
+                Set(scope, method.Substring(3), Inner(p[name == null ? 0 : 1]));
+            else if (method.StartsWith("Get", StringComparison.Ordinal))
+                return Get(scope, method.Substring(3), method);
+            return Default(method);
         }
 
         /// <summary>
@@ -217,9 +227,11 @@ namespace DriverInterface
             var sb = new StringBuilder("<CheckerJob><fileVersionInfo><Creator><Name>" + FirmwareName + "</Name><Version>" + FirmwareVersion
                 + "</Version></Creator><ReadabilityFirmwareVersions><Partial>" + FirmwareVersion + "</Partial><Full>" + FirmwareVersion
                 + "</Full></ReadabilityFirmwareVersions></fileVersionInfo>");
-            sb.Append("<imageSize>" + Get("", "JobImageSize", "GetJobImageSize") + "</imageSize>");
-            sb.Append("<windowMode>" + (XmlConvert.ToBoolean(Get("", "WindowMode", "GetWindowMode")) ? 1 : 0) + "</windowMode>");
+            // A job check reads on from each of these blocks to the next one's name, so none follows right after another.
             sb.Append("<personality>" + Text(Get("", "Personality", "GetPersonality")) + "</personality>");
+            sb.Append("<imageSize>" + Get("", "JobImageSize", "GetJobImageSize") + "</imageSize>");
+            sb.Append("<productIdentity>" + productId_ + "</productIdentity>");
+            sb.Append("<windowMode>" + (XmlConvert.ToBoolean(Get("", "WindowMode", "GetWindowMode")) ? 1 : 0) + "</windowMode>");
             foreach (var g in gadgets_)
                 sb.Append("<gadget name=\"" + Text(g.Name) + "\" type=\"" + Text(g.Type) + "\" partFinder=\"" + (g.PartFinder ? "true" : "false") + "\" />");
             foreach (var kv in values_.Where(kv => kv.Key.Item1 != "" || jobKeys_.Contains(kv.Key.Item2)))
