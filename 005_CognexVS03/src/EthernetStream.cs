@@ -5,8 +5,6 @@ using System.IO;
 using System.Net;
 
 using Cognex.Cnx.Net;
-using Cognex.Cnx.Net.Discovery;
-using Cognex.Cnx.Net.Noticed;
 using Cognex.Cnx.Net.Implementation;
 
 namespace Cognex.VS03

@@ -9,6 +9,7 @@ using Cognex.VS03Shared;
 using Cognex.Mathematics;
 using Cognex.Utilities;
 using System.Runtime.InteropServices;
+using AcquiredImageMessageHeader = Cognex.Checker.SDK.Core.AcquiredImageHeader;
 
 namespace Cognex.VS03
 {
