@@ -183,6 +183,14 @@ namespace DriverInterface
                 case "ManualPlacePartFinder":
                     Set(PartFinder == null ? "" : PartFinder.Name, "PartFinderIsTrained", "true");
                     return "";
+                case "AutoPlaceDetector":
+                case "AutoPlaceLengthDetector":
+                    // Placed where the user clicked, at a default size when it has none.
+                    Set(name, "DetectorCenter", Inner(p[1]));
+                    Set(name, "DetectorNominalCenter", Inner(p[1]));
+                    if (Get(name, "DetectorSize", "GetDetectorSize") == Default("GetDetectorSize"))
+                        Set(name, "DetectorSize", "<x>80</x><y>60</y>");
+                    return "";
                 case "Retrain":
                 case "RetrainFromBox":
                     return "Success";
