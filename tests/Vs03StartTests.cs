@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Cognex.CheckMate;
+using Cognex.Checker.SDK.Core.RPC;
+using Cognex.Cnx.Net.Implementation;
+using Cognex.Utilities;
+using Cognex.VS03;
+using Xunit;
+
+// The program's start against the stand-in sensor (stubs/SensorDevice), started on free loopback ports.
+public class Vs03StartTests : IDisposable
+{
+    readonly Process device_;
+    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
+    readonly Sensor sensor_;
+
+    public Vs03StartTests()
+    {
+        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
+        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
+        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " VS1 -firmware 8.0.0.0 -password pw -discovery "
+            + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
+        Assert.True(device_.StandardOutput.ReadLineAsync().Wait(10000));
+        sensor_ = Program.Connect(manager_, null);
+    }
+
+    public void Dispose()
+    {
+        if (sensor_ != null)
+            ((IDisposable)sensor_.ISensor).Dispose();
+        manager_.Dispose();
+        device_.Kill();
+    }
+
+    [Fact]
+    public void ConnectionManagerFindsTheSensorThatReadsItsNameAndFirmware()
+    {
+        Assert.Equal("VS1", sensor_.Name);
+        Assert.Equal(new Version(8, 0, 0, 0), sensor_.FirmwareVersion);
+        Assert.True(sensor_.Rpc.AuthenticationRequired());
+        Assert.Equal(AuthenticationResult.AuthBadPassword, sensor_.Rpc.AuthenticateEx(Sensor.DefaultUsername, "x"));
+        Assert.Equal(AuthenticationResult.AuthAdminOK, sensor_.Rpc.AuthenticateEx(Sensor.DefaultUsername, "pw"));
+    }
+
+    [Fact]
+    public void OlderFirmwareIsUpgradedWithTheProgramsFile()
+    {
+        FirmwareResponsible firmware = new FirmwareResponsible(new Platform(), null);
+        Assert.Equal(ModelAndAppCompatibility.Upgrade, firmware.CheckFirmwareCompatibility(UserLevel.Developer, sensor_));
+        using (Stream s = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CheckMate.hex")))
+            new FlashUploader().ProgramFlash(sensor_, s, true);
+        Assert.Equal(new Version(8, 1, 271, 0), sensor_.FirmwareVersion);
+    }
+
+    [Fact]
+    public void DetectorAddedToTheDocumentIsOnTheSensor()
+    {
+        CheckerDoc doc = new CheckerDoc(sensor_, false);
+        doc.Detectors.Add(new ContrastDetector());
+        Assert.Equal(new[] { doc.Detectors[0].Name }, sensor_.Rpc.ListDetectors().Select(d => d.Name));
+        Assert.Equal("Contrast1", doc.Detectors[0].Name);
+    }
+
+    [Fact]
+    public void StoredJobComesBackFromFlash()
+    {
+        string job = sensor_.UploadJob();
+        Assert.Equal(0, sensor_.Rpc.FlashStore("a.job", 1, 5, job));
+        Assert.Equal(job, sensor_.Rpc.FlashLoad("a.job").FileContents);
+        Assert.True(sensor_.Rpc.FlashRename("a.job", 1, 6, "b.job"));
+        Assert.Equal("b.job", sensor_.Rpc.FlashDirectory(true, true, null).Single().Name);
+        sensor_.Rpc.FlashDelete("b.job");
+        Assert.Throws<XmlRpcException>(() => sensor_.Rpc.FlashLoad("b.job"));
+    }
+}
