@@ -30,9 +30,13 @@ namespace Cognex.VS03
             {
                 Sensor sensor = Connect(manager, args.Length > 0 ? args[0] : null);
                 MainForm form = new MainForm(platform, ftp, sensor ?? new Sensor(new SimulatorSensor(1024)));
-                if (sensor != null && !Start(form, platform, sensor))
-                    return;
-                form.Document = new CheckerDoc(form.Sensor, false);
+                form.Load += (s, e) =>
+                {
+                    if (sensor != null && !Start(form, platform, sensor))
+                        form.Close();
+                    else
+                        form.Document = new CheckerDoc(form.Sensor, false);
+                };
                 Application.Run(form);
             }
             ftp.Stop();
