@@ -373,8 +373,13 @@ namespace Cognex.Utilities
         public Bitmap ToBitmap()
         {
             // if there is already a cached Bitmap, and it has a valid pixel format then we are done.
-            if ((this.cachedBitmap_ != null) && (this.cachedBitmap_.PixelFormat != PixelFormat.Undefined))
-                return this.cachedBitmap_;
+            // (Mono throws where .NET answers Undefined for a disposed bitmap.)
+            try
+            {
+                if ((this.cachedBitmap_ != null) && (this.cachedBitmap_.PixelFormat != PixelFormat.Undefined))
+                    return this.cachedBitmap_;
+            }
+            catch (ArgumentException) { }
 
             // When no valid cached bitmap is held, a new one is built on each call.
             Bitmap newBitmap = this.ToBitmapNoCache();
