@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -58,7 +59,8 @@ namespace DriverInterface
                 try
                 {
                     XElement call = XElement.Parse(request);
-                    return "<r>" + Answer(call.Name.LocalName, call.Elements().ToArray()) + "</r>";
+                    // Empty values go out as <x></x>: the program's array reader cannot read <x />.
+                    return Regex.Replace("<r>" + Answer(call.Name.LocalName, call.Elements().ToArray()) + "</r>", @"<(\w+) ?/>", "<$1></$1>");
                 }
                 catch (Exception)
                 {
