@@ -28,6 +28,7 @@ namespace Cognex.VS03
         private IEditingContext context_;
         private Control editor_;
         private bool selecting_;
+        private readonly bool colour_;
 
         public MainForm(Platform platform, FtpServer ftp, Sensor sensor)
         {
@@ -40,7 +41,10 @@ namespace Cognex.VS03
             Add(menu, "&Job", "&Run", (Action)(() => Run(DocumentRunMode.Run)), "Re&train", (Action)Retrain, "&Undo", (Action)(() => Restore(undo_.CanUndo, undo_.Undo)),
                 "Re&do", (Action)(() => Restore(undo_.CanRedo, undo_.Redo)), "Tri&gger", (Action)Trigger, "&Live", (Action)Live);
             ToolStripMenuItem add = (ToolStripMenuItem)menu.Items.Add("&Add");
-            foreach (Type t in typeof(Gadget).Assembly.GetTypes().Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(Detector)) || t.IsSubclassOf(typeof(PartFinderGadget)))).OrderBy(t => t.Name))
+            colour_ = sensor.SupportsColor();
+            // Colour detectors train on colour images, which only a colour sensor sends.
+            foreach (Type t in typeof(Gadget).Assembly.GetTypes().Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(Detector)) || t.IsSubclassOf(typeof(PartFinderGadget)))
+                && (colour_ || t != typeof(ColorDetector))).OrderBy(t => t.Name))
                 add.DropDownItems.Add(t.Name, null, (s, e) => Place((Gadget)Activator.CreateInstance(t)));
             AddDialogs(menu);
             Panel side = new Panel { Dock = DockStyle.Right, Width = 460 };
@@ -106,7 +110,7 @@ namespace Cognex.VS03
             if (e.EventID != (int)Cognex.Checker.SDK.Core.CheckMateEventID.CheckMateAcquiredImageID)
                 return;
             ImageAcquiredEventArgs a = new ImageAcquiredEventArgs(e);
-            ImageWrapper image = new ImageWrapper(new GrayImage(new Size(a.Meta.Width, a.Meta.Height), a.ImageData, a.ImageDataOffset));
+            ImageWrapper image = new ImageWrapper(new GrayImage(new Size(a.Meta.Width, a.Meta.Height), a.ImageData, a.ImageDataOffset), colour_);
             BeginInvoke((Action)(() => ShowImage(image)));
         }
 
@@ -207,6 +211,7 @@ namespace Cognex.VS03
                 {
                     EndContext(true);
                     context_ = e.EditingContext;
+                    display_.ShapesEnabled = false;
                     e.EditingContext.Start(display_, EndContext);
                     status_.Text = context_.Title;
                 };
@@ -217,6 +222,7 @@ namespace Cognex.VS03
         {
             IEditingContext c = context_;
             context_ = null;
+            display_.ShapesEnabled = true;
             if (c != null)
                 c.End(cancelEdits);
             status_.Text = "";
