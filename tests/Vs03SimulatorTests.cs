@@ -121,7 +121,7 @@ public class Vs03SimulatorTests
     }
 
     [Fact]
-    public void JobCheckPassesCurrentAndRefusesBrokenAndNewer()
+    public void JobCheckPassesCurrentConvertsOlderAndRefusesBrokenAndNewer()
     {
         Sensor sensor = NewSensor();
         string job = NewJob(sensor).LocalSensor.UploadJob();
@@ -136,6 +136,10 @@ public class Vs03SimulatorTests
         Assert.Null(Check(sensor, job.Replace("<Partial>8.1.271.0</Partial>", "<Partial>9.0.0.0</Partial>"), out status, out shown));
         Assert.Equal(Document.ContentStatus.CompatibilityFailure, status);
         Assert.Equal(1, shown);
+
+        string converted = Check(sensor, job.Replace("8.1.271.0", "7.5.0.0"), out status, out shown);
+        Assert.Equal(Document.ContentStatus.Translated, status);
+        Assert.Contains("<Partial>8.1.271.0</Partial>", converted);
     }
 
     [Fact]

@@ -1376,9 +1376,8 @@ namespace Cognex.VS03
                 }
                 XslCompiledTransform transform = new XslCompiledTransform(false);
 
-                // The stylesheet is an embedded resource of the entry assembly, so this only works
-                // when that assembly carries the resource under this exact name.
-                Stream stream = Assembly.GetEntryAssembly().GetManifestResourceStream(@"Cognex.CheckMate.CheckerDoc.xsl");
+                // The stylesheet is an embedded resource of this assembly, under this exact name.
+                Stream stream = typeof(Document).Assembly.GetManifestResourceStream(@"Cognex.CheckMate.CheckerDoc.xsl");
                 transform.Load(new XmlTextReader(stream));
 
                 MemoryStream output = new MemoryStream();
