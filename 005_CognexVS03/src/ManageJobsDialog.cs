@@ -1368,7 +1368,7 @@ namespace Cognex.VS03
 			// 
 			// imageListToolbar
 			// 
-			this.imageListToolbar.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListToolbar.ImageStream")));
+			for (int i = 0; i < 5; i++) this.imageListToolbar.Images.Add(new System.Drawing.Bitmap(16, 16)); // blank placeholders: Mono cannot read an ImageListStreamer
 			this.imageListToolbar.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageListToolbar.Images.SetKeyName(0, "");
 			this.imageListToolbar.Images.SetKeyName(1, "");
