@@ -1,4 +1,6 @@
 using System;
+using NetworkConfiguration = Cognex.Checker.SDK.Core.RPC.NetworkConfiguration;
+using XmlRpcException = Cognex.Checker.SDK.Core.RPC.XmlRpcException;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
