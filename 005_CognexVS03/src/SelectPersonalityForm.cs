@@ -256,7 +256,7 @@ namespace Cognex.VS03
                     // selection; the shown text is that key looked up in the resources for the
                     // current culture, which is null when no such resource exists.
                     btn.Name = p;
-                    btn.Text = Properties.Resources.ResourceManager.GetString( p, System.Globalization.CultureInfo.CurrentCulture );
+                    btn.Text = Cognex.Utilities.Utility.GetLocalizedString( Properties.Resources.ResourceManager, p );
 
                     // Checked is set before CheckedChanged is attached, so marking the sensor's
                     // current personality does not record it as a selection.
