@@ -11,7 +11,7 @@ namespace Cognex.VS03
             Add(menu, "&Sensor", "&Network settings...", (Action)(() => ShowDialog(new NetworkSettingsDialog())),
                 "&FTP server...", (Action)(() => ShowDialog(new FTPServerSettingsDialog(ftp_, platform_))),
                 "&Personality...", (Action)Personality, "&Job selection...", (Action)SelectJobs,
-                "&Manage jobs...", (Action)(() => ShowDialog(new ManageJobsDialog(platform_, sensor_, sensor_.Name, ".job"))));
+                "&Manage jobs...", (Action)(() => ShowDialog(new ManageJobsDialog(platform_, sensor_, sensor_.Name, ".ckr2"))));
         }
 
         private DialogResult ShowDialog(Form dialog)
@@ -32,12 +32,8 @@ namespace Cognex.VS03
         {
             PersonalityConfiguration p = new PersonalityConfiguration();
             p.Setup(sensor_);
-            if (ShowDialog(new JobSelection(platform_.RunnerPlatform, sensor_, sensor_.Name, p, sensor_.NetworkConfig)) != DialogResult.OK)
-                return;
-            SelectableJobs jobs = p.selectableJobs_[p.SelectedPersonality];
-            sensor_.Rpc.SetJobs(jobs.jobs_);
-            sensor_.Rpc.SetExplicitBootJobEnable(jobs.explicitBootJobEnabled_);
-            sensor_.Rpc.SetExplicitBootJobName(jobs.explicitBootJobName_);
+            if (ShowDialog(new JobSelection(platform_.RunnerPlatform, sensor_, sensor_.Name, p, sensor_.NetworkConfig)) == DialogResult.OK && p.Apply(sensor_))
+                sensor_.Rpc.Reboot();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Cognex.VS03
             Application.EnableVisualStyles();
             Platform platform = new Platform();
             platform.RunnerPlatform = RunnerPlatform.Windows;
-            platform.WriteDriveFilter = platform.WriteDriveFilterForLargeFiles = ".+";
+            platform.WriteDriveFilter = platform.WriteDriveFilterForLargeFiles = @"^([a-zA-Z]:|/)";
             FtpServer ftp = new FtpServer();
             ftp.UpOnStartup();
             using (ENetSensorConnectionManager manager = new ENetSensorConnectionManager())
