@@ -25,11 +25,12 @@ namespace Cognex.VS03
             platform.RunnerPlatform = RunnerPlatform.Windows;
             platform.WriteDriveFilter = platform.WriteDriveFilterForLargeFiles = @"^([a-zA-Z]:|/)";
             FtpServer ftp = new FtpServer();
-            ftp.UpOnStartup();
             using (ENetSensorConnectionManager manager = new ENetSensorConnectionManager())
             {
                 Sensor sensor = Connect(manager, args.Length > 0 ? args[0] : null);
                 MainForm form = new MainForm(platform, ftp, sensor ?? new Sensor(new SimulatorSensor(1024)));
+                ftp.SetErrorHandler(form);
+                ftp.UpOnStartup();
                 form.Load += (s, e) =>
                 {
                     if (sensor != null && !Start(form, platform, sensor))
