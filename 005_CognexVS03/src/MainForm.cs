@@ -102,7 +102,7 @@ namespace Cognex.VS03
             }
         }
 
-        /// <summary>The dialogs of the screens issue (MainForm.Dialogs.cs once they are in the build).</summary>
+        /// <summary>The top-level dialogs (MainForm.Dialogs.cs).</summary>
         partial void AddDialogs(MenuStrip menu);
 
         private void OnSensorEvent(object sender, SensorEventArgs e)
