@@ -3,12 +3,169 @@ using System.Net;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Xml;
 
 using Cognex.Utilities;
 using Cognex.Windows.Forms;
+using NetworkConfiguration = Cognex.Checker.SDK.Core.RPC.NetworkConfiguration;
 
 namespace Cognex.VS03
 {
+    /// <summary>
+    /// The sensor configuration wizard: one page per controller, starting from the sensor's
+    /// settings; Finish applies what changed (rebooting when the sensor says it must), Cancel reverts.
+    /// </summary>
+    public partial class CheckerConfigurationDialog : FormBase
+    {
+        private Sensor sensor_;
+        private Document document_;
+        private NetworkConfiguration networkConfig_;
+        private IPConfig ipConfig_;
+        private PersonalityConfiguration personalityConfig_ = new PersonalityConfiguration();
+        private string origNetworkConfig_;
+        private string origIPConfig_;
+        private bool ioModeSupported_;
+        private bool whiteBalanceSupported_;
+        private Dictionary<Control, ConfigPageControllerBase> controllers_ = new Dictionary<Control, ConfigPageControllerBase>();
+        private Panel currentPage_;
+        private bool returning_;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="sensor">The sensor to configure</param>
+        /// <param name="document">The job (its LocalSensor follows the white balance); may be null</param>
+        /// <param name="display">The display whose image the white balance is taken from</param>
+        public CheckerConfigurationDialog(Sensor sensor, Document document, Display display)
+        {
+            InitializeComponent();
+            sensor_ = sensor;
+            document_ = document;
+            networkConfig_ = sensor.NetworkConfig;
+            ipConfig_ = sensor.Rpc.GetIPConfig();
+            origNetworkConfig_ = Xml(networkConfig_);
+            origIPConfig_ = Xml(ipConfig_);
+            personalityConfig_.Setup(sensor);
+            ioModeSupported_ = sensor.SupportsChangeBetweenIOModeAndEncoder();
+            whiteBalanceSupported_ = !sensor.IsSimulator && document != null && document.LocalSensor != null && sensor.SupportsColor();
+            foreach (string ffp in NetworkConfiguration.factoryFloorProtocols_)
+                cmbFFProtocol_.Items.Add(Utility.GetLocalizedString(Properties.Resources.ResourceManager, NetworkConfiguration.ffpLocalizationKeys[ffp]));
+
+            AddPage(pagePersonality_, stepPersonality_, new PersonalityPageController(this, personalityConfig_, lcdPersonalityInfo_, tblPersonalities_));
+            AddPage(pageIOMode_, stepIOMode_, new SetIOModePageController(personalityConfig_, tblIOModes_));
+            AddPage(pageWhiteBalance_, stepWhiteBalance_, whiteBalanceSupported_ ? new WhiteBalancePageController(tblWhiteBalance_, sensor, document,
+                btnWhiteBalanceSet_, btnWhiteBalanceReset_, display, ledWhiteBalanceCustom_, ledWhiteBalanceReset_) : null);
+            AddPage(pageNetwork_, stepNetwork_, new NetworkSettingsPageController(sensor, ipConfig_, tblNetwork_, btnCancel_,
+                cbDHCP_, txtDomainName_, ipAddress_, ipSubnetMask_, ipGateway_));
+            AddPage(pageFFP_, stepFFP_, new FFProtocolPageController(networkConfig_, cmbFFProtocol_, cmbControllerFFP_));
+            AddPage(pageTelnet_, stepTelnet_, new TelnetPageController(networkConfig_, cbTelnet_, lblTelnetPort_, lcdTelnetPort_));
+            AddPage(pagePassword_, stepPassword_, new PasswordPageController(networkConfig_, tblPassword_, cbPassword_,
+                txtPassword_, txtPasswordAgain_, txtUserPassword_, txtUserPasswordAgain_, btnCancel_));
+
+            wizard_.Wizard.SelectedControlChanged += new EventHandler(OnPageChanged);
+            ShowPage(pagePersonality_);
+            UpdateButtonsState();
+        }
+
+        /// <summary>
+        /// Links the page after the last one, with its step button and controller.
+        /// </summary>
+        private void AddPage(Panel page, CustomRadioButton step, ConfigPageControllerBase controller)
+        {
+            Control last = wizard_.Wizard.Controls.Count > 0 ? wizard_.Wizard.Controls[wizard_.Wizard.Controls.Count - 1] : null;
+            wizard_.Wizard.Controls.Add(page);
+            wizard_.SetStepButton(page, step);
+            if (last != null)
+                wizard_.SetPageNext((Panel)last, page);
+            step.CheckedChanged += delegate { if (step.Checked) wizard_.Wizard.SelectedControl = page; };
+            if (controller != null)
+                controllers_[page] = controller;
+        }
+
+        /// <summary>
+        /// Back, Next, Finish and the steps wait for a personality; I/O mode and white balance need the sensor's support.
+        /// </summary>
+        public void UpdateButtonsState()
+        {
+            bool chosen = !String.IsNullOrEmpty(personalityConfig_.SelectedPersonality);
+            wizard_.ButtonsEnabled = chosen;
+            btnFinish_.Enabled = chosen;
+            foreach (Control step in flowSteps_.Controls)
+                step.Enabled = chosen || step == stepPersonality_;
+            stepIOMode_.Enabled &= ioModeSupported_;
+            stepWhiteBalance_.Enabled &= whiteBalanceSupported_;
+        }
+
+        private void ShowPage(Panel page)
+        {
+            currentPage_ = page;
+            controllers_[page].SetupControllerOnce();
+            wizard_.GetStepButton(page).Checked = true;
+            wizard_.Title = wizard_.GetStepButton(page).Text;
+            wizard_.InfoText = page.Text;
+        }
+
+        /// <summary>
+        /// A page left with invalid data (reported on leaving its table, or now) is shown again.
+        /// </summary>
+        private void OnPageChanged(object sender, EventArgs e)
+        {
+            if (returning_)
+                return;
+            ConfigPageControllerBase left = controllers_[currentPage_];
+            if (left.AreControlsDataValid && left.ValidateControls())
+            {
+                ShowPage((Panel)wizard_.Wizard.SelectedControl);
+                return;
+            }
+            returning_ = true;
+            wizard_.Wizard.SelectedControl = currentPage_;
+            wizard_.GetStepButton(currentPage_).Checked = true;
+            returning_ = false;
+        }
+
+        private void OnFinishClick(object sender, EventArgs e)
+        {
+            ConfigPageControllerBase page = controllers_[currentPage_];
+            if (!page.AreControlsDataValid || !page.ValidateControls())
+                return;
+            if (Xml(networkConfig_) != origNetworkConfig_)
+            {
+                sensor_.NetworkConfig = networkConfig_;
+                if (document_ != null && document_.LocalSensor != sensor_)
+                    document_.LocalSensor.NetworkConfig = networkConfig_;
+            }
+            bool reboot = Xml(ipConfig_) != origIPConfig_ && sensor_.Rpc.SetIPConfig(ipConfig_);
+            reboot = sensor_.SetIOModeAndPersonality(personalityConfig_.SelectedPersonality, personalityConfig_.SelectedIOMode) || reboot;
+            if (reboot)
+                sensor_.Rpc.Reboot();
+            DialogResult = DialogResult.OK;
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            foreach (ConfigPageControllerBase controller in controllers_.Values)
+            {
+                if (DialogResult != DialogResult.OK && controller.PageVisited)
+                    controller.RevertChanges();
+                controller.UnsubscribeEventHandlers();
+            }
+            base.OnFormClosed(e);
+        }
+
+        private static string Xml(object value)
+        {
+            StringWriter sw = new StringWriter(CultureInfo.InvariantCulture);
+            XmlTextWriter w = new XmlTextWriter(sw);
+            XmlSerializable.SerializeObject(value, "value", w);
+            w.Flush();
+            return sw.ToString();
+        }
+    }
+
     /// <summary>
     /// This page allow user to set FFP
     /// </summary>

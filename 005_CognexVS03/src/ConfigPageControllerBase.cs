@@ -41,7 +41,7 @@ namespace Cognex.VS03
         /// <summary>
         /// Whether the page's controls hold valid data
         /// </summary>
-        protected bool AreControlsDataValid
+        protected internal bool AreControlsDataValid
         {
             get { return this.areControlsDataValid_; }
             set { this.areControlsDataValid_ = value;}

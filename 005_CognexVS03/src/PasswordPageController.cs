@@ -1,6 +1,7 @@
 using System;
 
 using System.Windows.Forms;
+using NetworkConfiguration = Cognex.Checker.SDK.Core.RPC.NetworkConfiguration;
 
 namespace Cognex.VS03
 {
