@@ -61,8 +61,7 @@ namespace Cognex.VS03
 
             pageNetwork_ = Page("pageNetwork_", tblNetwork_ = Table(2), resources);
             stepNetwork_ = Step("stepNetwork_", resources);
-            tblNetwork_.Controls.Add(cbDHCP_ = Named(new CustomCheckBox { AutoSize = true }, "cbDHCP_", resources));
-            tblNetwork_.SetColumnSpan(cbDHCP_, 2);
+            Row(tblNetwork_, null, cbDHCP_ = Named(new CustomCheckBox { AutoSize = true }, "cbDHCP_", resources), resources);
             Row(tblNetwork_, "lblIPAddress_", ipAddress_ = new IPAddressControl(), resources);
             Row(tblNetwork_, "lblSubnetMask_", ipSubnetMask_ = new IPAddressControl(), resources);
             Row(tblNetwork_, "lblGateway_", ipGateway_ = new IPAddressControl(), resources);
@@ -75,15 +74,13 @@ namespace Cognex.VS03
 
             pageTelnet_ = Page("pageTelnet_", tblTelnet_ = Table(2), resources);
             stepTelnet_ = Step("stepTelnet_", resources);
-            tblTelnet_.Controls.Add(cbTelnet_ = Named(new CustomCheckBox { AutoSize = true }, "cbTelnet_", resources));
-            tblTelnet_.SetColumnSpan(cbTelnet_, 2);
-            lcdTelnetPort_ = Named(new CustomLcd { AutoSize = true }, "lcdTelnetPort_", resources);
+            Row(tblTelnet_, null, cbTelnet_ = Named(new CustomCheckBox { AutoSize = true }, "cbTelnet_", resources), resources);
+            lcdTelnetPort_ = Named(new CustomLcd { AutoSize = false }, "lcdTelnetPort_", resources);
             lblTelnetPort_ = Row(tblTelnet_, "lblTelnetPort_", lcdTelnetPort_, resources);
 
             pagePassword_ = Page("pagePassword_", tblPassword_ = Table(2), resources);
             stepPassword_ = Step("stepPassword_", resources);
-            tblPassword_.Controls.Add(cbPassword_ = Named(new CustomCheckBox { AutoSize = true }, "cbPassword_", resources));
-            tblPassword_.SetColumnSpan(cbPassword_, 2);
+            Row(tblPassword_, null, cbPassword_ = Named(new CustomCheckBox { AutoSize = true }, "cbPassword_", resources), resources);
             Row(tblPassword_, "lblPassword_", txtPassword_ = new TextBox { UseSystemPasswordChar = true }, resources);
             Row(tblPassword_, "lblPasswordAgain_", txtPasswordAgain_ = new TextBox { UseSystemPasswordChar = true }, resources);
             Row(tblPassword_, "lblUserPassword_", txtUserPassword_ = new TextBox { UseSystemPasswordChar = true }, resources);
@@ -113,7 +110,7 @@ namespace Cognex.VS03
 
         private static TableLayoutPanel Table(int columns)
         {
-            return new TableLayoutPanel { ColumnCount = columns, Dock = DockStyle.Fill, Padding = new Padding(8), GrowStyle = TableLayoutPanelGrowStyle.AddRows };
+            return new TableLayoutPanel { ColumnCount = columns, Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(8), GrowStyle = TableLayoutPanelGrowStyle.AddRows };
         }
 
         private CustomRadioButton Step(string name, ComponentResourceManager resources)
@@ -134,14 +131,21 @@ namespace Cognex.VS03
         }
 
         /// <summary>
-        /// A labelled row: the label's text comes from the resources under its name.
+        /// A labelled row (the label's text from the resources under its name), or without label a control over both columns.
         /// </summary>
         private static Label Row(TableLayoutPanel table, string label, Control control, ComponentResourceManager resources)
         {
+            int row = table.RowCount++;
+            if (label == null)
+            {
+                table.Controls.Add(control, 0, row);
+                table.SetColumnSpan(control, 2);
+                return null;
+            }
             Label l = Named(new Label { AutoSize = true, Anchor = AnchorStyles.Left }, label, resources);
             control.Width = 160;
-            table.Controls.Add(l);
-            table.Controls.Add(control);
+            table.Controls.Add(l, 0, row);
+            table.Controls.Add(control, 1, row);
             return l;
         }
     }
