@@ -11,7 +11,8 @@ namespace Cognex.VS03
             Add(menu, "&Sensor", "&Network settings...", (Action)(() => ShowDialog(new NetworkSettingsDialog())),
                 "&FTP server...", (Action)(() => ShowDialog(new FTPServerSettingsDialog(ftp_, platform_))),
                 "&Personality...", (Action)Personality, "&Job selection...", (Action)SelectJobs,
-                "&Manage jobs...", (Action)(() => ShowDialog(new ManageJobsDialog(platform_, sensor_, sensor_.Name, ".job"))));
+                "&Manage jobs...", (Action)(() => ShowDialog(new ManageJobsDialog(platform_, sensor_, sensor_.Name, ".job"))),
+                "&Configuration...", (Action)(() => ShowDialog(new CheckerConfigurationDialog(sensor_, document_, display_))));
         }
 
         private DialogResult ShowDialog(Form dialog)
