@@ -1,35 +1,42 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Cognex.CheckMate;
+using Cognex.Cnx.Net.Implementation;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Cognex.Windows.Forms;
 using Xunit;
 
-// The sensor configuration dialog against the stand-in engine of a sensor (stubs/DriverInterface, as the
-// stand-in sensor hosts it), reached through Sensor's calls; the engine keeps what is set.
-public class Vs03ConfigTests
+// The sensor configuration dialog against the stand-in sensor (stubs/SensorDevice, on free loopback ports),
+// its calls recorded on the way.
+public class Vs03ConfigTests : IDisposable
 {
-    class EngineSensor : ISensor
+    class Recorder : ISensor
     {
-        public readonly DriverInterface.Engine Engine = new DriverInterface.Engine(1024);
+        public ISensor Inner;
         public readonly List<string> Calls = new List<string>();
         public byte[] SendAndReceive(int id, byte[] body)
         {
             Calls.Add(Encoding.UTF8.GetString(body).Split('<', '>', ' ', '/')[1]);
-            return Engine.SendAndReceive(id, body);
+            return Inner.SendAndReceive(id, body);
         }
-        public event EventHandler<SensorEventArgs> SensorEvent;
-        public void Reset() { }
+        public event EventHandler<SensorEventArgs> SensorEvent { add { Inner.SensorEvent += value; } remove { Inner.SensorEvent -= value; } }
+        public void Reset() { Inner.Reset(); }
     }
 
-    readonly EngineSensor device_ = new EngineSensor();
+    readonly Process process_;
+    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
+    readonly Recorder device_ = new Recorder();
     readonly Sensor sensor_;
     CheckerConfigurationDialog dlg_;
     readonly List<string> boxes_ = new List<string>();
@@ -37,13 +44,31 @@ public class Vs03ConfigTests
     public Vs03ConfigTests()
     {
         CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-        device_.Engine.Call("<SetChangeBetweenIOModeAndEncoder><v>true</v></SetChangeBetweenIOModeAndEncoder>");
-        device_.Engine.Call("<SetIPConfig><v><DHCP>false</DHCP><DomainName>plant</DomainName><ipAddr>" + Addr(10, 1, 2, 3) + "</ipAddr><subnetMask>"
-            + Addr(255, 255, 255, 0) + "</subnetMask><gateway>" + Addr(10, 1, 2, 1) + "</gateway></v></SetIPConfig>");
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
+        process_ = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe")
+            + "\" " + port + " VS2 -discovery " + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
+        Assert.True(process_.StandardOutput.ReadLineAsync().Wait(10000));
+        device_.Inner = Program.Connect(manager_, null).ISensor;
         sensor_ = new Sensor(device_);
+        Set("SetChangeBetweenIOModeAndEncoder", true);
+        IPConfig ip = new IPConfig { DomainName = "plant", IPAddr = IPAddress.Parse("10.1.2.3"), SubnetMask = IPAddress.Parse("255.255.255.0"), Gateway = IPAddress.Parse("10.1.2.1") };
+        sensor_.Rpc.SetIPConfig(ip);
     }
 
-    static int Addr(params byte[] b) { return BitConverter.ToInt32(b, 0); }
+    public void Dispose()
+    {
+        ((IDisposable)device_.Inner).Dispose();
+        manager_.Dispose();
+        process_.Kill();
+    }
+
+    // Sets a value on the stand-in directly (the engine keeps what is set).
+    void Set(string method, object value) { sensor_.Call(method, typeof(void), new[] { "value" }, new[] { value }); }
 
     T C<T>(string name)
     {
@@ -129,7 +154,7 @@ public class Vs03ConfigTests
     [Fact]
     public void CancelAppliesNothingAndRevertsTheWhiteBalance()
     {
-        device_.Engine.Call("<SetPersonalities><v><element>4G7</element><element>4G7C</element></v></SetPersonalities>");
+        Set("SetPersonalities", new[] { "4G7", "4G7C" });
         var doc = new CheckerDoc(sensor_, true);
         var before = sensor_.WhiteBalance;
         using (var display = new Display { Size = new Size(64, 48), Image = new ImageWrapper(new GrayImage(new Size(64, 48), Enumerable.Repeat((byte)100, 64 * 48).ToArray()), true) })
@@ -155,7 +180,7 @@ public class Vs03ConfigTests
         Run(null, null, () => C<CustomButton>("btnFinish_").PerformClick());
         Assert.DoesNotContain(device_.Calls, c => c.StartsWith("Set") || c == "Reboot");
 
-        device_.Engine.Call("<SetPersonality><v></v></SetPersonality>");
+        Set("SetPersonality", "");
         Run(null, null, () =>
         {
             Assert.False(C<CustomButton>("btnFinish_").Enabled);
