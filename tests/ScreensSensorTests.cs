@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Cognex.Cnx.Net.Implementation;
+using Cognex.Utilities;
+using Cognex.VS03;
+using Xunit;
+
+// The screens against the stand-in sensor (stubs/SensorDevice) on free loopback ports, as the main window opens them.
+public class ScreensSensorTests : IDisposable
+{
+    readonly Process device_;
+    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
+    readonly Sensor sensor_;
+
+    public ScreensSensorTests()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
+        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
+        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " VS2 -discovery " + CnxCogNamerListener.QueryPort)
+            { UseShellExecute = false, RedirectStandardOutput = true });
+        Assert.True(device_.StandardOutput.ReadLineAsync().Wait(10000));
+        sensor_ = Program.Connect(manager_, null);
+    }
+
+    public void Dispose()
+    {
+        ((IDisposable)sensor_.ISensor).Dispose();
+        manager_.Dispose();
+        device_.Kill();
+    }
+
+    static T Get<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    string[] SensorFileNames()
+    {
+        return sensor_.Rpc.FlashDirectory(false, false, new Version("7.0.18.0")).Select(e => e.Name).ToArray();
+    }
+
+    // A job copied from a PC folder to the sensor and back, renamed and deleted there, through the dialog's buttons.
+    [Fact]
+    public void ManageJobsCopiesToTheSensorAndBackRenamesAndDeletes()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mj" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "a.ckr2"), "<job>1</job>");
+        var platform = new Platform { RunnerPlatform = RunnerPlatform.Windows, WriteDriveFilter = "^/" };
+        using (var dlg = new ManageJobsDialog(platform, sensor_, sensor_.Name, ".ckr2"))
+        {
+            dlg.Show();
+            Get<SkySoftware.FolderViewControl.FolderView>(dlg, "folderView1").SelectNode(dir, null, false);
+            Get<SkySoftware.FileViewControl.FileView>(dlg, "fileView1").Items[0].Selected = true;
+            Get<Button>(dlg, "cmdCopyToChecker_").PerformClick();
+            Assert.Equal(new[] { "a.ckr2" }, SensorFileNames());
+            Assert.Equal("<job>1</job>", sensor_.Rpc.FlashLoad("a.ckr2").FileContents);
+
+            File.Delete(Path.Combine(dir, "a.ckr2"));
+            var sensorFiles = Get<SensorFiles>(dlg, "checkerFilesControl1");
+            ListView list = Get<ListView>(sensorFiles, "list_");
+            list.Items[0].Selected = true;
+            Get<Button>(dlg, "cmdCopyToPC_").PerformClick();
+            Assert.Equal("<job>1</job>", File.ReadAllText(Path.Combine(dir, "a.ckr2")));
+
+            Assert.True(sensorFiles.Rename(list.Items[0], "b.ckr2"));
+            Assert.Equal(new[] { "b.ckr2" }, SensorFileNames());
+            list.Items[0].Selected = true;
+            Get<Button>(dlg, "cmdDeleteFromChecker_").PerformClick();
+            Assert.Empty(SensorFileNames());
+            Assert.Equal(0, list.Items.Count);
+        }
+        Directory.Delete(dir, true);
+    }
+
+    // The jobs chosen for a slot and for the start are kept by OK and reach the sensor when applied.
+    [Fact]
+    public void JobSelectionOkStoresSlotJobsThatReachTheSensor()
+    {
+        sensor_.Rpc.FlashStore("a.ckr2", 0, DateTime.Now.Ticks, sensor_.UploadJob());
+        var config = new PersonalityConfiguration();
+        config.Setup(sensor_);
+        using (var dlg = new JobSelection(RunnerPlatform.Windows, sensor_, sensor_.Name, config, sensor_.NetworkConfig))
+        {
+            dlg.Show();
+            var boot = Get<ComboBox>(dlg, "cboBootJobs_");
+            for (int i = 0; i < 250 && boot.Items.Count < 2; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Get<TableLayoutPanel>(dlg, "tableJobs_").Controls.OfType<ComboBox>().First().SelectedItem = "a.ckr2";
+            boot.SelectedItem = "a.ckr2";
+            Get<RadioButton>(dlg, "radioExplicitJob_").Checked = true;
+            Get<Button>(dlg, "cmdOK_").PerformClick();
+        }
+        Assert.Equal("a.ckr2", config.selectableJobs_[config.SelectedPersonality].jobs_[0]);
+        Assert.False(config.Apply(sensor_));
+        Assert.Equal("a.ckr2", sensor_.Rpc.GetJobs()[0]);
+        Assert.Equal("a.ckr2", sensor_.Rpc.GetExplicitBootJobName());
+        Assert.True(sensor_.Rpc.GetExplicitBootJobEnable());
+    }
+}
