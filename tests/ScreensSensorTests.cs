@@ -1,13 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Cognex.Cnx.Net.Implementation;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Xunit;
@@ -15,30 +11,12 @@ using Xunit;
 // The screens against the stand-in sensor (stubs/SensorDevice) on free loopback ports, as the main window opens them.
 public class ScreensSensorTests : IDisposable
 {
-    readonly Process device_;
-    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
-    readonly Sensor sensor_;
-
-    public ScreensSensorTests()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
-        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
-        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " VS2 -discovery " + CnxCogNamerListener.QueryPort)
-            { UseShellExecute = false, RedirectStandardOutput = true });
-        Assert.True(device_.StandardOutput.ReadLineAsync().Wait(10000));
-        sensor_ = Program.Connect(manager_, null);
-    }
+    readonly StandInSensor standIn_ = new StandInSensor("VS2");
+    Sensor sensor_ { get { return standIn_.Sensor; } }
 
     public void Dispose()
     {
-        ((IDisposable)sensor_.ISensor).Dispose();
-        manager_.Dispose();
-        device_.Kill();
+        standIn_.Dispose();
     }
 
     static T Get<T>(object o, string name)

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Cognex.CheckMate;
-using Cognex.Cnx.Net.Implementation;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Cognex.Windows.Forms;
@@ -34,8 +29,7 @@ public class Vs03ConfigTests : IDisposable
         public void Reset() { Inner.Reset(); }
     }
 
-    readonly Process process_;
-    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
+    readonly StandInSensor standIn_ = new StandInSensor("VS2");
     readonly Recorder device_ = new Recorder();
     readonly Sensor sensor_;
     CheckerConfigurationDialog dlg_;
@@ -43,17 +37,7 @@ public class Vs03ConfigTests : IDisposable
 
     public Vs03ConfigTests()
     {
-        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
-        process_ = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe")
-            + "\" " + port + " VS2 -discovery " + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
-        Assert.True(process_.StandardOutput.ReadLineAsync().Wait(10000));
-        device_.Inner = Program.Connect(manager_, null).ISensor;
+        device_.Inner = standIn_.Sensor.ISensor;
         sensor_ = new Sensor(device_);
         Set("SetChangeBetweenIOModeAndEncoder", true);
         IPConfig ip = new IPConfig { DomainName = "plant", IPAddr = IPAddress.Parse("10.1.2.3"), SubnetMask = IPAddress.Parse("255.255.255.0"), Gateway = IPAddress.Parse("10.1.2.1") };
@@ -62,9 +46,7 @@ public class Vs03ConfigTests : IDisposable
 
     public void Dispose()
     {
-        ((IDisposable)device_.Inner).Dispose();
-        manager_.Dispose();
-        process_.Kill();
+        standIn_.Dispose();
     }
 
     // Sets a value on the stand-in directly (the engine keeps what is set).

@@ -1,13 +1,8 @@
 using System;
-using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Cognex.CheckMate;
 using Cognex.Checker.SDK.Core.RPC;
-using Cognex.Cnx.Net.Implementation;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Xunit;
@@ -15,32 +10,12 @@ using Xunit;
 // The program's start against the stand-in sensor (stubs/SensorDevice), started on free loopback ports.
 public class Vs03StartTests : IDisposable
 {
-    readonly Process device_;
-    readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
-    readonly Sensor sensor_;
-
-    public Vs03StartTests()
-    {
-        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
-        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
-        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " VS1 -firmware 8.0.0.0 -password pw -discovery "
-            + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
-        Assert.True(device_.StandardOutput.ReadLineAsync().Wait(10000));
-        sensor_ = Program.Connect(manager_, null);
-    }
+    readonly StandInSensor standIn_ = new StandInSensor("VS1 -firmware 8.0.0.0 -password pw");
+    Sensor sensor_ { get { return standIn_.Sensor; } }
 
     public void Dispose()
     {
-        if (sensor_ != null)
-            ((IDisposable)sensor_.ISensor).Dispose();
-        manager_.Dispose();
-        device_.Kill();
+        standIn_.Dispose();
     }
 
     [Fact]
