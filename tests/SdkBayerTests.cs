@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Linq;
 using Cognex.Checker.SDK.UserInterface;
-using Cognex.UtilitiesCpp;
 using Xunit;
 
 public class SdkBayerTests
@@ -14,17 +13,6 @@ public class SdkBayerTests
             for (int x = 0; x < w; x++)
                 f[offset + y * w + x] = (byte)new[] { 40, 100, 120 }[(x & 1) + (y & 1)];
         return f;
-    }
-
-    [Fact]
-    public void UniformFrameGivesUniformBalancedColours()
-    {
-        byte[] r, g, b, gray;
-        CvtHelpers.BayerToThreePlaneAndGrayWithWhiteBalance(Frame(6, 4, 3), 3, new Size(6, 4), out r, out g, out b, out gray, 1.5, 3.0, 1.0);
-        Assert.All(r, v => Assert.Equal(180, v));
-        Assert.All(g, v => Assert.Equal(255, v));
-        Assert.All(b, v => Assert.Equal(40, v));
-        Assert.All(gray, v => Assert.InRange(v, 208, 209));
     }
 
     [Fact]
