@@ -55,6 +55,7 @@ namespace Cognex.VS03
         /// <summary>Signs in when the sensor asks for it, then checks its firmware and uploads the program's when needed.</summary>
         static bool Start(Form form, Platform platform, Sensor sensor)
         {
+            UserLevel level = UserLevel.Developer;
             if (sensor.Rpc.AuthenticationRequired())
             {
                 using (LoginDialog login = new LoginDialog(sensor))
@@ -62,12 +63,16 @@ namespace Cognex.VS03
                     if (login.ShowDialog() != DialogResult.OK)
                         return false;
                     AuthenticationResult r = sensor.Rpc.AuthenticateEx(login.LoginAsViewer ? "viewer" : Sensor.DefaultUsername, login.Password);
-                    if (r == AuthenticationResult.AuthBadPassword || r == AuthenticationResult.AuthUnknownError)
+                    // As the SDK's login: a sensor in setup or a taken session refuses the sign-in too.
+                    if (r != AuthenticationResult.AuthOK && r != AuthenticationResult.AuthAdminOK
+                        && r != AuthenticationResult.AuthUserOK && r != AuthenticationResult.AuthViewerOK)
                         return false;
+                    if (r == AuthenticationResult.AuthViewerOK)
+                        level = UserLevel.User;
                 }
             }
             FirmwareResponsible firmware = new FirmwareResponsible(platform, form);
-            ModelAndAppCompatibility c = firmware.CheckFirmwareCompatibility(UserLevel.Developer, sensor);
+            ModelAndAppCompatibility c = firmware.CheckFirmwareCompatibility(level, sensor);
             if (firmware.EmbeddedFirmwareUploadRequired(c) && firmware.UserWantsUpload(c, sensor.Name))
                 using (Stream s = File.OpenRead(Path.Combine(Application.StartupPath, "CheckMate.hex")))
                     firmware.UploadLDR(sensor, s, true);

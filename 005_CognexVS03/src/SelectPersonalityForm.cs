@@ -253,8 +253,8 @@ namespace Cognex.VS03
                     btn.Dock = DockStyle.Fill;
                     btn.MinimumSize = new System.Drawing.Size( 120, 29 );
                     // Name keeps the raw key that the checked-changed handler reports as the
-                    // selection; the shown text is that key looked up in the resources for the
-                    // current culture, which is null when no such resource exists.
+                    // selection; the shown text is that key, made resource-compatible, looked up in
+                    // the resources for the current culture.
                     btn.Name = p;
                     btn.Text = Cognex.Utilities.Utility.GetLocalizedString( Properties.Resources.ResourceManager, p );
 

@@ -1,6 +1,7 @@
 /*
  * The half of SimulatorSensor that drives the native engine: its XML calls, a run of the job, and
- * the vision helpers the editors call while a shape is dragged.
+ * the vision helpers the editors call while a shape is dragged. The engine behind it is the plain
+ * stand-in of stubs/DriverInterface: the helpers hand on to it and find nothing.
  */
 using System;
 using System.Collections.Generic;
