@@ -8,15 +8,6 @@ using Xunit;
 
 public class ScreensTests
 {
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static FtpWebRequest Upload(int port, string user, string password)
     {
         var req = (FtpWebRequest)WebRequest.Create("ftp://127.0.0.1:" + port + "/a.job");
@@ -30,7 +21,7 @@ public class ScreensTests
     public void FtpServerAcceptsLoginAndFile()
     {
         string root = Path.Combine(Path.GetTempPath(), "ftp" + Guid.NewGuid().ToString("N"));
-        int port = FreePort();
+        int port = StandInSensor.FreePort(SocketType.Stream);
         var server = new CnxFtpServer(root, "u", "pw", port);
         server.Start(true);
         try

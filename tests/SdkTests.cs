@@ -20,24 +20,15 @@ public class SdkTests : IDisposable
     Process device_;
     CheckerRepository repository_;
 
-    static int FreePort(SocketType type)
-    {
-        using (Socket s = new Socket(AddressFamily.InterNetwork, type, type == SocketType.Dgram ? ProtocolType.Udp : ProtocolType.Tcp))
-        {
-            s.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-            return ((IPEndPoint)s.LocalEndPoint).Port;
-        }
-    }
-
     /// <summary>Starts the stand-in with the jobs Bottles (slot 0, two tools) and Caps (slot 1) and points discovery at it.</summary>
     void Start(string extra = "")
     {
         Directory.CreateDirectory(dir_);
         File.WriteAllText(Path.Combine(dir_, "Bottles.job"), "coil Reject\ntool 1 320 240 160 120\ntool 6 120 100 80 60\n");
         File.WriteAllText(Path.Combine(dir_, "Caps.job"), "tool 9 200 300 100 100\n");
-        CnxCogNamerListener.QueryPort = FreePort(SocketType.Dgram);
+        CnxCogNamerListener.QueryPort = StandInSensor.FreePort(SocketType.Dgram);
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CheckerDevice.exe");
-        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + FreePort(SocketType.Stream) + " SDK1 \"" + dir_ + "\" -discovery "
+        device_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + StandInSensor.FreePort(SocketType.Stream) + " SDK1 \"" + dir_ + "\" -discovery "
             + CnxCogNamerListener.QueryPort + " " + extra) { UseShellExecute = false, RedirectStandardOutput = true });
         Assert.True(device_.StandardOutput.ReadLineAsync().Wait(10000));
         repository_ = CheckerRepository.Instance;

@@ -18,17 +18,23 @@ sealed class StandInSensor : IDisposable
     public StandInSensor(string nameAndOptions)
     {
         CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        using (UdpClient u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            CnxCogNamerListener.QueryPort = ((IPEndPoint)u.Client.LocalEndPoint).Port;
+        int port = FreePort(SocketType.Stream);
+        CnxCogNamerListener.QueryPort = FreePort(SocketType.Dgram);
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
         process_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " " + nameAndOptions + " -discovery "
             + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
         Assert.True(process_.StandardOutput.ReadLineAsync().Wait(10000));
         Sensor = Program.Connect(manager_, null);
+    }
+
+    /// <summary>A loopback port that is free now.</summary>
+    public static int FreePort(SocketType type)
+    {
+        using (Socket s = new Socket(AddressFamily.InterNetwork, type, type == SocketType.Dgram ? ProtocolType.Udp : ProtocolType.Tcp))
+        {
+            s.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            return ((IPEndPoint)s.LocalEndPoint).Port;
+        }
     }
 
     public void Dispose()

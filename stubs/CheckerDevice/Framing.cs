@@ -1,15 +1,29 @@
-// Stand-in for the device: TCP framing of the command channel.
+// Stand-in for the device: TCP framing of the command channel, and the helpers both stand-in programs share.
 // Host to device: int32 message ID, sequence number, body length, header length (16), then the body.
 // Device to host: int32 sequence number, uint32 cycle count low, high, int32 body length, then the body;
 // header and body go out in one write. Integers are little-endian.
 using System;
 using System.IO;
+using System.Threading;
 
 namespace CheckerDevice
 {
     static class Framing
     {
         public const int MaxBody = 1 << 20;
+
+        /// <summary>The value after option k on the command line, or d.</summary>
+        public static string Opt(string[] a, string k, string d)
+        {
+            int i = Array.IndexOf(a, k);
+            return i >= 0 && i + 1 < a.Length ? a[i + 1] : d;
+        }
+
+        /// <summary>Runs a on a background thread again and again, reporting its failures.</summary>
+        public static void Loop(Action a)
+        {
+            new Thread(() => { while (true) try { a(); } catch (Exception e) { Console.Error.WriteLine(e.Message); } }) { IsBackground = true }.Start();
+        }
 
         static byte[] ReadFully(Stream s, int n)
         {

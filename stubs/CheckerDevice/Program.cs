@@ -12,12 +12,6 @@ namespace CheckerDevice
 {
     static class Program
     {
-        static string Opt(string[] a, string k, string d)
-        {
-            int i = Array.IndexOf(a, k);
-            return i >= 0 && i + 1 < a.Length ? a[i + 1] : d;
-        }
-
         static void Main(string[] args)
         {
             if (args.Length < 3)
@@ -27,12 +21,12 @@ namespace CheckerDevice
             }
             int port = int.Parse(args[0]);
             string name = args[1];
-            Device d = new Device(name, args[2], Opt(args, "-model", "Checker 4G7X"), Opt(args, "-password", null));
+            Device d = new Device(name, args[2], Framing.Opt(args, "-model", "Checker 4G7X"), Framing.Opt(args, "-password", null));
             TcpListener tcp = new TcpListener(IPAddress.Loopback, port);
             tcp.Start();
-            UdpClient disc = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Opt(args, "-discovery", "50022"))));
-            UdpClient bits = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Opt(args, "-bits", "7733"))));
-            Loop(() =>
+            UdpClient disc = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Framing.Opt(args, "-discovery", "50022"))));
+            UdpClient bits = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Framing.Opt(args, "-bits", "7733"))));
+            Framing.Loop(() =>
             {
                 IPEndPoint from = null;
                 if (Encoding.ASCII.GetString(disc.Receive(ref from)).Trim() != "cognamer?")
@@ -41,7 +35,7 @@ namespace CheckerDevice
                     + (port >> 8).ToString("X2") + ":" + (port & 255).ToString("X2") + "\ntype=CheckerBase\nport.Checker=" + port + "\n");
                 disc.Send(a, a.Length, from);
             });
-            Loop(() =>
+            Framing.Loop(() =>
             {
                 IPEndPoint from = null;
                 byte[] a = d.Bits(bits.Receive(ref from));
@@ -54,11 +48,6 @@ namespace CheckerDevice
                 TcpClient c = tcp.AcceptTcpClient();
                 new Thread(() => Serve(d, c)) { IsBackground = true }.Start();
             }
-        }
-
-        static void Loop(Action a)
-        {
-            new Thread(() => { while (true) try { a(); } catch (Exception e) { Console.Error.WriteLine(e.Message); } }) { IsBackground = true }.Start();
         }
 
         static void Serve(Device d, TcpClient c)

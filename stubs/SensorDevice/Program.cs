@@ -14,12 +14,6 @@ namespace SensorDevice
 {
     static class Program
     {
-        static string Opt(string[] a, string k, string d)
-        {
-            int i = Array.IndexOf(a, k);
-            return i >= 0 && i + 1 < a.Length ? a[i + 1] : d;
-        }
-
         static void Main(string[] args)
         {
             if (args.Length < 2)
@@ -28,31 +22,26 @@ namespace SensorDevice
                 Environment.Exit(2);
             }
             int port = int.Parse(args[0]);
-            Sensor d = new Sensor(args[1], int.Parse(Opt(args, "-product", "1024")), Opt(args, "-firmware", DriverInterface.Engine.FirmwareVersion), Opt(args, "-password", null));
+            Sensor d = new Sensor(args[1], int.Parse(Framing.Opt(args, "-product", "1024")), Framing.Opt(args, "-firmware", DriverInterface.Engine.FirmwareVersion), Framing.Opt(args, "-password", null));
             d.Discovery["port.Checker"] = port.ToString();
             d.Discovery["mac"] = "00:00:7F:01:" + (port >> 8).ToString("X2") + ":" + (port & 255).ToString("X2");
             TcpListener tcp = new TcpListener(IPAddress.Loopback, port);
             tcp.Start();
-            UdpClient disc = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Opt(args, "-discovery", "50022"))));
-            Loop(() =>
+            UdpClient disc = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Framing.Opt(args, "-discovery", "50022"))));
+            Framing.Loop(() =>
             {
                 IPEndPoint from = null;
                 byte[] a = Encoding.UTF8.GetBytes(d.Namer(Encoding.UTF8.GetString(disc.Receive(ref from))) ?? "");
                 if (a.Length > 0)
                     disc.Send(a, a.Length, from);
             });
-            Loop(() => { Thread.Sleep(d.Tick()); });
+            Framing.Loop(() => { Thread.Sleep(d.Tick()); });
             Console.WriteLine("sensor " + args[1] + " on 127.0.0.1:" + port);
             while (true)
             {
                 TcpClient c = tcp.AcceptTcpClient();
                 new Thread(() => Serve(d, c)) { IsBackground = true }.Start();
             }
-        }
-
-        static void Loop(Action a)
-        {
-            new Thread(() => { while (true) try { a(); } catch (Exception e) { Console.Error.WriteLine(e.Message); } }) { IsBackground = true }.Start();
         }
 
         static void Serve(Sensor d, TcpClient c)
