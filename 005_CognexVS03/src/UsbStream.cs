@@ -7,6 +7,8 @@ using Microsoft.Win32.SafeHandles;
 using System.Security;
 using System.Security.Permissions;
 using System.Security.Principal;
+using NativeMethods = Cognex.VS03.WatchdogKicker.NativeMethods;
+using NativeConstants = Cognex.VS03.WatchdogKicker.NativeConstants;
 
 namespace Cognex.VS03
 {

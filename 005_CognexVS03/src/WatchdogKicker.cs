@@ -16,13 +16,13 @@ namespace Cognex.VS03
         private const int FILE_READ_DATA = (0x0001);
         private const uint METHOD_OUT_DIRECT = 2;
 
-        /// <summary>The kernel32 calls that drive the watchdog device.</summary>
-        private static unsafe class NativeMethods
+        /// <summary>The kernel32 calls that drive the watchdog device and UsbStream's USB device.</summary>
+        internal static unsafe class NativeMethods
         {
             [Flags] public enum EFileAccess : uint { GenericRead = 0x80000000, GenericWrite = 0x40000000 }
-            [Flags] public enum EFileShare : uint { Read = 1, Write = 2 }
+            [Flags] public enum EFileShare : uint { None = 0, Read = 1, Write = 2 }
             public enum ECreationDisposition : uint { OpenExisting = 3 }
-            [Flags] public enum EFileAttributes : uint { }
+            [Flags] public enum EFileAttributes : uint { Overlapped = 0x40000000 }
 
             [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
             public static extern Microsoft.Win32.SafeHandles.SafeFileHandle CreateFile(string fileName, EFileAccess access,
@@ -32,10 +32,31 @@ namespace Cognex.VS03
             public static extern bool DeviceIoControl(Microsoft.Win32.SafeHandles.SafeFileHandle device, uint ioControlCode,
                 byte* inBuffer, int inSize, byte* outBuffer, int outSize, int* bytesReturned, NativeOverlapped* overlapped);
 
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern bool ReadFile(Microsoft.Win32.SafeHandles.SafeFileHandle file, byte* buffer, uint count,
+                out uint bytesRead, NativeOverlapped* overlapped);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern bool WriteFile(Microsoft.Win32.SafeHandles.SafeFileHandle file, byte* buffer, uint count,
+                out uint bytesWritten, NativeOverlapped* overlapped);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern bool FlushFileBuffers(IntPtr file);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern bool CancelIo(IntPtr file);
+
             public static uint CTL_CODE(uint deviceType, uint function, uint method, int access)
             {
                 return (deviceType << 16) | ((uint)access << 14) | (function << 2) | method;
             }
+        }
+
+        /// <summary>The Win32 error codes that UsbStream tells apart.</summary>
+        internal static class NativeConstants
+        {
+            public const int ERROR_BAD_COMMAND = 22;
+            public const int ERROR_IO_PENDING = 997;
         }
 
         private readonly string watchdogPath_ = "\\\\.\\vortexwd";
