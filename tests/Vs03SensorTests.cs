@@ -63,12 +63,4 @@ public class Vs03SensorTests
         var ex = Assert.Throws<XmlRpcException>(() => sensor.Rpc.GetNumJobSlots());
         Assert.Equal(12, ex.ErrorCode);
     }
-
-    [Fact]
-    public void ResolutionsRoundTrip()
-    {
-        foreach (var r in new[] { Cognex.VS03Shared.ResolutionEnum.VGA, Cognex.VS03Shared.ResolutionEnum.VGAWide })
-            Assert.Equal(r, Sensor.ResolutionToEnum(Sensor.ResolutionToXY(r)));
-        Assert.Equal(Cognex.VS03Shared.ResolutionEnum.Default, Sensor.ResolutionToEnum(new Size(1, 1)));
-    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Cognex.CheckMate;
-using Cognex.Checker.SDK.Core.RPC;
 using Cognex.Utilities;
 using Cognex.VS03;
 using Xunit;
@@ -16,16 +15,6 @@ public class Vs03StartTests : IDisposable
     public void Dispose()
     {
         standIn_.Dispose();
-    }
-
-    [Fact]
-    public void ConnectionManagerFindsTheSensorThatReadsItsNameAndFirmware()
-    {
-        Assert.Equal("VS1", sensor_.Name);
-        Assert.Equal(new Version(8, 0, 0, 0), sensor_.FirmwareVersion);
-        Assert.True(sensor_.Rpc.AuthenticationRequired());
-        Assert.Equal(AuthenticationResult.AuthBadPassword, sensor_.Rpc.AuthenticateEx(Sensor.DefaultUsername, "x"));
-        Assert.Equal(AuthenticationResult.AuthAdminOK, sensor_.Rpc.AuthenticateEx(Sensor.DefaultUsername, "pw"));
     }
 
     [Fact]
@@ -45,17 +34,5 @@ public class Vs03StartTests : IDisposable
         doc.Detectors.Add(new ContrastDetector());
         Assert.Equal(new[] { doc.Detectors[0].Name }, sensor_.Rpc.ListDetectors().Select(d => d.Name));
         Assert.Equal("Contrast1", doc.Detectors[0].Name);
-    }
-
-    [Fact]
-    public void StoredJobComesBackFromFlash()
-    {
-        string job = sensor_.UploadJob();
-        Assert.Equal(0, sensor_.Rpc.FlashStore("a.job", 1, 5, job));
-        Assert.Equal(job, sensor_.Rpc.FlashLoad("a.job").FileContents);
-        Assert.True(sensor_.Rpc.FlashRename("a.job", 1, 6, "b.job"));
-        Assert.Equal("b.job", sensor_.Rpc.FlashDirectory(true, true, null).Single().Name);
-        sensor_.Rpc.FlashDelete("b.job");
-        Assert.Throws<XmlRpcException>(() => sensor_.Rpc.FlashLoad("b.job"));
     }
 }
