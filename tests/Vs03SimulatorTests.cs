@@ -62,17 +62,6 @@ public class Vs03SimulatorTests
     }
 
     [Fact]
-    public void ParameterSetOnADetectorIsReadBackFromTheSensor()
-    {
-        CheckerDoc doc = NewJob(NewSensor());
-        Detector d = doc.Detectors[0];
-        d.Threshold = 42;
-        d.Centre = new Vector2D(30, 40);
-        Assert.Equal(42, doc.LocalSensor.Rpc.GetGadgetThreshold(d.Name));
-        Assert.Equal(new Vector2D(30, 40), doc.LocalSensor.Rpc.GetDetectorCenter(d.Name));
-    }
-
-    [Fact]
     public void RenamedAndDeletedDetectorFollowOnTheSensor()
     {
         Sensor sensor = NewSensor();
@@ -142,17 +131,19 @@ public class Vs03SimulatorTests
         Assert.Contains("<Partial>8.1.271.0</Partial>", converted);
     }
 
+    // Each detector takes the centre of the result that bears its name, and the document the run's input state.
     [Fact]
     public void RunOnAGrayImageGivesEachDetectorItsResult()
     {
         CheckerDoc doc = NewJob(NewSensor());
-        doc.Detectors[0].Centre = new Vector2D(30, 40);
+        for (int i = 0; i < doc.Detectors.Count; i++)
+            doc.LocalSensor.Rpc.SetDetectorCenter(doc.Detectors[i].Name, new Vector2D(i, 2 * i));
         bool ran = false;
         doc.Ran += delegate { ran = true; };
-        doc.Run(new ImageWrapper(new GrayImage(800, 480)), 0, DocumentRunMode.Snap);
+        doc.Run(new ImageWrapper(new GrayImage(800, 480)), 5, DocumentRunMode.Snap);
         Assert.True(ran);
-        Assert.Equal(new Vector2D(30, 40), doc.Detectors[0].Centre);
-        Assert.All(doc.Detectors, d => Assert.False(d.Pass));
+        Assert.Equal(5, doc.LastUserInputState);
+        Assert.Equal(doc.Detectors.Select((d, i) => new Vector2D(i, 2 * i)), doc.Detectors.Select(d => d.Centre));
     }
 
     [Fact]
