@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using Cognex.VS03;
 using Xunit;
 
@@ -17,7 +18,7 @@ public class ScreensDialogTests
         string newRoot = config.rootDir_ = Path.Combine(Path.GetTempPath(), "ftp" + Guid.NewGuid().ToString("N"));
         config.userName_ = "u2";
         config.password_ = "p2";
-        config.FTPPort_ = (ushort)(40000 + Environment.TickCount % 2000);
+        config.FTPPort_ = (ushort)StandInSensor.FreePort(SocketType.Stream);
         config.Save();
         var server = new FtpServer();
         server.Start();
