@@ -2,7 +2,7 @@
 // (which keeps the job, network and IP configuration, personality, I/O mode, job slots and boot
 // job); this file adds what a device keeps beside it: files on flash, password, firmware version,
 // discovery answers, chatter (input states every 2 s) and acquired images computed from a frame
-// counter on each trigger or while live. It runs no inspection.
+// counter on each trigger or while live (Bayer BGGR on a colour sensor). It runs no inspection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,7 @@ namespace SensorDevice
         readonly object lock_ = new object();
         readonly SortedDictionary<string, Tuple<int, long, string>> flash_ = new SortedDictionary<string, Tuple<int, long, string>>(StringComparer.Ordinal);
         readonly List<NetworkStream> clients_ = new List<NetworkStream>();
+        readonly bool colour_;
         string firmware_;
         int frame_, live_;
         DateTime lastImage_, lastChatter_;
@@ -30,10 +31,16 @@ namespace SensorDevice
         /// <summary>The discovery answer's key=value lines (format in stubs/Cnx/CnxCogNamerListener.cs).</summary>
         public readonly Dictionary<string, string> Discovery = new Dictionary<string, string>();
 
-        public Sensor(string name, int productId, string firmware, string password)
+        /// <summary>A colour sensor has the one personality 4G7C; ioMode: it can change between I/O mode and encoder.</summary>
+        public Sensor(string name, int productId, string firmware, string password, bool colour, bool ioMode)
         {
             engine_ = new Engine(productId);
             firmware_ = firmware;
+            colour_ = colour;
+            if (colour)
+                foreach (string m in new[] { "SetPersonalities", "SetValidPersonalities", "SetPersonality" })
+                    Get(m, new XElement("value", m == "SetPersonality" ? (object)"4G7C" : E("element", "4G7C")));
+            Get("SetChangeBetweenIOModeAndEncoder", new XElement("value", ioMode));
             Get("SetCheckerName", new XElement("value", name));
             XElement nc = Get("GetNetworkConfiguration");
             nc.SetElementValue("passwordUsageEnabled", password != null);
@@ -159,7 +166,10 @@ namespace SensorDevice
             return engine_.Call(xml);
         }
 
-        /// <summary>Sends a gray image computed from the frame counter (after the 001 AcquiredImageHeader: width, height, type).</summary>
+        /// <summary>
+        /// Sends an image computed from the frame counter (after the 001 AcquiredImageHeader: width, height, type):
+        /// gray, or on a colour sensor Bayer BGGR of red, green and blue squares.
+        /// </summary>
         void Image(int type)
         {
             XElement size = Get("GetJobImageSize");
@@ -168,7 +178,8 @@ namespace SensorDevice
             new[] { w, h, type }.SelectMany(BitConverter.GetBytes).ToArray().CopyTo(b, 0);
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
-                    b[12 + y * w + x] = (byte)(((x + 4 * n) / 48 + y / 48) % 2 == 0 ? 50 + y * 100 / h : 210 - x * 60 / w);
+                    b[12 + y * w + x] = (byte)(!colour_ ? (((x + 4 * n) / 48 + y / 48) % 2 == 0 ? 50 + y * 100 / h : 210 - x * 60 / w)
+                        : ((x + 4 * n) / 48 + y / 48) % 3 == 2 - (x % 2 + y % 2) ? 200 : 40);
             lastImage_ = DateTime.UtcNow;
             Send(ImageEvent, b);
         }
