@@ -196,6 +196,15 @@ namespace DriverInterface
                 case "Retrain":
                 case "RetrainFromBox":
                     return "Success";
+                case "SetWhiteBalance":
+                    // Sums the sensor is given are custom; the reset brings back the factory sums (the default).
+                    var wb = new XElement("w", p[0].Nodes());
+                    wb.SetElementValue("valuesAreCustom", "true");
+                    Set("", "WhiteBalance", Inner(wb));
+                    return "";
+                case "ResetWhiteBalanceToMfg":
+                    values_.Remove(Tuple.Create("", "WhiteBalance"));
+                    return "";
                 case "UploadJob": return Text(UploadJob());
                 case "DownloadJob":
                     DownloadJob(p[0].Value);
