@@ -63,6 +63,21 @@ public class ScreensSensorTests : IDisposable
         Directory.Delete(dir, true);
     }
 
+    // The current job saved on the sensor under a new name, and saved again after a change, is what the job manager lists.
+    [Fact]
+    public void SaveAsAndSaveStoreTheCurrentJobThatTheJobManagerLists()
+    {
+        Assert.Equal(0, sensor_.Rpc.SaveAs("s.ckr2", 0, DateTime.Now.Ticks));
+        sensor_.Rpc.CreateDetector("B1", "BrightnessDetector");
+        Assert.Equal(0, sensor_.Rpc.Save(0, DateTime.Now.Ticks));
+        using (var dlg = new ManageJobsDialog(new Platform { RunnerPlatform = RunnerPlatform.Windows }, sensor_, sensor_.Name, ".ckr2"))
+        {
+            dlg.Show();
+            Assert.Equal(new[] { "s.ckr2" }, Get<ListView>(Get<SensorFiles>(dlg, "checkerFilesControl1"), "list_").Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+        Assert.Equal(sensor_.UploadJob(), sensor_.Rpc.FlashLoad("s.ckr2").FileContents);
+    }
+
     // The jobs chosen for a slot and for the start are kept by OK and reach the sensor when applied.
     [Fact]
     public void JobSelectionOkStoresSlotJobsThatReachTheSensor()

@@ -1,8 +1,9 @@
 // Stand-in for the sensor device: its XML calls go to the stand-in engine of stubs/DriverInterface
 // (which keeps the job, network and IP configuration, personality, I/O mode, job slots and boot
-// job); this file adds what a device keeps beside it: files on flash, password, firmware version,
-// discovery answers, chatter (input states every 2 s) and acquired images computed from a frame
-// counter on each trigger or while live (Bayer BGGR on a colour sensor). It runs no inspection.
+// job); this file adds what a device keeps beside it: files on flash (Save and SaveAs store the
+// current job there), password, firmware version, discovery answers, chatter (input states every
+// 2 s) and acquired images computed from a frame counter on each trigger or while live (Bayer BGGR
+// on a colour sensor). It runs no inspection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,8 @@ namespace SensorDevice
         readonly List<NetworkStream> clients_ = new List<NetworkStream>();
         readonly bool colour_;
         string firmware_;
+        /// <summary>The current job's name on flash (Save stores under it), once SaveAs has given one.</summary>
+        string job_;
         int frame_, live_;
         DateTime lastImage_, lastChatter_;
 
@@ -94,6 +97,15 @@ namespace SensorDevice
             return 1;
         }
 
+        /// <summary>Stores a file on flash: 0, or 1 when it does not fit.</summary>
+        int Store(string name, string attributes, string modTime, string contents)
+        {
+            if (flash_.Where(kv => kv.Key != name).Sum(kv => kv.Value.Item3.Length) + contents.Length > FlashSize)
+                return 1;
+            flash_[name] = Tuple.Create(int.Parse(attributes), long.Parse(modTime), contents);
+            return 0;
+        }
+
         string Call(string xml)
         {
             XElement c = XElement.Parse(xml);
@@ -114,10 +126,15 @@ namespace SensorDevice
                             : p[1].Value != "" && p[1].Value == (string)nc.Element("userPassword") ? "AuthUserOK" : "AuthBadPassword";
                         return R(c.Name == "Authenticate" ? (object)(a != "AuthBadPassword") : a);
                     case "FlashStore":
-                        if (flash_.Where(kv => kv.Key != p[0].Value).Sum(kv => kv.Value.Item3.Length) + p[3].Value.Length > FlashSize)
-                            return R(1);
-                        flash_[p[0].Value] = Tuple.Create(int.Parse(p[1].Value), long.Parse(p[2].Value), p[3].Value);
-                        return R(0);
+                        return R(Store(p[0].Value, p[1].Value, p[2].Value, p[3].Value));
+                    case "SaveAs":
+                        // The current job (what UploadJob gives) under the name given, which becomes the job's name.
+                        job_ = p[0].Value;
+                        return R(Store(job_, p[1].Value, p[2].Value, Get("UploadJob").Value));
+                    case "Save":
+                        if (job_ == null)
+                            return "<Fault>2</Fault>";
+                        return R(Store(job_, p[0].Value, p[1].Value, Get("UploadJob").Value));
                     case "FlashLoad":
                         if (!flash_.TryGetValue(p[0].Value, out f))
                             return "<Fault>2</Fault>";
