@@ -105,4 +105,34 @@ public class ScreensSensorTests : IDisposable
         Assert.Equal("a.ckr2", sensor_.Rpc.GetExplicitBootJobName());
         Assert.True(sensor_.Rpc.GetExplicitBootJobEnable());
     }
+
+    // A job written before the sensor's partially compatible version is marked in a slot, holds OK back, and a click on
+    // the mark (answered Yes) converts it on the sensor.
+    [Fact]
+    public void JobSelectionConvertsAnOlderJobOnTheSensor()
+    {
+        sensor_.Rpc.FlashStore("old.ckr2", 0, DateTime.Now.Ticks, sensor_.UploadJob().Replace("8.1.271.0", "7.5.0.0"));
+        var config = new PersonalityConfiguration();
+        config.Setup(sensor_);
+        using (var dlg = new JobSelection(RunnerPlatform.Windows, sensor_, sensor_.Name, config, sensor_.NetworkConfig))
+        using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+        {
+            timer.Tick += delegate { foreach (Form f in Application.OpenForms.OfType<Cognex.Windows.Forms.LocalizedMessageBox>().ToList()) f.DialogResult = DialogResult.Yes; };
+            timer.Start();
+            dlg.Show();
+            for (int i = 0; i < 250 && Get<ComboBox>(dlg, "cboBootJobs_").Items.Count < 2; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            var table = Get<TableLayoutPanel>(dlg, "tableJobs_");
+            var slot = table.Controls.OfType<ComboBox>().First();
+            slot.SelectedItem = "old.ckr2";
+            Assert.False(Get<Button>(dlg, "cmdOK_").Enabled);
+            var mark = table.GetControlFromPosition(table.GetColumn(slot) + 1, table.GetRow(slot));
+            typeof(JobSelection).GetMethod("OnPictureBoxClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { mark, EventArgs.Empty });
+            Assert.True(Get<Button>(dlg, "cmdOK_").Enabled);
+        }
+        Assert.Contains("<Version>8.1.271.0</Version>", sensor_.Rpc.FlashLoad("old.ckr2").FileContents);
+    }
 }

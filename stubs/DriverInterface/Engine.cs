@@ -276,7 +276,8 @@ namespace DriverInterface
 
         /// <summary>
         /// A job that needs newer firmware than this is too new; one written before the partially
-        /// compatible version, and not translatable from minTranslatableVersion, is too old.
+        /// compatible version must be translated first (FLAGS) when it is at least minTranslatableVersion,
+        /// else it is too old.
         /// </summary>
         string Compatibility(string job, string minTranslatableVersion)
         {
@@ -285,7 +286,8 @@ namespace DriverInterface
             Version created = new Version(info.Element("Creator").Element("Version").Value);
             Version readable = new Version(info.Element("ReadabilityFirmwareVersions").Element("Partial").Value);
             string failure = new Version(FirmwareVersion) < readable ? "TooNew"
-                : created < new Version(PartiallyCompatibleVersion) && (minTranslatableVersion == "" || created < new Version(minTranslatableVersion)) ? "TooOld" : null;
+                : created >= new Version(PartiallyCompatibleVersion) ? null
+                : minTranslatableVersion == "" || created < new Version(minTranslatableVersion) ? "TooOld" : "FLAGS";
             return "<filename></filename><compatibilityFailures>" + (failure == null ? "" : "<element>" + failure + "</element>")
                 + "</compatibilityFailures><missingCapabilities></missingCapabilities><requiredCapabilities></requiredCapabilities><jobPersonality>"
                 + Text((string)j.Element("personality") ?? Get("", "Personality", "GetPersonality")) + "</jobPersonality>";
