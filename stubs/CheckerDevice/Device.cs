@@ -24,14 +24,14 @@ namespace CheckerDevice
         readonly byte[] in_ = new byte[436];
         byte[] out_ = new byte[10];
 
-        public Device(string name, string dir, string model, string password)
+        public Device(string name, string dir, string model, string password, string firmwareName)
         {
             dir_ = dir;
             name_ = name;
             password_ = password;
             Model = model;
             state_["CheckerName"] = X(name);
-            state_["FirmwareName"] = "Checker4G";
+            state_["FirmwareName"] = X(firmwareName);
             state_["FirmwareVersion"] = "5.4.0";
             state_["SDKSupported"] = "true";
             state_["ChatterEnable"] = "false";
@@ -152,6 +152,27 @@ namespace CheckerDevice
                     return "<r>" + v + "</r>";
                 return "<Fault>1</Fault>";
             }
+        }
+
+        /// <summary>
+        /// A flash upload (IDs 5-8, as on the sensor stand-in): firmware (5, 7) of this device's firmware
+        /// name sets the firmware version; 1: programmed, 0: bad MD5.
+        /// </summary>
+        public byte Flash(int id, byte[] body)
+        {
+            string[] f = Framing.FlashFirmware(id, body);
+            if (f == null)
+                return 0;
+            lock (lock_)
+                if ((id == 5 || id == 7) && f.Length > 1 && X(f[0]) == state_["FirmwareName"])
+                {
+                    string v = f[1].Replace(',', '.');
+                    XElement sc = XElement.Parse("<s>" + state_["SystemConfiguration"] + "</s>");
+                    sc.SetElementValue("FirmwareVersion", v);
+                    state_["SystemConfiguration"] = string.Concat(sc.Nodes());
+                    state_["FirmwareVersion"] = v;
+                }
+            return 1;
         }
 
         public void Closed(NetworkStream s)

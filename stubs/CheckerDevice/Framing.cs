@@ -4,6 +4,9 @@
 // header and body go out in one write. Integers are little-endian.
 using System;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 
 namespace CheckerDevice
@@ -23,6 +26,22 @@ namespace CheckerDevice
         public static void Loop(Action a)
         {
             new Thread(() => { while (true) try { a(); } catch (Exception e) { Console.Error.WriteLine(e.Message); } }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// The fields of a flash upload's 241 record (firmware name, version as "8,1,271,0"); an upload on ID 7 or 8
+        /// starts with the MD5 of the rest. Empty without that record, null when the MD5 does not match.
+        /// </summary>
+        public static string[] FlashFirmware(int id, byte[] b)
+        {
+            int pos = id >= 7 ? 16 : 0;
+            if (id >= 7 && !MD5.Create().ComputeHash(b, 16, b.Length - 16).SequenceEqual(b.Take(16)))
+                return null;
+            string[] f = new string[0];
+            for (; pos + 4 <= b.Length; pos += b[pos] + 4)
+                if (b[pos + 3] == 241)
+                    f = Encoding.ASCII.GetString(b, pos + 4, b[pos]).Split('\0');
+            return f;
         }
 
         static byte[] ReadFully(Stream s, int n)

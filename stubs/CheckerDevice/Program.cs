@@ -1,6 +1,7 @@
 // Stand-in for the device: a console program that answers discovery, the TCP command channel and
 // the UDP bit channel on 127.0.0.1 only.
 // Usage: CheckerDevice PORT NAME JOBDIR [-model "Checker 4G7X"] [-password PW] [-discovery 50022] [-bits 7733]
+//        [-firmwarename Checker4G]
 using System;
 using System.IO;
 using System.Net;
@@ -16,12 +17,13 @@ namespace CheckerDevice
         {
             if (args.Length < 3)
             {
-                Console.Error.WriteLine("usage: CheckerDevice PORT NAME JOBDIR [-model M] [-password PW] [-discovery PORT] [-bits PORT]");
+                Console.Error.WriteLine("usage: CheckerDevice PORT NAME JOBDIR [-model M] [-password PW] [-discovery PORT] [-bits PORT] [-firmwarename NAME]");
                 Environment.Exit(2);
             }
             int port = int.Parse(args[0]);
             string name = args[1];
-            Device d = new Device(name, args[2], Framing.Opt(args, "-model", "Checker 4G7X"), Framing.Opt(args, "-password", null));
+            Device d = new Device(name, args[2], Framing.Opt(args, "-model", "Checker 4G7X"), Framing.Opt(args, "-password", null),
+                Framing.Opt(args, "-firmwarename", "Checker4G"));
             TcpListener tcp = new TcpListener(IPAddress.Loopback, port);
             tcp.Start();
             UdpClient disc = new UdpClient(new IPEndPoint(IPAddress.Loopback, int.Parse(Framing.Opt(args, "-discovery", "50022"))));
@@ -67,7 +69,7 @@ namespace CheckerDevice
                         reply = Encoding.UTF8.GetBytes(r);
                     }
                     else if (id >= 5 && id <= 8)
-                        reply = new byte[] { 1 };
+                        reply = new[] { d.Flash(id, body) };
                     Framing.Write(s, seq, 0, reply);
                 }
             }

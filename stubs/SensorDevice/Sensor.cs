@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
 using CheckerDevice;
@@ -83,17 +82,12 @@ namespace SensorDevice
         /// <summary>Takes the firmware version from the upload's 241 record (name, version); a secure upload (7, 8) starts with the MD5 of the rest.</summary>
         byte Flash(int id, byte[] b)
         {
-            int pos = id >= 7 ? 16 : 0;
-            if (id >= 7 && !MD5.Create().ComputeHash(b, 16, b.Length - 16).SequenceEqual(b.Take(16)))
+            string[] f = Framing.FlashFirmware(id, b);
+            if (f == null)
                 return 0;
-            for (; pos + 4 <= b.Length; pos += b[pos] + 4)
-                if (b[pos + 3] == 241)
-                {
-                    string[] f = Encoding.ASCII.GetString(b, pos + 4, b[pos]).Split('\0');
-                    if ((id == 5 || id == 7) && f[0] == Engine.FirmwareName)
-                        lock (lock_)
-                            firmware_ = f[1].Replace(',', '.');
-                }
+            if ((id == 5 || id == 7) && f.Length > 1 && f[0] == Engine.FirmwareName)
+                lock (lock_)
+                    firmware_ = f[1].Replace(',', '.');
             return 1;
         }
 
