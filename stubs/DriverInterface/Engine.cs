@@ -196,6 +196,15 @@ namespace DriverInterface
                 case "Retrain":
                 case "RetrainFromBox":
                     return "Success";
+                case "SetWhiteBalance":
+                    // Sums the sensor is given are custom; the reset brings back the factory sums (the default).
+                    var wb = new XElement("w", p[0].Nodes());
+                    wb.SetElementValue("valuesAreCustom", "true");
+                    Set("", "WhiteBalance", Inner(wb));
+                    return "";
+                case "ResetWhiteBalanceToMfg":
+                    values_.Remove(Tuple.Create("", "WhiteBalance"));
+                    return "";
                 case "UploadJob": return Text(UploadJob());
                 case "DownloadJob":
                     DownloadJob(p[0].Value);
@@ -267,7 +276,8 @@ namespace DriverInterface
 
         /// <summary>
         /// A job that needs newer firmware than this is too new; one written before the partially
-        /// compatible version, and not translatable from minTranslatableVersion, is too old.
+        /// compatible version must be translated first (FLAGS) when it is at least minTranslatableVersion,
+        /// else it is too old.
         /// </summary>
         string Compatibility(string job, string minTranslatableVersion)
         {
@@ -276,7 +286,8 @@ namespace DriverInterface
             Version created = new Version(info.Element("Creator").Element("Version").Value);
             Version readable = new Version(info.Element("ReadabilityFirmwareVersions").Element("Partial").Value);
             string failure = new Version(FirmwareVersion) < readable ? "TooNew"
-                : created < new Version(PartiallyCompatibleVersion) && (minTranslatableVersion == "" || created < new Version(minTranslatableVersion)) ? "TooOld" : null;
+                : created >= new Version(PartiallyCompatibleVersion) ? null
+                : minTranslatableVersion == "" || created < new Version(minTranslatableVersion) ? "TooOld" : "FLAGS";
             return "<filename></filename><compatibilityFailures>" + (failure == null ? "" : "<element>" + failure + "</element>")
                 + "</compatibilityFailures><missingCapabilities></missingCapabilities><requiredCapabilities></requiredCapabilities><jobPersonality>"
                 + Text((string)j.Element("personality") ?? Get("", "Personality", "GetPersonality")) + "</jobPersonality>";
