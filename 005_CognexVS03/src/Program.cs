@@ -31,14 +31,10 @@ namespace Cognex.VS03
                 MainForm form = new MainForm(platform, ftp, sensor ?? new Sensor(new SimulatorSensor(1024)));
                 ftp.SetErrorHandler(form);
                 ftp.UpOnStartup();
-                form.Load += (s, e) =>
-                {
-                    if (sensor != null && !Start(form, platform, sensor))
-                        form.Close();
-                    else
-                        form.Document = new CheckerDoc(form.Sensor, false);
-                };
-                Application.Run(form);
+                form.Load += (s, e) => form.Document = new CheckerDoc(form.Sensor, false);
+                // Before the window shows: Mono raises Shown (and its trigger) even when Load closes it.
+                if (sensor == null || Start(form, platform, sensor))
+                    Application.Run(form);
             }
             ftp.Stop();
         }
@@ -53,18 +49,19 @@ namespace Cognex.VS03
         }
 
         /// <summary>Signs in when the sensor asks for it, then checks its firmware and uploads the program's when needed.</summary>
-        static bool Start(Form form, Platform platform, Sensor sensor)
+        internal static bool Start(Form form, Platform platform, Sensor sensor)
         {
             UserLevel level = UserLevel.Developer;
-            if (sensor.Rpc.AuthenticationRequired())
+            for (bool ask = sensor.Rpc.AuthenticationRequired(); ask; )
             {
                 using (LoginDialog login = new LoginDialog(sensor))
                 {
                     if (login.ShowDialog() != DialogResult.OK)
                         return false;
                     AuthenticationResult r = sensor.Rpc.AuthenticateEx(login.LoginAsViewer ? "viewer" : Sensor.DefaultUsername, login.Password);
-                    // As the SDK's login: a sensor in setup or a taken session refuses the sign-in too.
-                    if (r != AuthenticationResult.AuthOK && r != AuthenticationResult.AuthAdminOK
+                    // A wrong password asks again; as the SDK's login: a sensor in setup or a taken session refuses the sign-in.
+                    ask = r == AuthenticationResult.AuthBadPassword;
+                    if (!ask && r != AuthenticationResult.AuthOK && r != AuthenticationResult.AuthAdminOK
                         && r != AuthenticationResult.AuthUserOK && r != AuthenticationResult.AuthViewerOK)
                         return false;
                     if (r == AuthenticationResult.AuthViewerOK)
