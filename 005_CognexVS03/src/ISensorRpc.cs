@@ -892,6 +892,9 @@ namespace Cognex.VS03
 
         bool AuthenticationRequired();
 
+        /// <summary>Clears the password; the sensor accepts this only just after power-up.</summary>
+        bool ResetPassword();
+
         IPConfig GetIPConfig();
 
         bool SetIPConfig(IPConfig value);

@@ -268,9 +268,34 @@ namespace Cognex.VS03
             return ResolutionEnum.Default;
         }
 
-        /// <summary>Stand-in: the power-cycle password reset is the device's sign-in service; it never resets here.</summary>
-        public static bool ResetPassword(Sensor sensor, string ipAddress) { return false; }
-        public static void CancelResetPassword() { }
+        private static volatile bool resetCancelled_;
+        /// <summary>
+        /// Asks the sensor (none given: the one at ipAddress) each second to reset its password, which it accepts only
+        /// just after power-up, until it does or CancelResetPassword is called; true when it then asks for no password.
+        /// </summary>
+        public static bool ResetPassword(Sensor sensor, string ipAddress)
+        {
+            Sensor s = sensor;
+            using (ENetSensorConnectionManager manager = new ENetSensorConnectionManager())
+                try
+                {
+                    for (resetCancelled_ = false; !resetCancelled_; System.Threading.Thread.Sleep(1000))
+                        try
+                        {
+                            s = s ?? Program.Connect(manager, ipAddress);
+                            if (s != null && s.Rpc.ResetPassword())
+                                return !s.Rpc.AuthenticationRequired();
+                        }
+                        catch (SensorIOException) { } // off or restarting: its channel reconnects by itself
+                }
+                finally
+                {
+                    if (s != sensor)
+                        ((IDisposable)s.ISensor).Dispose();
+                }
+            return false;
+        }
+        public static void CancelResetPassword() { resetCancelled_ = true; }
         public static void ShowIPConfigError(IWin32Window owner, Exception ex)
         {
             MessageBox.Show(owner, ex.Message, Properties.Resources.ErrorMsg, MessageBoxButtons.OK, MessageBoxIcon.Error);

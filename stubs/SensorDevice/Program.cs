@@ -1,6 +1,7 @@
 // Stand-in for the sensor device: a console program that answers discovery and the TCP command
 // channel on 127.0.0.1 only.
 // Usage: SensorDevice PORT NAME [-password PW] [-firmware 8.1.271.0] [-product 1024] [-discovery 50022]
+//        [-reset 30] (seconds after start in which the password reset is accepted)
 using System;
 using System.IO;
 using System.Linq;
@@ -18,11 +19,12 @@ namespace SensorDevice
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: SensorDevice PORT NAME [-password PW] [-firmware VERSION] [-product ID] [-discovery PORT]");
+                Console.Error.WriteLine("usage: SensorDevice PORT NAME [-password PW] [-firmware VERSION] [-product ID] [-discovery PORT] [-reset SECONDS]");
                 Environment.Exit(2);
             }
             int port = int.Parse(args[0]);
             Sensor d = new Sensor(args[1], int.Parse(Framing.Opt(args, "-product", "1024")), Framing.Opt(args, "-firmware", DriverInterface.Engine.FirmwareVersion), Framing.Opt(args, "-password", null));
+            d.ResetSeconds = int.Parse(Framing.Opt(args, "-reset", "30"));
             d.Discovery["port.Checker"] = port.ToString();
             d.Discovery["mac"] = "00:00:7F:01:" + (port >> 8).ToString("X2") + ":" + (port & 255).ToString("X2");
             TcpListener tcp = new TcpListener(IPAddress.Loopback, port);

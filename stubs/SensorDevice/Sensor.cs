@@ -26,6 +26,9 @@ namespace SensorDevice
         string firmware_;
         int frame_, live_;
         DateTime lastImage_, lastChatter_;
+        readonly DateTime started_ = DateTime.UtcNow;
+        /// <summary>For how long after start (power-up) a password reset is accepted.</summary>
+        public int ResetSeconds = 30;
 
         /// <summary>The discovery answer's key=value lines (format in stubs/Cnx/CnxCogNamerListener.cs).</summary>
         public readonly Dictionary<string, string> Discovery = new Dictionary<string, string>();
@@ -106,6 +109,14 @@ namespace SensorDevice
                             : p[0].Value == nc.Element("userName").Value && p[1].Value == nc.Element("password").Value ? "AuthAdminOK"
                             : p[1].Value != "" && p[1].Value == (string)nc.Element("userPassword") ? "AuthUserOK" : "AuthBadPassword";
                         return R(c.Name == "Authenticate" ? (object)(a != "AuthBadPassword") : a);
+                    case "ResetPassword":
+                        if ((DateTime.UtcNow - started_).TotalSeconds >= ResetSeconds)
+                            return R(false);
+                        XElement cleared = Get("GetNetworkConfiguration");
+                        cleared.SetElementValue("passwordUsageEnabled", false);
+                        cleared.SetElementValue("password", "");
+                        Get("SetNetworkConfiguration", new XElement("networkConfig", cleared.Nodes()));
+                        return R(true);
                     case "FlashStore":
                         if (flash_.Where(kv => kv.Key != p[0].Value).Sum(kv => kv.Value.Item3.Length) + p[3].Value.Length > FlashSize)
                             return R(1);
