@@ -11,20 +11,31 @@ using Xunit;
 // Starts the stand-in sensor (stubs/SensorDevice) on free loopback ports and connects the program to it.
 sealed class StandInSensor : IDisposable
 {
-    readonly Process process_;
+    Process process_;
+    readonly int port_ = FreePort(SocketType.Stream);
     readonly ENetSensorConnectionManager manager_ = new ENetSensorConnectionManager();
     public readonly Sensor Sensor;
 
     public StandInSensor(string nameAndOptions)
     {
         CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-        int port = FreePort(SocketType.Stream);
         CnxCogNamerListener.QueryPort = FreePort(SocketType.Dgram);
+        Restart(nameAndOptions);
+        Sensor = Program.Connect(manager_, null);
+    }
+
+    /// <summary>Starts the stand-in on the same ports, the one running stopped first (a power cycle).</summary>
+    public void Restart(string nameAndOptions)
+    {
+        if (process_ != null)
+        {
+            process_.Kill();
+            process_.WaitForExit();
+        }
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SensorDevice.exe");
-        process_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " " + nameAndOptions + " -discovery "
+        process_ = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port_ + " " + nameAndOptions + " -discovery "
             + CnxCogNamerListener.QueryPort) { UseShellExecute = false, RedirectStandardOutput = true });
         Assert.True(process_.StandardOutput.ReadLineAsync().Wait(10000));
-        Sensor = Program.Connect(manager_, null);
     }
 
     /// <summary>A loopback port that is free now.</summary>

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using Cognex.CheckMate;
 using Cognex.Checker.SDK.Core.RPC;
 using Cognex.Utilities;
@@ -10,7 +13,7 @@ using Xunit;
 // The program's start against the stand-in sensor (stubs/SensorDevice), started on free loopback ports.
 public class Vs03StartTests : IDisposable
 {
-    readonly StandInSensor standIn_ = new StandInSensor("VS1 -firmware 8.0.0.0 -password pw");
+    readonly StandInSensor standIn_ = new StandInSensor("VS1 -firmware 8.0.0.0 -password pw -reset 0");
     Sensor sensor_ { get { return standIn_.Sensor; } }
 
     public void Dispose()
@@ -57,5 +60,39 @@ public class Vs03StartTests : IDisposable
         Assert.Equal("b.job", sensor_.Rpc.FlashDirectory(true, true, null).Single().Name);
         sensor_.Rpc.FlashDelete("b.job");
         Assert.Throws<XmlRpcException>(() => sensor_.Rpc.FlashLoad("b.job"));
+    }
+
+    [Fact]
+    public void WrongPasswordAsksAgainUntilTheRightOne()
+    {
+        var typed = new Queue<string>(new[] { "x", "x", "pw" });
+        using (var timer = new Timer { Interval = 50 })
+        {
+            // Types into each Log In shown; the firmware question is closed (no upload).
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    if (f is LoginDialog)
+                    {
+                        f.Controls.Find("txtPassword", true)[0].Text = typed.Dequeue();
+                        ((IButtonControl)f.AcceptButton).PerformClick();
+                    }
+                    else
+                        f.Close();
+            };
+            timer.Start();
+            Assert.True(Program.Start(null, new Platform(), sensor_));
+        }
+        Assert.Empty(typed);
+    }
+
+    [Fact]
+    public void PasswordResetWaitsForThePowerCycleThenNoneIsAsked()
+    {
+        Task<bool> reset = Task.Run(() => Sensor.ResetPassword(sensor_, "127.0.0.1"));
+        Assert.False(reset.Wait(2000));
+        standIn_.Restart("VS1 -password pw");
+        Assert.True(reset.Wait(20000) && reset.Result);
+        Assert.False(sensor_.Rpc.AuthenticationRequired());
     }
 }
