@@ -228,12 +228,13 @@ namespace Cognex.VS03
             status_.Text = "";
         }
 
-        /// <summary>A new gadget is placed by clicking (or dragging on) the image.</summary>
+        /// <summary>A new gadget is placed by clicking (or dragging on) the image; the display's own shape handling is off meanwhile.</summary>
         private void Place(Gadget g)
         {
             EndContext(true);
             g.Document = document_;
             placing_ = g;
+            display_.ShapesEnabled = false;
             status_.Text = g.PlacementStart(display_) ?? "Click the image to place " + g.GetType().Name;
             display_.Focus();
         }
@@ -246,6 +247,7 @@ namespace Cognex.VS03
             if (g == null || !g.PlacementMouseUp(display_, e, document_.LocalSensor))
                 return;
             placing_ = null;
+            display_.ShapesEnabled = true;
             status_.Text = "";
             if (g is PartFinderGadget)
                 document_.PartFinder = (PartFinderGadget)g;

@@ -57,6 +57,12 @@
               // tblPatternEditor_
               // 
               resources.ApplyResources(this.tblPatternEditor_, "tblPatternEditor_");
+              // The resx's LayoutSettings, which Mono refuses: the model image's columns and rows have sizes of their own.
+              for (int i = 0; i < 4; i++)
+                  this.tblPatternEditor_.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 52F));
+              this.tblPatternEditor_.RowStyles.Add(new System.Windows.Forms.RowStyle());
+              for (int i = 0; i < 3; i++)
+                  this.tblPatternEditor_.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 24F));
               this.tblPatternEditor_.Controls.Add(this.thermometer_, 0, 0);
               this.tblPatternEditor_.Controls.Add(this.inlayImage_, 0, 1);
               this.tblPatternEditor_.Controls.Add(this.tableLayoutPanel2, 5, 0);

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -184,6 +185,26 @@ namespace DriverInterface
                 case "AutoPlacePartFinder":
                 case "ManualPlacePartFinder":
                     Set(PartFinder == null ? "" : PartFinder.Name, "PartFinderIsTrained", "true");
+                    if (method == "ManualPlacePartFinder")
+                    {
+                        // The model is the image's part in the rectangle (origin, size), its centre the nominal centre.
+                        int[] r = p[0].Descendants().Where(e => !e.HasElements).Select(e => int.Parse(e.Value)).ToArray();
+                        int width = int.Parse(p[1].Element("size").Element("x").Value);
+                        byte[] pixels = Convert.FromBase64String(p[1].Element("pixels").Value), model = new byte[r[2] * r[3]];
+                        for (int y = 0; y < r[3]; y++)
+                            Array.Copy(pixels, (r[1] + y) * width + r[0], model, y * r[2], r[2]);
+                        Set(PartFinder.Name, "PartFinderModelImage", "<ImageWrapperType>ImageType_Gray8</ImageWrapperType><image_><size><x>" + r[2]
+                            + "</x><y>" + r[3] + "</y></size><pixels>" + Convert.ToBase64String(model) + "</pixels></image_>");
+                        Set(PartFinder.Name, "PartFinderNominalCenter", "<x>" + (r[0] + r[2] / 2.0).ToString(CultureInfo.InvariantCulture)
+                            + "</x><y>" + (r[1] + r[3] / 2.0).ToString(CultureInfo.InvariantCulture) + "</y>");
+                    }
+                    return "";
+                case "ComputeSearchRegion":
+                    // Twice the model's size around the centre asked for.
+                    var size = XElement.Parse("<m>" + Get(PartFinder.Name, "PartFinderModelImage", "GetPartFinderModelImage") + "</m>").Element("image_").Element("size");
+                    int w = int.Parse(size.Element("x").Value) * 2, h = int.Parse(size.Element("y").Value) * 2;
+                    Set(PartFinder.Name, "PartFinderSearchRegion", "<origin><x>" + (int)(double.Parse(p[0].Element("x").Value, CultureInfo.InvariantCulture) - w / 2)
+                        + "</x><y>" + (int)(double.Parse(p[0].Element("y").Value, CultureInfo.InvariantCulture) - h / 2) + "</y></origin><size><x>" + w + "</x><y>" + h + "</y></size>");
                     return "";
                 case "AutoPlaceDetector":
                 case "AutoPlaceLengthDetector":
