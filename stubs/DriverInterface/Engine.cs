@@ -208,11 +208,12 @@ namespace DriverInterface
                     return "";
                 case "AutoPlaceDetector":
                 case "AutoPlaceLengthDetector":
-                    // Placed where the user clicked, at a default size when it has none.
+                    // Placed where the user clicked, at a default size when it has none, and trained.
                     Set(name, "DetectorCenter", Inner(p[1]));
                     Set(name, "DetectorNominalCenter", Inner(p[1]));
                     if (Get(name, "DetectorSize", "GetDetectorSize") == Default("GetDetectorSize"))
                         Set(name, "DetectorSize", "<x>80</x><y>60</y>");
+                    Set(name, "PfContourDetectorIsTrained", "true");
                     return "";
                 case "Retrain":
                 case "RetrainFromBox":
