@@ -39,7 +39,7 @@ namespace Cognex.VS03
             Size = new Size(1200, 760);
             MenuStrip menu = new MenuStrip();
             Add(menu, "&Job", "&Run", (Action)(() => Run(DocumentRunMode.Run)), "Re&train", (Action)Retrain, "&Undo", (Action)(() => Restore(undo_.CanUndo, undo_.Undo)),
-                "Re&do", (Action)(() => Restore(undo_.CanRedo, undo_.Redo)), "Tri&gger", (Action)Trigger, "&Live", (Action)Live);
+                "Re&do", (Action)(() => Restore(undo_.CanRedo, undo_.Redo)), "Tri&gger", (Action)Trigger, "&Live", (Action)Live, "Save &as...", (Action)SaveAs);
             ToolStripMenuItem add = (ToolStripMenuItem)menu.Items.Add("&Add");
             colour_ = sensor.SupportsColor();
             // Colour detectors train on colour images, which only a colour sensor sends.
@@ -132,6 +132,14 @@ namespace Cognex.VS03
         {
             live_ = !live_ && !sensor_.IsSimulator;
             sensor_.Rpc.StreamImagesMode(live_ ? 5 : 0);
+        }
+
+        /// <summary>The sensor stores its job under the name asked for, a job file as the job manager lists it.</summary>
+        private void SaveAs()
+        {
+            string name = Microsoft.VisualBasic.Interaction.InputBox("Job name:", "Save as", "");
+            if (name.Length > 0)
+                sensor_.Rpc.SaveAs(System.IO.Path.ChangeExtension(name, ".ckr2"), 0, DateTime.Now.Ticks);
         }
 
         private void Run(DocumentRunMode mode)
