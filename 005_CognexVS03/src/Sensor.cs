@@ -156,6 +156,12 @@ namespace Cognex.VS03
             rpc_ = (ISensorRpc)new RpcProxy(this).GetTransparentProxy();
             StartTalk();
             imageSize_ = rpc_.GetJobImageSize();
+            // A colour sensor's white balance gives the gains of its images' demosaic; Cancel of the white balance page restores them.
+            if (SupportsColor())
+            {
+                ImageWrapper.UpdateWhiteBalance(WhiteBalance);
+                ImageWrapper.SaveValues();
+            }
         }
 
         /// <summary>A real sensor: session, chatter, reconnection (SensorSession.cs).</summary>
@@ -213,9 +219,17 @@ namespace Cognex.VS03
         public WhiteBalance WhiteBalance
         {
             get { return rpc_.GetWhiteBalance(); }
-            set { rpc_.SetWhiteBalance(value); }
+            set
+            {
+                rpc_.SetWhiteBalance(value);
+                ImageWrapper.UpdateWhiteBalance(value);
+            }
         }
-        public void ResetWhiteBalanceToMfg() { rpc_.ResetWhiteBalanceToMfg(true); }
+        public void ResetWhiteBalanceToMfg()
+        {
+            rpc_.ResetWhiteBalanceToMfg(true);
+            ImageWrapper.UpdateWhiteBalance(rpc_.GetWhiteBalance());
+        }
         /// <summary>The colour personality is 4G7C.</summary>
         public bool SupportsColor() { return Array.IndexOf(Personalities, "4G7C") >= 0; }
         public void SetStandbyMode() { rpc_.StandByMode(); }

@@ -147,6 +147,9 @@ namespace DriverInterface
                     return string.Concat(gadgets_.Where(g => g.PartFinder == (method == "ListPartFinders")).Select(g =>
                         "<element><Name>" + Text(g.Name) + "</Name><TypeName>" + Text(g.Type) + "</TypeName></element>"));
                 case "SetGadgetName":
+                    // A gadget named before it is created has nothing to take along ("" is the sensor's own scope).
+                    if (name == "")
+                        return "";
                     string to = p[1].Value;
                     foreach (var g in gadgets_.Where(g => g.Name == name)) g.Name = to;
                     foreach (var k in values_.Keys.Where(k => k.Item1 == name).ToList())

@@ -13,9 +13,9 @@ namespace Cognex.Utilities
     [Serializable()]
     public class ImageWrapper : IXmlSerializable, ISerializable
     {
-        private static double redGain_ = redGainDefault_;
-        private static double greenGain_ = greenGainDefault_;
-        private static double blueGain_ = blueGainDefault_;
+        private static double redGain_ = 0;
+        private static double greenGain_ = 0;
+        private static double blueGain_ = 0;
         private static WhiteBalance whiteBalance_ = new WhiteBalance(0, 0, 0, 0);
 
         public const double redGainDefault_ = 1.0;
