@@ -43,13 +43,22 @@ namespace Cognex.VS03
             ftp.Stop();
         }
 
-        /// <summary>A sensor on the first device found, or on the one at the address given; null when none answers.</summary>
+        /// <summary>
+        /// A sensor on the first device found, or on the one at the address given; null when none answers. A colour sensor's
+        /// white balance gives the gains of its images' demosaic (saved, so Cancel of the white balance page restores them).
+        /// </summary>
         internal static Sensor Connect(ENetSensorConnectionManager manager, string address)
         {
             ISensor found = null;
             manager.DeviceArrived += (s, e) => { if (found == null) found = e.Data; };
             manager.RefreshDeviceList(address == null ? null : new CnxCogNamerDevice(new Dictionary<string, string> { { "ip", address } }));
-            return found == null ? null : new Sensor(found);
+            Sensor sensor = found == null ? null : new Sensor(found);
+            if (sensor != null && sensor.SupportsColor())
+            {
+                ImageWrapper.UpdateWhiteBalance(sensor.WhiteBalance);
+                ImageWrapper.SaveValues();
+            }
+            return sensor;
         }
 
         /// <summary>Signs in when the sensor asks for it, then checks its firmware and uploads the program's when needed.</summary>

@@ -156,12 +156,6 @@ namespace Cognex.VS03
             rpc_ = (ISensorRpc)new RpcProxy(this).GetTransparentProxy();
             StartTalk();
             imageSize_ = rpc_.GetJobImageSize();
-            // A colour sensor's white balance gives the gains of its images' demosaic; Cancel of the white balance page restores them.
-            if (SupportsColor())
-            {
-                ImageWrapper.UpdateWhiteBalance(WhiteBalance);
-                ImageWrapper.SaveValues();
-            }
         }
 
         /// <summary>A real sensor: session, chatter, reconnection (SensorSession.cs).</summary>
