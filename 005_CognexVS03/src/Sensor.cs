@@ -213,9 +213,17 @@ namespace Cognex.VS03
         public WhiteBalance WhiteBalance
         {
             get { return rpc_.GetWhiteBalance(); }
-            set { rpc_.SetWhiteBalance(value); }
+            set
+            {
+                rpc_.SetWhiteBalance(value);
+                ImageWrapper.UpdateWhiteBalance(value);
+            }
         }
-        public void ResetWhiteBalanceToMfg() { rpc_.ResetWhiteBalanceToMfg(true); }
+        public void ResetWhiteBalanceToMfg()
+        {
+            rpc_.ResetWhiteBalanceToMfg(true);
+            ImageWrapper.UpdateWhiteBalance(rpc_.GetWhiteBalance());
+        }
         /// <summary>The colour personality is 4G7C.</summary>
         public bool SupportsColor() { return Array.IndexOf(Personalities, "4G7C") >= 0; }
         public void SetStandbyMode() { rpc_.StandByMode(); }
