@@ -506,8 +506,9 @@ namespace Cognex.VS03
 			object sender, System.EventArgs e)
 		{
 			// The table stays enabled when focus moves from the list into the table itself, so its
-			// buttons remain clickable.
-			if (!tblPCOps_.ContainsFocus)
+			// buttons remain clickable. Under Mono, Leave runs before the clicked button has the
+			// focus, but the button is already the active control.
+			if (!tblPCOps_.ContainsFocus && !tblPCOps_.Contains(ActiveControl))
 			{
 				tblPCOps_.Enabled = false;
 			}
@@ -624,8 +625,9 @@ namespace Cognex.VS03
 
 		private void checkerFilesControl1_Leave(object sender, System.EventArgs e)
 		{
-			// The sensor table stays enabled when focus moves into the table itself.
-			if (!tblSensorOps_.ContainsFocus)
+			// The sensor table stays enabled when focus moves into the table itself (or its button
+			// is the active control, as for the list).
+			if (!tblSensorOps_.ContainsFocus && !tblSensorOps_.Contains(ActiveControl))
 			{
 				tblSensorOps_.Enabled = false;
 			}
