@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using Cognex.Utilities;
 
 namespace Cognex.VS03
 {
@@ -122,7 +123,13 @@ namespace Cognex.VS03
                 {
                     if (!item.IsFolder())
                     {
-                        Sensor.Rpc.FlashStore(Path.GetFileName(item.Path), 0, File.GetLastWriteTime(item.Path).Ticks, File.ReadAllText(item.Path));
+                        if (Sensor.Rpc.FlashStore(Path.GetFileName(item.Path), 0, File.GetLastWriteTime(item.Path).Ticks, File.ReadAllText(item.Path)) != 0)
+                        {
+                            // No room: the paste stops there and is not complete, so a cut keeps its PC files.
+                            Utility.ShowMessageBox(this, Cognex.VS03.Properties.Resources.NoFreeSpace, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            Refresh();
+                            return;
+                        }
                     }
                 }
             }
@@ -175,11 +182,11 @@ namespace Cognex.VS03
             }
         }
 
-        /// <summary>Renames a listed file on the sensor; false when the sensor refuses.</summary>
+        /// <summary>Renames a listed file on the sensor; false for an empty name or when the sensor refuses.</summary>
         public bool Rename(ListViewItem item, string newName)
         {
             FileNode node = (FileNode)item.Tag;
-            if (newName == node.FileName || !Sensor.Rpc.FlashRename(node.FileName, node.FileAttributes, node.ModificationTime.Ticks, newName))
+            if (newName.Length == 0 || newName == node.FileName || !Sensor.Rpc.FlashRename(node.FileName, node.FileAttributes, node.ModificationTime.Ticks, newName))
             {
                 return false;
             }
