@@ -211,6 +211,10 @@ namespace Cognex.VS03
                 lblSelectPersonalityInfo_.Text += Properties.Resources.HowToModifyPersonality;
             }
 
+            // The form fits what it shows: its height follows the table's rows, the I/O mode
+            // group and the longer text among them.
+            this.ClientSize += new System.Drawing.Size( 0, this.tableLayoutPanel1.PreferredSize.Height - this.tableLayoutPanel1.Height );
+
             // Since initial Checked values are set before the handlers attach, no selection exists
             // yet and OK starts disabled under either rule.
             this.RefreshOKButtonEnable();
