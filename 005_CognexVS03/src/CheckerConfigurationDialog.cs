@@ -685,7 +685,7 @@ namespace Cognex.VS03
                 // Attach a handler.
                 rbPersonality.CheckedChanged += new EventHandler(OnPersonalityCheckedChanged);
 
-                if (nItem == personalityConfig_.Personalities.Length - 1 && personalityConfig_.Personalities.Length % 2 == 0)
+                if (nItem == personalityConfig_.Personalities.Length && personalityConfig_.Personalities.Length % 2 != 0)
                 {
                     tblPersonalities_.SetColumnSpan(rbPersonality, 2);
                     rbPersonality.Anchor = AnchorStyles.None;
