@@ -294,7 +294,9 @@ namespace Cognex.VS03
                             if (s != null && s.Rpc.ResetPassword())
                                 return !s.Rpc.AuthenticationRequired();
                         }
-                        catch (SensorIOException) { } // off or restarting: its channel reconnects by itself
+                        // Off or restarting (its socket closed under a call): its channel reconnects by itself.
+                        catch (SensorIOException) { }
+                        catch (ObjectDisposedException) { }
                 }
                 finally
                 {

@@ -36,7 +36,7 @@ namespace SensorDevice
         /// <summary>The discovery answer's key=value lines (format in stubs/Cnx/CnxCogNamerListener.cs).</summary>
         public readonly Dictionary<string, string> Discovery = new Dictionary<string, string>();
 
-        /// <summary>A colour sensor has the one personality 4G7C; ioMode: it can change between I/O mode and encoder.</summary>
+        /// <summary>A colour sensor has the personalities 4G7 and 4G7C, 4G7C set; ioMode: it can change between I/O mode and encoder.</summary>
         public Sensor(string name, int productId, string firmware, string password, bool colour, bool ioMode)
         {
             engine_ = new Engine(productId);
@@ -44,7 +44,7 @@ namespace SensorDevice
             colour_ = colour;
             if (colour)
                 foreach (string m in new[] { "SetPersonalities", "SetValidPersonalities", "SetPersonality" })
-                    Get(m, new XElement("value", m == "SetPersonality" ? (object)"4G7C" : E("element", "4G7C")));
+                    Get(m, new XElement("value", m == "SetPersonality" ? (object)"4G7C" : new[] { E("element", "4G7"), E("element", "4G7C") }));
             Get("SetChangeBetweenIOModeAndEncoder", new XElement("value", ioMode));
             Get("SetCheckerName", new XElement("value", name));
             XElement nc = Get("GetNetworkConfiguration");
