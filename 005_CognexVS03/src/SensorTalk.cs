@@ -755,6 +755,7 @@ namespace Cognex.VS03
                     stream_.Dispose();
                 }
                 mgr_.DeviceReconnect -= new EventHandler<DataEventArgs<CnxCogNamerDevice>>(mgr_DeviceReconnect);
+                mgr_.StopPollForReconnect(device_);
             }
             disposed = true;
             GC.SuppressFinalize(this);
