@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Cognex.CheckMate;
 using Cognex.Utilities;
 using Cognex.VS03;
+using Cognex.Windows.Forms;
 using Xunit;
 
 // The program's start against the stand-in sensor (stubs/SensorDevice), started on free loopback ports.
@@ -23,10 +24,21 @@ public class Vs03StartTests : IDisposable
     [Fact]
     public void OlderFirmwareIsUpgradedWithTheProgramsFile()
     {
-        FirmwareResponsible firmware = new FirmwareResponsible(new Platform(), null);
-        Assert.Equal(ModelAndAppCompatibility.Upgrade, firmware.CheckFirmwareCompatibility(UserLevel.Developer, sensor_));
-        using (Stream s = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CheckMate.hex")))
-            new FlashUploader().ProgramFlash(sensor_, s, true);
+        using (var form = new Form())
+        using (var timer = new Timer { Interval = 50 })
+        {
+            FirmwareResponsible firmware = new FirmwareResponsible(new Platform(), form);
+            Assert.Equal(ModelAndAppCompatibility.Upgrade, firmware.CheckFirmwareCompatibility(UserLevel.Developer, sensor_));
+            // Closes the "updated" message (and any error box after it).
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is IndeterminateProgressDialog)).ToList())
+                    f.Close();
+            };
+            timer.Start();
+            using (Stream s = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CheckMate.hex")))
+                Assert.True(firmware.UploadLDR(sensor_, s, true));
+        }
         Assert.Equal(new Version(8, 1, 271, 0), sensor_.FirmwareVersion);
     }
 

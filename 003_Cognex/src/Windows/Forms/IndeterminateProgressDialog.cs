@@ -74,7 +74,8 @@ namespace Cognex.Windows.Forms {
 
 		/// <inheritdoc />
 		protected override void Dispose(Boolean disposing) {
-			if (InvokeRequired) {
+			// Mono keeps InvokeRequired true once the dialog's thread has ended and its handle is gone
+			if (InvokeRequired && IsHandleCreated) {
 				Invoke(new DisposeDelegate(Dispose), new object[] { disposing });
 				return;
 			}
