@@ -211,11 +211,19 @@ namespace DriverInterface
                     return "";
                 case "AutoPlaceDetector":
                 case "AutoPlaceLengthDetector":
-                    // Placed where the user clicked, at a default size when it has none, and trained.
+                    // Placed where the user clicked, at a default size when it has none (a length detector's
+                    // caliper window 80 by 30, a circle detector's diameters 40 and 80), and trained.
                     Set(name, "DetectorCenter", Inner(p[1]));
                     Set(name, "DetectorNominalCenter", Inner(p[1]));
                     if (Get(name, "DetectorSize", "GetDetectorSize") == Default("GetDetectorSize"))
                         Set(name, "DetectorSize", "<x>80</x><y>60</y>");
+                    if (method == "AutoPlaceLengthDetector" && Get(name, "LengthDetectorCaliperWindow", "GetLengthDetectorCaliperWindow") == Default("GetLengthDetectorCaliperWindow"))
+                        Set(name, "LengthDetectorCaliperWindow", "<upperLeft><x>-40</x><y>-15</y></upperLeft><lowerRight><x>40</x><y>15</y></lowerRight>");
+                    if (gadgets_.Any(g => g.Name == name && g.Type == "CircleDetector") && Get(name, "CircleDetectorOuterDiameter", "GetCircleDetectorOuterDiameter") == Default("GetCircleDetectorOuterDiameter"))
+                    {
+                        Set(name, "CircleDetectorInnerDiameter", "40");
+                        Set(name, "CircleDetectorOuterDiameter", "80");
+                    }
                     Set(name, "PfContourDetectorIsTrained", "true");
                     return "";
                 case "Retrain":
