@@ -173,10 +173,12 @@ namespace Cognex.VS03
         private void OnShapesChanged(object sender, EventArgs e)
         {
             object selected = gadgets_.SelectedItem;
+            gadgets_.BeginUpdate();
             gadgets_.Items.Clear();
             gadgets_.Items.AddRange(document_.Shapes.Concat(document_.PartFinder != null && !document_.PartFinderEnabled ? new IShape[] { document_.PartFinder } : new IShape[0]).ToArray());
             if (selected != null && gadgets_.Items.Contains(selected))
                 gadgets_.SelectedItem = selected;
+            gadgets_.EndUpdate();
         }
 
         /// <summary>Shows the gadget's editor beside the display; an editor's editing context gets the display's mouse until it ends.</summary>
