@@ -480,6 +480,7 @@ namespace Cognex.Checker.SDK.Core
             
                 jobChanging = true;
                 JobNumber = (byte)job.Slot;
+                jobCompl.Reset();
                 JobChange = true;
                 jobCompl.WaitOne();
 
@@ -1555,6 +1556,7 @@ namespace Cognex.Checker.SDK.Core
         {
             StopSession(RPCSession.Stop);
             StopActiveConnection();
+            jobCompl.Set();
             SubscribeToConnectionReopenEvents();
 
             DelegateUtils.InvokeDelegate(ConnectionLost, this, EventArgs.Empty);
