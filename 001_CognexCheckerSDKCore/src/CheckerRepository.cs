@@ -184,12 +184,16 @@ namespace Cognex.Checker.SDK.Core
         /// </returns>
         public bool IsReopening(DeviceToken token)
         {
-            if (!availableCheckers_.ContainsKey(token))
+            IChecker4Gx checker;
+            lock (privateLock_)
             {
-                return false;
-            }
+                if (!availableCheckers_.ContainsKey(token))
+                {
+                    return false;
+                }
 
-            IChecker4Gx checker = availableCheckers_[token].Checker as IChecker4Gx;
+                checker = availableCheckers_[token].Checker as IChecker4Gx;
+            }
             if (checker == null)
             {
                 return false;
