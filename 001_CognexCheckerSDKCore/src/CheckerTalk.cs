@@ -275,8 +275,11 @@ namespace Cognex.Checker.SDK.Core
                     connectionMonitor_.tickle();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                PurgeCalls();
+                Disconnect();
+                HandleError(ex, "Reset");
             }
         }
 
@@ -358,6 +361,11 @@ namespace Cognex.Checker.SDK.Core
                 }
                 catch (IOException)
                 {
+                    lock (outboundCalls_.SyncRoot)
+                    {
+                        outboundCalls_.Remove(pc.sequenceNumber);
+                    }
+                    pc.Dispose();
                     throw new CheckerIOException();
                 }
             }
@@ -370,6 +378,7 @@ namespace Cognex.Checker.SDK.Core
             {
                 outboundCalls_.Remove(pc.sequenceNumber);
             }
+            pc.Dispose();
 
             if (null == pc.returnBytes)
             {
