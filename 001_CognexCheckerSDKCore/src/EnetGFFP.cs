@@ -35,6 +35,7 @@ namespace Cognex.Checker.SDK.Core
      private object lockSendBuf_ = new Object();
      private byte[] surrogateSendBuffer_;
      private byte[] recvBuffer_;
+     private byte[] sockRecvBuffer_;
      private bool useSurrogateSendBuffer_;
      #endregion 
 
@@ -149,6 +150,7 @@ namespace Cognex.Checker.SDK.Core
         sendBuffer_ = new byte[10];
         surrogateSendBuffer_ = new byte[10];
         recvBuffer_ = new byte[436];
+        sockRecvBuffer_ = new byte[436];
         useSurrogateSendBuffer_ = false;
         // Set some unique bytes to make sure the GFFP module is up
         sendBuffer_[0] = magic_[0];
@@ -168,7 +170,7 @@ namespace Cognex.Checker.SDK.Core
 
         chk_ = checker;
         receiveCallBack_ = new AsyncCallback(receiver);
-        checkerSock_.BeginReceiveFrom(recvBuffer_, 0, recvBuffer_.Length,
+        checkerSock_.BeginReceiveFrom(sockRecvBuffer_, 0, sockRecvBuffer_.Length,
             SocketFlags.None, ref checkEP_,
             receiveCallBack_, checkerSock_);
 
@@ -240,8 +242,15 @@ namespace Cognex.Checker.SDK.Core
                     lock (lockSendBuf_)
                     {
                         if (disposed) continue;
-                        checkerSock_.SendTo(useSurrogateSendBuffer_? surrogateSendBuffer_ : sendBuffer_
-                                        , checkEP_);
+                        try
+                        {
+                            checkerSock_.SendTo(useSurrogateSendBuffer_? surrogateSendBuffer_ : sendBuffer_
+                                            , checkEP_);
+                        }
+                        catch (SocketException)
+                        {
+                            // the next resend period tries again
+                        }
                     }
                     Interlocked.Exchange(ref outerFrameNum_, (Int32)1);
                 }
@@ -259,7 +268,7 @@ namespace Cognex.Checker.SDK.Core
                     }
                     catch (SocketException)
                     {
-                        finished_ = true;
+                        // keep sending; the resend path reports a persistent failure
                     }
                 }
             }
@@ -282,7 +291,7 @@ namespace Cognex.Checker.SDK.Core
                 // receiver got terminated?
                 if (e.ErrorCode != 10040)
                 {
-                    handler.BeginReceiveFrom(recvBuffer_, 0, recvBuffer_.Length,
+                    handler.BeginReceiveFrom(sockRecvBuffer_, 0, sockRecvBuffer_.Length,
                                          SocketFlags.None, ref checkEP_,
                                          receiveCallBack_, handler);
                     return;
@@ -292,6 +301,7 @@ namespace Cognex.Checker.SDK.Core
             {
                 return;
             }
+            Array.Copy(sockRecvBuffer_, recvBuffer_, recvBuffer_.Length);
         }
 
         if (handler == null)
@@ -318,7 +328,7 @@ namespace Cognex.Checker.SDK.Core
 
         try
         { 
-        handler.BeginReceiveFrom(recvBuffer_, 0, recvBuffer_.Length,
+        handler.BeginReceiveFrom(sockRecvBuffer_, 0, sockRecvBuffer_.Length,
                                  SocketFlags.None, ref checkEP_,
                                  receiveCallBack_, handler);
         }
