@@ -151,12 +151,20 @@ namespace Cognex.Checker.SDK.Core
                 public bool Complete(int msecs)
                 {
                     if (done_.WaitOne(msecs, false))
+                    {
+                        abort_.Close();
+                        done_.Close();
                         return s_.Connected;            // success or failure? we have to find out on calling thread
+                    }
 
                     lock (this)
                     {
                         if (done_.WaitOne(0, false))    // may have completed in time since we last checked
+                        {
+                            abort_.Close();
+                            done_.Close();
                             return s_.Connected;
+                        }
 
                         Abort();                        // says completeCallback() can close abort_ and done_
                     }
@@ -228,6 +236,8 @@ namespace Cognex.Checker.SDK.Core
             tryMe.Begin();
             if (tryMe.Complete(msecs))
             {
+                if (connection_.Client != null)
+                    connection_.Client.Close();
                 connection_.Client = tryMe.Socket;
                 return true;
             }
@@ -238,6 +248,11 @@ namespace Cognex.Checker.SDK.Core
         #region Disposal
         protected override void Dispose(Boolean disposing)
         {
+            if (connection_.Client == null)
+            {
+                base.Dispose(disposing);
+                return;
+            }
             Tracer.WriteLine("+ENetSteam Dispose " + connection_.Client.LocalEndPoint);
             if (!disposed)
             {
@@ -426,7 +441,7 @@ namespace Cognex.Checker.SDK.Core
                 EthernetStreamAsyncResult asyncResult = (EthernetStreamAsyncResult)ar.AsyncState;
                 asyncResult.originalAR = ar;
                 if (asyncResult.callback != null)
-                    asyncResult.callback(ar);
+                    asyncResult.callback(asyncResult);
             }
             catch (Exception ex)
             {
