@@ -41,7 +41,8 @@ namespace Cognex.Checker.SDK.Core {
 			     CnxNetworkDeviceType.CheckerFullFcp,
 			};
 		    OverviewUserAddedOnlineDevices();
-            deleteNonOnlineTimer_ = new Timer(new TimerCallback(DeleteNonOnlines), null, 0, Timeout.Infinite);
+            deleteNonOnlineTimer_ = new Timer(new TimerCallback(DeleteNonOnlines), null, Timeout.Infinite, Timeout.Infinite);
+            deleteNonOnlineTimer_.Change(0, Timeout.Infinite);
         }
 
         //------------------------------------------------------------------------------------------------------
@@ -59,8 +60,21 @@ namespace Cognex.Checker.SDK.Core {
         //------------------------------------------------------------------------------------------------------
         public void Dispose() {
              if(!disposed_) {
+                lock(privateLock_) {
+                    disposed_ = true;
+                    if (deleteNonOnlineTimer_ != null) {
+                        deleteNonOnlineTimer_.Dispose();
+                        deleteNonOnlineTimer_ = null;
+                    }
+                }
                 if (listener_ != null) {
                     Tracer.WriteLine("++EthernetDiscoveryService Listener != null");
+                    lock(listener_) {
+                        Timer refreshTimer = cognamerRefreshTimer_;
+                        if (refreshTimer != null) {
+                            refreshTimer.Dispose();
+                        }
+                    }
                     UnsubscribeFromEvents();
                     listener_.Dispose();
                 }
@@ -73,7 +87,8 @@ namespace Cognex.Checker.SDK.Core {
         //------------------------------------------------------------------------------------------------------
         public void Start() {
             listener_.HostsChanged += new System.ComponentModel.PropertyChangedEventHandler(OnHostListChanged);
-            cognamerRefreshTimer_ = new Timer(new TimerCallback(CognamerRefresh), null, 0, Timeout.Infinite);
+            cognamerRefreshTimer_ = new Timer(new TimerCallback(CognamerRefresh), null, Timeout.Infinite, Timeout.Infinite);
+            cognamerRefreshTimer_.Change(0, Timeout.Infinite);
         }
 
         //------------------------------------------------------------------------------------------------------
@@ -163,7 +178,9 @@ namespace Cognex.Checker.SDK.Core {
             lock(listener_) {
                 try {
                     listener_.Refresh();
-                    cognamerRefreshTimer_ = new Timer(new TimerCallback(CognamerRefresh), null, 2000, Timeout.Infinite);
+                    if (!disposed_) {
+                        cognamerRefreshTimer_ = new Timer(new TimerCallback(CognamerRefresh), null, 2000, Timeout.Infinite);
+                    }
                 }
                 catch (ObjectDisposedException) {
                     // we are in the process of destroying, ignore and exit listen thread
@@ -175,6 +192,9 @@ namespace Cognex.Checker.SDK.Core {
         private void DeleteNonOnlines(object state) {
             Dictionary<string, CnxCogNamerDevice> nonOnline = null;
             lock(privateLock_) {
+                if (disposed_) {
+                    return;
+                }
                 deleteNonOnlineTimer_.Dispose();
                 deleteNonOnlineTimer_ = null;
                 nonOnline = new Dictionary<string, CnxCogNamerDevice>();
@@ -185,7 +205,11 @@ namespace Cognex.Checker.SDK.Core {
             foreach(CnxCogNamerDevice device in nonOnline.Values) {
                 RemoveChecker(device);
             }
-            deleteNonOnlineTimer_ = new Timer(new TimerCallback(DeleteNonOnlines), null, 12000, Timeout.Infinite);
+            lock(privateLock_) {
+                if (!disposed_) {
+                    deleteNonOnlineTimer_ = new Timer(new TimerCallback(DeleteNonOnlines), null, 12000, Timeout.Infinite);
+                }
+            }
         }
 
         //------------------------------------------------------------------------------------------------------
@@ -251,6 +275,7 @@ namespace Cognex.Checker.SDK.Core {
             lock(privateLock_) {
                 if (checkerDeviceMap_.ContainsKey(device.MacAddress)) {
                     checkerDataObjects = checkerDeviceMap_[device.MacAddress];
+                    tokenTalkPair = new TokenTalkPair(checkerDataObjects.Token, checkerDataObjects.Talk);
                     return true;
                 }
                 talk = new ENetCheckerTalk(device);
@@ -373,7 +398,9 @@ namespace Cognex.Checker.SDK.Core {
                 return DiscoveryResult.NotSupportedChecker;
             }
 
-            userAddedOnlineDevices_.Add(device);
+            lock(privateLock_) {
+                userAddedOnlineDevices_.Add(device);
+            }
 
             AddChecker(device, out tokenTalkPair);
             return DiscoveryResult.Found; 
