@@ -24,13 +24,17 @@ namespace Cognex.Checker.SDK.Core.RPC
 
         // This constructor is needed for serialization.
         private XmlRpcException(SerializationInfo info, StreamingContext context)
-            : base(info, context) { }
+            : base(info, context)
+        {
+            errorCode_ = info.GetInt32("ErrorCode");
+        }
 
         
         [SecurityPermissionAttribute(SecurityAction.Demand, SerializationFormatter = true)]
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("ErrorCode", errorCode_);
         }
 
         public int ErrorCode { get { return errorCode_; } }
