@@ -50,6 +50,8 @@ public class CoreRpcTests
         Assert.True(rpc.GetChatterStateByType(ChatterType.ChatterTypeStats));
         comm.Reply = "<r><element>one</element><element>two</element></r>";
         Assert.Equal(new[] { "one", "two" }, rpc.GetJobs());
+        comm.Reply = "<r />";
+        Assert.Empty(rpc.GetJobs());
         comm.Reply = "<r><ActiveJob>one</ActiveJob><JobChangeCount>4</JobChangeCount>"
             + "<OperatingMode><Category>ProcessCategory</Category><Production>true</Production></OperatingMode></r>";
         ApplicationState state = rpc.GetApplicationState();

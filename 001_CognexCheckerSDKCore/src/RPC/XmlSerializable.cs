@@ -80,21 +80,24 @@ namespace Cognex.Checker.SDK.Core.RPC
             {
                 ArrayList list = new ArrayList();
                 Type elementType = objType.GetElementType();
+                if (reader.IsEmptyElement)
+                {
+                    reader.Read();
+                    return list.ToArray(elementType);
+                }
                 reader.Read();
 
                 if (!isPrimitive(elementType))
                 {
                     while (reader.Name == "element")
                     {
-                        IXmlSerializable el = Activator.CreateInstance(elementType) as IXmlSerializable;
-                        el.ReadXml(reader);
-                        list.Add(el);
+                        list.Add(DeserializeObject(reader, elementType));
                     }
                 }
                 else
                 {
                     while (reader.Name == "element")
-                        list.Add(Convert.ChangeType(reader.ReadElementString(), elementType, CultureInfo.InvariantCulture));
+                        list.Add(DeserializeObject(reader, elementType));
                 }
 
                 reader.ReadEndElement();
@@ -104,6 +107,11 @@ namespace Cognex.Checker.SDK.Core.RPC
             }
             if (typeof(IXmlSerializable).IsAssignableFrom(objType))
             {
+                if (reader.IsEmptyElement)
+                {
+                    reader.Read();
+                    return null;
+                }
                 IXmlSerializable obj = Activator.CreateInstance(objType) as IXmlSerializable;
                 obj.ReadXml(reader);
                 return obj;
@@ -144,7 +152,7 @@ namespace Cognex.Checker.SDK.Core.RPC
 			else if (objType == typeof(DateTime))
                 writer.WriteElementString(name, XmlConvert.ToString((DateTime)obj, XmlDateTimeSerializationMode.Utc));
             else if (isPrimitive(objType))
-                writer.WriteElementString(name, obj.ToString());
+                writer.WriteElementString(name, Convert.ToString(obj, CultureInfo.InvariantCulture));
             else if (objType.IsArray)
             {
                 writer.WriteStartElement(name);
