@@ -64,6 +64,7 @@ namespace Cognex.Checker.SDK.UserInterface
 			}
 
 			g.Transform = oldTransform;
+			oldTransform.Dispose();
 		}
     }
 }
