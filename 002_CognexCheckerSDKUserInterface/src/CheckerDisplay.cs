@@ -106,7 +106,7 @@ namespace Cognex.Checker.SDK.UserInterface
         /// [DefaultValue] only informs the designer; the auto-property starts false, so
         /// OnImageAcquired drops every frame until a caller sets it to true.
         /// </summary>
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         [Browsable(true)]
         public bool DisplayAcquiredImages { get; set; }
 
@@ -217,6 +217,8 @@ namespace Cognex.Checker.SDK.UserInterface
                 Bitmap croppedBitmap = new Bitmap(args.ImageSize.Width - 4, args.ImageSize.Height);
                 Graphics g = Graphics.FromImage(croppedBitmap);
                 g.DrawImage(bitmap, 0, 0, new Rectangle(4, 0, args.ImageSize.Width - 4, args.ImageSize.Height), GraphicsUnit.Pixel);
+                g.Dispose();
+                bitmap.Dispose();
                 this.bitmapImage_ = croppedBitmap;
             }
             else
@@ -235,9 +237,10 @@ namespace Cognex.Checker.SDK.UserInterface
                     bitMap.Palette = palette;
 
                     System.Drawing.Imaging.BitmapData data = bitMap.LockBits(new Rectangle(0, 0, args.ImageSize.Width, args.ImageSize.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
-                    // Copies Width*Height bytes, starting at ImageDataOffset, as one block into
-                    // the locked pixel buffer.
-                    System.Runtime.InteropServices.Marshal.Copy(args.ImageData, args.ImageDataOffset, data.Scan0, args.ImageSize.Width * args.ImageSize.Height);
+                    // Copies the frame row by row, Width bytes per row starting at ImageDataOffset,
+                    // into the locked pixel buffer using its stride.
+                    for (int y = 0; y < args.ImageSize.Height; y++)
+                        System.Runtime.InteropServices.Marshal.Copy(args.ImageData, args.ImageDataOffset + y * args.ImageSize.Width, new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride), args.ImageSize.Width);
                     bitMap.UnlockBits(data);
                 }
                 this.bitmapImage_ = bitMap;
@@ -281,7 +284,7 @@ namespace Cognex.Checker.SDK.UserInterface
             }
             // The copy is a 32-bit ARGB bitmap; Graphics.FromImage cannot draw on indexed formats,
             // so gray frames need this copy before shapes can be drawn on them.
-            bitmapImage_ = new Bitmap(bitmapImage_);
+            Bitmap canvas = new Bitmap(bitmapImage_);
             // Move the origin to the letterbox corner and clip to the image rectangle, so all
             // later drawing uses 0..resizedImageSize_ coordinates and nothing spills into the
             // bars.
@@ -290,6 +293,7 @@ namespace Cognex.Checker.SDK.UserInterface
 
             if (result_ == null || !showResultGraphics_) {
                 a.Graphics.DrawImage(bitmapImage_, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
+                canvas.Dispose();
                 return;
             }
 
@@ -297,6 +301,7 @@ namespace Cognex.Checker.SDK.UserInterface
             // A result with no sensors has nothing to overlay, so the plain frame is drawn.
             if (header.NumOfSensors == 0) {
                 a.Graphics.DrawImage(bitmapImage_, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
+                canvas.Dispose();
                 return;
             }
 
@@ -309,6 +314,7 @@ namespace Cognex.Checker.SDK.UserInterface
                 // result.
                 foreach (SensorData data in result_.SensorData)
                 {
+                    gadget = null;
                     switch (data.Type)
                     {
                         case GadgetDetectorType.PartFinder:
@@ -361,23 +367,28 @@ namespace Cognex.Checker.SDK.UserInterface
 
                     if (gadget != null)
                     {
-                        using (var g = Graphics.FromImage(bitmapImage_))
+                        using (var g = Graphics.FromImage(canvas))
                         {
                             // Shapes are drawn in bitmap pixel coordinates at scale 1.0; the
                             // DrawImage below then scales the image and its shapes together to the
                             // target rectangle.
-                            gadget.draw(g, 1.0, 1.0, bitmapImage_.Size.Width, bitmapImage_.Size.Height);
+                            gadget.draw(g, 1.0, 1.0, canvas.Size.Width, canvas.Size.Height);
                         }
                     }
                 }
             }
-            a.Graphics.DrawImage(bitmapImage_, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
+            a.Graphics.DrawImage(canvas, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
+            canvas.Dispose();
         }
 
         private System.ComponentModel.IContainer components = null;
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Checker = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
