@@ -39,6 +39,7 @@ namespace Cognex.Checker.SDK.UserInterface
 			this.DrawRectangularRegion(g, -w/2, -h/2, w, h, false, pen, false);
 			/// Transform the image back.
 			g.Transform = oldTransorm;
+			oldTransorm.Dispose();
 
 			int X1, Y1, X2, Y2;
 			if (this.IsFound)
@@ -56,11 +57,12 @@ namespace Cognex.Checker.SDK.UserInterface
 				g.RotateTransform(90.0f - (float)this.sd.FeatureAngle);				
 				g.DrawLine(IsPass ? GraphicsUtils.PassPen : GraphicsUtils.FailPen, X1, X2, Y1, Y2);
 				g.Transform = oldTransorm;
+				oldTransorm.Dispose();
 			}
 
             System.Drawing.Image image = Image;
             int imageOffset = 6;
-            Point imagePoint = RotatePointAroundACenterPoint(TLS, new Point((int)sd.SensorCenterX, (int)sd.SensorCenterY), sd.SensorAngle);
+            Point imagePoint = RotatePointAroundACenterPoint(new Point(x, y), new Point(XMath.IRound(sd.SensorCenterX * aspX), XMath.IRound(sd.SensorCenterY * aspY)), sd.SensorAngle);
             g.DrawImage(image, imagePoint.X - image.Width - imageOffset, imagePoint.Y - image.Height - imageOffset);
         }
     }
