@@ -159,6 +159,7 @@ public class Vs03SimulatorTests
         Document back = undo.Undo();
         back.Sensor = sensor;
         Assert.Equal(name, back.Detectors[0].Name);
+        Assert.True(back.Detectors[0].CanSelect);
         Assert.Contains(name, Names(sensor));
     }
 }

@@ -174,7 +174,7 @@ namespace Cognex.Checker.SDK.UserInterface
         /// </remarks>
         internal void DrawFailedMeasSensor(Graphics g, Pen pen, int X1, int Y1, int X2, int Y2)
         {
-            Pen failedSearchPen = GraphicsUtils.FailPen;
+            Pen failedSearchPen = pen ?? GraphicsUtils.FailPen;
             try
             {
                 g.DrawLine(failedSearchPen, X1, Y1, X2, Y2);
