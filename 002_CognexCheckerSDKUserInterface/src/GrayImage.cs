@@ -404,7 +404,10 @@ namespace Cognex.Checker.SDK.UserInterface
         {
             using (MemoryStream s = new MemoryStream(info.GetValue("data", typeof(Byte[])) as Byte[]))
             {
-                InitFromBitmap(new Bitmap(s));
+                using (Bitmap bm = new Bitmap(s))
+                {
+                    InitFromBitmap(bm);
+                }
             }
         }
 
