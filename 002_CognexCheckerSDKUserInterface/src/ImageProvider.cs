@@ -134,7 +134,8 @@ namespace Cognex.Checker.SDK.UserInterface
                 bitMap.Palette = palette;
 
                 System.Drawing.Imaging.BitmapData data = bitMap.LockBits(new Rectangle(0, 0, args.ImageSize.Width, args.ImageSize.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
-                System.Runtime.InteropServices.Marshal.Copy(args.ImageData, args.ImageDataOffset, data.Scan0, args.ImageSize.Width * args.ImageSize.Height);
+                for (int row = 0; row < args.ImageSize.Height; row++)
+                    System.Runtime.InteropServices.Marshal.Copy(args.ImageData, args.ImageDataOffset + row * args.ImageSize.Width, new IntPtr(data.Scan0.ToInt64() + (long)row * data.Stride), args.ImageSize.Width);
                 bitMap.UnlockBits(data);
             }
             this.bitmapImage_ = bitMap;
@@ -156,10 +157,6 @@ namespace Cognex.Checker.SDK.UserInterface
             if (bitmapImage_ == null) {
                 return;
             }
-            // The copy is 32-bit ARGB, which Graphics.FromImage can draw on, unlike the indexed
-            // original.
-            bitmapImage_ = new Bitmap(bitmapImage_);
-
             if (result_ == null || !showResultGraphics_)
             {
                 return;
@@ -169,11 +166,16 @@ namespace Cognex.Checker.SDK.UserInterface
                 return;
             }
 
+            // The copy is 32-bit ARGB, which Graphics.FromImage can draw on, unlike the indexed
+            // original.
+            Bitmap image = new Bitmap(bitmapImage_);
+
             if (drawShapesOnBitmap_)
             {
                 Gadget gadget = null;
                 foreach (SensorData data in result_.SensorData)
                 {
+                    gadget = null;
                     switch (data.Type)
                     {
                         case GadgetDetectorType.PartFinder:
@@ -226,16 +228,17 @@ namespace Cognex.Checker.SDK.UserInterface
 
                     if (gadget != null)
                     {
-                        using (var g = Graphics.FromImage(bitmapImage_))
+                        using (var g = Graphics.FromImage(image))
                         {
-                            gadget.draw(g, 1.0, 1.0, bitmapImage_.Size.Width, bitmapImage_.Size.Height);
+                            gadget.draw(g, 1.0, 1.0, image.Size.Width, image.Size.Height);
                         }
                     }
                 }
             }
             // Drawn unscaled at the bitmap's own size, since the shapes are already in its pixel
             // coordinates.
-            a.Graphics.DrawImage(bitmapImage_, 0, 0, bitmapImage_.Width, bitmapImage_.Height);
+            a.Graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+            image.Dispose();
         }
     }
 }
