@@ -50,6 +50,7 @@ namespace Cognex.Checker.SDK.UserInterface
 				g.DrawLine(GraphicsUtils.BorderPen, -w/2, 0, w/2, 0);
 			
 				g.Transform = oldTransform;
+				oldTransform.Dispose();
 			}
 			else
 			{
@@ -78,6 +79,7 @@ namespace Cognex.Checker.SDK.UserInterface
 				g.DrawLine(GraphicsUtils.BorderPen, -w/2, 0, w/2, 0);
 			
 				g.Transform = oldTransform;
+				oldTransform.Dispose();
 			}
 		}
     }
