@@ -61,6 +61,7 @@ namespace Cognex.Checker.SDK.UserInterface
             }
 
             g.Transform = oldTransorm;
+            oldTransorm.Dispose();
 
         }
     }
