@@ -256,8 +256,7 @@ namespace Cognex.Mathematics {
             const double too_close_for_comfort = 1e-3;
 
             // With a transform, the comparison uses this box's bounding box in biggerBox's space.
-            // The size tests below still use this.Width and this.Height, not that bounding box's
-            // size.
+            // The size tests below also use that bounding box's width and height.
             Box thisBoxExpressedInOuterBox = (biggerBoxSpaceFromThisBoxSpace == null) ?
                 this :
                 this.BoundingBox(biggerBoxSpaceFromThisBoxSpace);
@@ -265,7 +264,7 @@ namespace Cognex.Mathematics {
             Vector2D centre = thisBoxExpressedInOuterBox.Centre;
             Vector2D UL = thisBoxExpressedInOuterBox.UpperLeft, LR = thisBoxExpressedInOuterBox.LowerRight;
 
-            if (this.Width - biggerBox.Width > too_close_for_comfort) {	
+            if (thisBoxExpressedInOuterBox.Width - biggerBox.Width > too_close_for_comfort) {	
                 moveX = biggerBox.Centre.X - centre.X;
             } else if (biggerBox.UpperLeft.X - UL.X > too_close_for_comfort) {
                 moveX = biggerBox.UpperLeft.X - UL.X;
@@ -274,7 +273,7 @@ namespace Cognex.Mathematics {
             }
             // The same rule as for X, written with the test inverted: fit within tolerance means
             // edge alignment, otherwise centre.
-            if (this.Height - biggerBox.Height <= too_close_for_comfort) {
+            if (thisBoxExpressedInOuterBox.Height - biggerBox.Height <= too_close_for_comfort) {
                 if (biggerBox.UpperLeft.Y - UL.Y > too_close_for_comfort) {
                     moveY = biggerBox.UpperLeft.Y - UL.Y;
                 } else if (LR.Y - biggerBox.LowerRight.Y > too_close_for_comfort) {
