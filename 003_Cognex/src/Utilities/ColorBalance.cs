@@ -136,7 +136,7 @@ namespace Cognex.Utilities
 
       BitmapData inputBMData = inputBM.LockBits(new Rectangle(0, 0, inputBM.Width, inputBM.Height), ImageLockMode.ReadOnly, inputBM.PixelFormat);
 
-      int inputOffset = inputBMData.Stride - inputBM.Width;
+      int inputOffset = inputBMData.Stride - (inputBM.Width / 2) * 2;
 
       unsafe
       {
@@ -147,9 +147,9 @@ namespace Cognex.Utilities
         byte* pbmp = (byte*)(inputBMData.Scan0.ToPointer());
 
 
-        for (int y = 0; y < inputBMData.Height; y++)
+        for (int y = 0; y < (inputBMData.Height / 2) * 2; y++)
         {
-          for (int x = 0; x < inputBMData.Width; x += 2)
+          for (int x = 0; x + 1 < inputBMData.Width; x += 2)
           {
             if ((y & 1) == 0)
             {
@@ -255,6 +255,10 @@ namespace Cognex.Utilities
       double biggestMedian = int.MinValue;
 
       int maximumAllowedCount = (quadrants[0].Width * quadrants[0].Height * 5) / 100;
+      foreach (Bitmap quadrant in quadrants)
+      {
+        quadrant.Dispose();
+      }
       // 5% of the full pixel count
       // count those pixels from histogram
       if (histogram1[255] > maximumAllowedCount || histogram2[255] > maximumAllowedCount ||
