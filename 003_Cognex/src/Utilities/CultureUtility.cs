@@ -440,9 +440,9 @@ namespace Cognex.Utilities
 					throw new ArgumentNullException("value");
 				}
 
-				// oldCulture is read from CurrentCulture, not the UI culture, before both are
+				// oldCulture is read from the UI culture before both are
 				// overwritten with the new value.
-				CultureInfo oldCulture = Thread.CurrentThread.CurrentCulture;
+				CultureInfo oldCulture = Thread.CurrentThread.CurrentUICulture;
 
 				// Only the UI culture in effect at the first change is kept, so
 				// UserDefaultUICulture keeps reporting it after later switches.
