@@ -16,7 +16,7 @@ namespace Cognex.Utilities
         private T data_;
 
         public override string ToString() {
-			return data_.ToString();
+			return data_ == null ? string.Empty : data_.ToString();
 		}
 	}
 
@@ -35,7 +35,7 @@ namespace Cognex.Utilities
         private T2 second_;
 
         public override string ToString() {
-			return first_.ToString() + " " + second_.ToString();
+			return (first_ == null ? string.Empty : first_.ToString()) + " " + (second_ == null ? string.Empty : second_.ToString());
 		}
 	}
 }
