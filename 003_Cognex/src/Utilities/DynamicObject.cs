@@ -231,7 +231,7 @@ namespace Cognex.Utilities
 
                 for (; i < obj.components_.Length; ++i)
                     destTypeParent =
-                        TypeDescriptor.GetProperties(destTypeParent)[obj.components_[i]].PropertyType;
+                        destTypeParent.GetProperty(obj.components_[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).PropertyType;
 
                 // Return the declared type at the end of the path.
                 return new DynamicObjectTypeDescriptor(
