@@ -23,10 +23,12 @@ namespace Cognex.Utilities
             newbm.SetResolution(bm.HorizontalResolution, bm.VerticalResolution);
 
             using (Graphics g = Graphics.FromImage(newbm)) {
+                g.CompositingMode = CompositingMode.SourceCopy;
                 using (Brush brush = new SolidBrush(Color.Transparent)) {
                     g.FillRectangle(brush, 0, 0, newbm.Width, 1);
                     g.FillRectangle(brush, 0, 0, 1, newbm.Height);
                 }
+                g.CompositingMode = CompositingMode.SourceOver;
                 g.DrawImage(bm, new Point(1, 1));
             }
             return newbm;
@@ -34,7 +36,9 @@ namespace Cognex.Utilities
 
         public static Bitmap Munge(Bitmap bm) {
             bm.SetResolution(96f, 96f);
-            return Tint(WidenBitmap(bm), 1.0d, 1.0d, 1.5d);
+            using (Bitmap widened = WidenBitmap(bm)) {
+                return Tint(widened, 1.0d, 1.0d, 1.5d);
+            }
         }
 
         public static Bitmap MakeTransparent(Bitmap bm, double alphaFactor) {
@@ -68,7 +72,7 @@ namespace Cognex.Utilities
                 return color.A != 0;
             } // if()
 			Color pureColor = Color.FromArgb(matchColor.R, matchColor.G, matchColor.B);
-            return color != pureColor && color != Color.Transparent;
+            return color != pureColor && color.A != 0;
         } // inRegion()
 
         static public Region GetRegion(Bitmap _img) {
@@ -97,6 +101,8 @@ namespace Cognex.Utilities
                         within = true;
                     } else if(within && usedrect != false && !rectIsTransparent) {
                         rect.Width = x - rect.X;
+                        region.Union(rect);
+                        within = false;
                     } else if (within && x == _img.Width-1) {
                         if (rectIsTransparent) {
                             rect.Width = x-rect.X +1;
