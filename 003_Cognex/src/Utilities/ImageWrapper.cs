@@ -13,9 +13,9 @@ namespace Cognex.Utilities
     [Serializable()]
     public class ImageWrapper : IXmlSerializable, ISerializable
     {
-        private static double redGain_ = 0;
-        private static double greenGain_ = 0;
-        private static double blueGain_ = 0;
+        private static double redGain_ = redGainDefault_;
+        private static double greenGain_ = greenGainDefault_;
+        private static double blueGain_ = blueGainDefault_;
         private static WhiteBalance whiteBalance_ = new WhiteBalance(0, 0, 0, 0);
 
         public const double redGainDefault_ = 1.0;
@@ -60,7 +60,7 @@ namespace Cognex.Utilities
 
         public ImageWrapper(ThreePlaneImage image)
         {
-            imageType_ = ImageWrapperType.ImageType_Bayer8_BGGR;
+            imageType_ = ImageWrapperType.ImageType_PlanarRGB8;
             planarImage_ = image;
         }
 
@@ -255,10 +255,10 @@ namespace Cognex.Utilities
 
         public static bool AreValuesSaved()
         {
-            return (whiteBalance_.sum1 != origWhiteBalance_.sum1
-                            && whiteBalance_.sum2 != origWhiteBalance_.sum2
-                            && whiteBalance_.sum3 != origWhiteBalance_.sum3
-                            && whiteBalance_.sum4 != origWhiteBalance_.sum4);
+            return (whiteBalance_.sum1 == origWhiteBalance_.sum1
+                            && whiteBalance_.sum2 == origWhiteBalance_.sum2
+                            && whiteBalance_.sum3 == origWhiteBalance_.sum3
+                            && whiteBalance_.sum4 == origWhiteBalance_.sum4);
         }
 
         public static implicit operator GrayImage(ImageWrapper image)
@@ -307,6 +307,9 @@ namespace Cognex.Utilities
                     rawIsBayer_ = false;
                     planarImage_ = new ThreePlaneImage();
                     ((IXmlSerializable)planarImage_).ReadXml(reader);
+                    break;
+                default:
+                    reader.Skip();
                     break;
             }
             reader.ReadEndElement();
