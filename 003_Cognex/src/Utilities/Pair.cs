@@ -78,11 +78,11 @@ namespace Cognex.Utilities
         public static bool operator== (Pair<T1, T2> lhs, Pair<T1, T2> rhs)
         {
             // Compare individual components of the pair.
-            if (lhs.X.Equals(rhs.X))
+            if (object.Equals(lhs.X, rhs.X))
             {
                 // Y is compared only once X has matched, and the result depends on each type's
                 // Equals override, not on reference identity.
-                return lhs.Y.Equals(rhs.Y);
+                return object.Equals(lhs.Y, rhs.Y);
             }
             
             return false;
@@ -117,7 +117,7 @@ namespace Cognex.Utilities
             // Equal pairs hash equally because == relies on the same components' Equals. XOR means
             // a pair whose two hashes match gives 0, and when T1 and T2 are the same type, (a, b)
             // and (b, a) collide. For example, hashes 5 and 3 give 6.
-            return X.GetHashCode() ^ Y.GetHashCode();
+            return (X == null ? 0 : X.GetHashCode()) ^ (Y == null ? 0 : Y.GetHashCode());
         }
 
         /// <summary>
