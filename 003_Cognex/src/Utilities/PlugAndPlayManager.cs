@@ -224,7 +224,7 @@ namespace Cognex.Utilities
                     
                     // To get the device name from the struct, skip the size field.
                     IntPtr pDevicePathName = new IntPtr(
-                        (int)deviceInterfaceDetailData + 4);
+                        deviceInterfaceDetailData.ToInt64() + 4);
                     // The device path starts 4 bytes into the buffer, just after the cbSize field.
                     // PtrToStringAuto copies the null-terminated string into a managed string,
                     // which is why the buffer can be freed right after this.
@@ -364,14 +364,18 @@ namespace Cognex.Utilities
         protected override void WndProc(ref Message m)
         {
             // Is this a device change notification?
-            if (NativeMethods.WM_DEVICECHANGE == m.Msg)
+            if (NativeMethods.WM_DEVICECHANGE == m.Msg &&
+                IntPtr.Zero != m.LParam &&
+                NativeMethods.DBT_DEVTYP_DEVICEINTERFACE == Marshal.ReadInt32(m.LParam,
+                    Marshal.OffsetOf(typeof(NativeMethods.DEV_BROADCAST_DEVICEINTERFACE),
+                    "dbcc_devicetype").ToInt32()))
             {
                 // Arrival?
                 if (NativeMethods.DBT_DEVICEARRIVAL == (int)m.WParam)
                 {
                     // Translate lParam into device name.
                     IntPtr pDevicePathName = new IntPtr(
-                        m.LParam.ToInt32() +
+                        m.LParam.ToInt64() +
                         Marshal.OffsetOf(typeof(NativeMethods.DEV_BROADCAST_DEVICEINTERFACE),
                         "dbcc_name").ToInt32());
                     // lParam points to a DEV_BROADCAST_DEVICEINTERFACE, and the path is read
@@ -414,7 +418,7 @@ namespace Cognex.Utilities
                 {
                     // Translate lParam into device name.
                     IntPtr pDevicePathName = new IntPtr(
-                        m.LParam.ToInt32() +
+                        m.LParam.ToInt64() +
                         Marshal.OffsetOf(typeof(NativeMethods.DEV_BROADCAST_DEVICEINTERFACE),
                         "dbcc_name").ToInt32());
                     // Both remove-pending and remove-complete reach this branch. Whichever comes
