@@ -105,7 +105,9 @@ namespace Cognex.Utilities
       BitmapData bmData = bm.LockBits(new Rectangle(0, 0, width, height),
          ImageLockMode.WriteOnly, bm.PixelFormat);
 
-      Marshal.Copy(bmBytes, offset, bmData.Scan0, width * height);
+      for (int row = 0; row < height; ++row)
+        Marshal.Copy(bmBytes, offset + row * width,
+          new IntPtr(bmData.Scan0.ToInt64() + (long)row * bmData.Stride), width);
 
       bm.UnlockBits(bmData);
       return bm;
@@ -399,7 +401,8 @@ namespace Cognex.Utilities
         linkLabel.LinkColor = linkLabel.ActiveLinkColor;
         linkLabel.Tag = t;
 
-        using (PaintEventArgs pea = new PaintEventArgs(linkLabel.CreateGraphics(),
+        using (Graphics g = linkLabel.CreateGraphics())
+        using (PaintEventArgs pea = new PaintEventArgs(g,
           linkLabel.ClientRectangle))
         {
           invokePaint(linkLabel, pea);
