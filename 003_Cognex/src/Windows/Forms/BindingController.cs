@@ -239,6 +239,15 @@ namespace Cognex.Windows.Forms
         targetInfo.targetProperty_ = TypeDescriptor.GetProperties(target).Find(targetPropName, false);
         if (targetInfo.targetProperty_ == null)
         {
+          if (info.targetInfos_.Count == 0)
+          {
+            info.sourceProperty_.RemoveValueChanged(src, info.valueChangedHandler_);
+            sourcePropToTargetInfo.Remove(srcPropName);
+            if (sourcePropToTargetInfo.Count == 0)
+            {
+              bindings_.Remove(src);
+            }
+          }
           return;
         }
 
@@ -257,8 +266,10 @@ namespace Cognex.Windows.Forms
 
     void UpdateBinding(object src, PropertyDescriptor srcDescriptor, TargetInfo targetInfo)
     {
+      UInt16 depthOnEntry = currentBindingDepth_;
       currentBindingDepth_++;
-
+      try
+      {
       // Check for infinite recursion
       if ((currentBindingDepth_) > maxBindingDepth_)
       {
@@ -341,6 +352,11 @@ namespace Cognex.Windows.Forms
         }
       }
       currentBindingDepth_--;
+      }
+      finally
+      {
+        currentBindingDepth_ = depthOnEntry;
+      }
     }
 
     void OnObservedPropertyChanged(object obj, string propertyName)
