@@ -45,6 +45,10 @@ namespace Cognex.Windows.Forms
             {
                 target.Dispose();
             }
+            if (image_ != null)
+            {
+                image_.Dispose();
+            }
             System.GC.SuppressFinalize(this);
         }
 
@@ -61,7 +65,7 @@ namespace Cognex.Windows.Forms
 
         public float ColumnHeight
         {
-            get { return cursor_.Height * ColumnScale; }
+            get { return CursorHeight * ColumnScale; }
         }
 
         public int Ticks
@@ -295,17 +299,22 @@ namespace Cognex.Windows.Forms
 
         public bool IsHit(Point p)
         {
-            return this.CursorRegion.IsVisible(p);
+            using (Region region = this.CursorRegion)
+            {
+                return region.IsVisible(p);
+            }
         }
 
         public Region CursorRegion
         {
             get
             {
-                System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-                path.AddRectangle(CursorRect);
+                using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+                {
+                    path.AddRectangle(CursorRect);
 
-                return new Region(path);
+                    return new Region(path);
+                }
             }
         }
 
@@ -365,6 +374,10 @@ namespace Cognex.Windows.Forms
                 return sketch;            
             }
 
+            if (sketch.path != null)
+            {
+                sketch.path.Dispose();
+            }
             sketch.path = new System.Drawing.Drawing2D.GraphicsPath();
 
             float width = DrawingRect.Width;
@@ -413,13 +426,28 @@ namespace Cognex.Windows.Forms
             sketch.columnBounds.Height -= tickSize - 1.0f;
 
             sketch.focus = ComputeFocus(sketch.columnBounds.Height / 2.5f, sketch.columnBounds);
+            if (sketch.region != null)
+            {
+                sketch.region.Dispose();
+            }
             sketch.region = new Region(sketch.path);
 
+            if (sketch.columnPath != null)
+            {
+                sketch.columnPath.Dispose();
+            }
             sketch.columnPath = new System.Drawing.Drawing2D.GraphicsPath();
             sketch.columnPath.AddRectangle(sketch.columnBounds);
             sketch.columnPath.CloseFigure();
 
-            sketch.ulRegion = new Region(ComputeClipPath(sketch.columnBounds));
+            if (sketch.ulRegion != null)
+            {
+                sketch.ulRegion.Dispose();
+            }
+            using (System.Drawing.Drawing2D.GraphicsPath clipPath = ComputeClipPath(sketch.columnBounds))
+            {
+                sketch.ulRegion = new Region(clipPath);
+            }
 
             RectangleF gaussColumnBounds = RectangleF.Inflate(sketch.columnBounds, -1.5f, -1.5f);
             sketch.gaussRect = new Rectangle((int)gaussColumnBounds.X,
@@ -519,6 +547,10 @@ namespace Cognex.Windows.Forms
         void DrawBarAndCursor()
         {
             BarSketch sketch = GetSketch(1);
+            if (Image != null)
+            {
+                Image.Dispose();
+            }
             Image = (Bitmap)sketch.image.Clone();
 
             using (Graphics g = Graphics.FromImage(Image))
