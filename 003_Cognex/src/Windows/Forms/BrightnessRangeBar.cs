@@ -53,6 +53,8 @@ namespace Cognex.Windows.Forms
 		public void Dispose()
 		{
 			Cursor.Dispose();
+			if(image_ != null)
+				image_.Dispose();
 
 			foreach(BarSketch sketch in allSketchs_)
 			{
@@ -303,12 +305,14 @@ namespace Cognex.Windows.Forms
 		}
 		public void StartTracking(Point pt)
 		{
-			if(CursorMinRegion.IsVisible(pt))
+			using(Region minRgn = CursorMinRegion)
+			using(Region maxRgn = CursorMaxRegion)
+			if(minRgn.IsVisible(pt))
 			{
 				hitOffset_ = CursorMinRect.X - pt.X;
 				trackingMin_ = true;
 			}
-			else if(CursorMaxRegion.IsVisible(pt))
+			else if(maxRgn.IsVisible(pt))
 			{
 				hitOffset_ = CursorMaxRect.X - pt.X;
 				trackingMax_ = true;
@@ -322,7 +326,9 @@ namespace Cognex.Windows.Forms
 		}
 		public bool IsHit(Point p)
 		{
-			return CursorMinRegion.IsVisible(p) || CursorMaxRegion.IsVisible(p);
+			using(Region minRgn = CursorMinRegion)
+			using(Region maxRgn = CursorMaxRegion)
+				return minRgn.IsVisible(p) || maxRgn.IsVisible(p);
 		}
 		public Region CursorMinRegion
 		{
@@ -331,6 +337,7 @@ namespace Cognex.Windows.Forms
 				GraphicsPath path = new GraphicsPath();
 				path.AddRectangle(CursorMinRect);
 				Region rgn = new Region(path);
+				path.Dispose();
 				return rgn;
 			}
 		}
@@ -341,6 +348,7 @@ namespace Cognex.Windows.Forms
 				GraphicsPath path = new GraphicsPath();
 				path.AddRectangle(CursorMaxRect);
 				Region rgn = new Region(path);
+				path.Dispose();
 				return rgn;
 			}
 		}
@@ -371,7 +379,7 @@ namespace Cognex.Windows.Forms
 			transform.Translate(r.X, r.Y);
 			transform.TransformPoints(pts);
 			transform.Dispose();
-			byte[] types = {(byte)PathPointType.Line,
+			byte[] types = {(byte)PathPointType.Start,
 				(byte)PathPointType.Line, (byte)PathPointType.Line,
 				(byte)PathPointType.Line, (byte)PathPointType.Line};
 			GraphicsPath path = new GraphicsPath(pts, types);
@@ -394,6 +402,8 @@ namespace Cognex.Windows.Forms
 				(DrawingRect.Height == 0))
 					return sketch;  // cant do much
 
+			if(sketch.path != null)
+				sketch.path.Dispose();
 			sketch.path = new GraphicsPath();
 
 			float pathWidth			= (float)DrawingRect.Width;
@@ -428,6 +438,7 @@ namespace Cognex.Windows.Forms
 				tickTxfrm.Reset();
 				tickTxfrm.Translate(dx, 0.0f);
 			}
+			tickTxfrm.Dispose();
 
 			// fill column
 			sketch.path.AddLines(columnPath);
@@ -439,6 +450,7 @@ namespace Cognex.Windows.Forms
 			Matrix trans = new Matrix();
 			trans.Translate(0.0f, ((float)DrawingRect.Height-sketch.path.GetBounds().Height)/2.0f);
 			sketch.path.Transform(trans);
+			trans.Dispose();
 
 			// compute column bounds slightly smaller so all pixels are inside
 			sketch.columnBounds = sketch.path.GetBounds();
@@ -450,14 +462,21 @@ namespace Cognex.Windows.Forms
 				sketch.columnBounds);
 
 			// store regions
+			if(sketch.region != null)
+				sketch.region.Dispose();
 			sketch.region = new Region(sketch.path);
 
 			// store upper left effects
+			if(sketch.columnPath != null)
+				sketch.columnPath.Dispose();
 			sketch.columnPath = new GraphicsPath();
 			sketch.columnPath.AddRectangle(sketch.columnBounds);
 			sketch.columnPath.CloseFigure();
 			GraphicsPath ulPath = ComputeClipPath(sketch.columnBounds);
+			if(sketch.ulRegion != null)
+				sketch.ulRegion.Dispose();
 			sketch.ulRegion = new Region(ulPath);
+			ulPath.Dispose();
 
 			// store gaussian effects
 			RectangleF inflated = RectangleF.Inflate(sketch.columnBounds,-1.5f,-1.5f);
@@ -478,6 +497,8 @@ namespace Cognex.Windows.Forms
 		{
 			BarSketch sketch = GetSketch(1);
 
+			if(Image != null)
+				Image.Dispose();
 			Image = (Bitmap)sketch.image.Clone();
 
 			Graphics g = Graphics.FromImage(Image);
@@ -494,6 +515,7 @@ namespace Cognex.Windows.Forms
 				DrawHiliteCursor(g);
 			}
 			g.Restore(gState);
+			g.Dispose();
 		}
 		private void DrawHiliteCursor(Graphics g)
 		{
@@ -599,6 +621,7 @@ namespace Cognex.Windows.Forms
 			ImageEffects.ApplyGaussian(sketch.image, sketch.gaussRect);
 			
 			g.Restore(gState);
+			g.Dispose();
 		}
 		public void Draw(Graphics g, Rectangle clipRectangle)
 		{
