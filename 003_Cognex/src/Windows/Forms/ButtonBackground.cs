@@ -127,7 +127,11 @@ namespace Cognex.Windows.Forms
 
             set
             {
-                hiLiteButton_ = value;
+                if (hiLiteButton_ != value)
+                {
+                    hiLiteButton_ = value;
+                    UpdateDrawing = true;
+                }
             }
         }
 
@@ -306,7 +310,10 @@ namespace Cognex.Windows.Forms
                 pathTypes[i] = (byte)PathPointType.Line;
             }
 
-            return new Region(new GraphicsPath(pathPts, pathTypes));
+            using (var path = new GraphicsPath(pathPts, pathTypes))
+            {
+                return new Region(path);
+            }
         }
 
         private static PointF ComputeFocus(float depth, Rectangle rect)
@@ -323,6 +330,7 @@ namespace Cognex.Windows.Forms
                 return;
             }
 
+            DisposeSketch(sketch);
             sketch.path = new GraphicsPath();
 
             if (radius > 0.0F)
@@ -346,6 +354,21 @@ namespace Cognex.Windows.Forms
 
             sketch.focus = ComputeFocus(BezelDepth, r);
             sketch.ulRegion = ComputeClipRegion(r);
+        }
+
+        private static void DisposeSketch(PanelSketch sketch)
+        {
+            if (sketch.path != null)
+            {
+                sketch.path.Dispose();
+                sketch.path = null;
+            }
+
+            if (sketch.ulRegion != null)
+            {
+                sketch.ulRegion.Dispose();
+                sketch.ulRegion = null;
+            }
         }
 
         private void ComputeAllSketchs()
@@ -375,6 +398,11 @@ namespace Cognex.Windows.Forms
 
         protected void NewImage()
         {
+            if (image_ != null)
+            {
+                image_.Dispose();
+            }
+
             image_ = new Bitmap(DrawingRect.Width, DrawingRect.Height, PixelFormat.Format32bppArgb);
         }
 
@@ -543,6 +571,11 @@ namespace Cognex.Windows.Forms
             if (image_ != null)
             {
                 image_.Dispose();
+            }
+
+            foreach (PanelSketch s in allSketchs_)
+            {
+                DisposeSketch(s);
             }
 
             GC.SuppressFinalize(this);
