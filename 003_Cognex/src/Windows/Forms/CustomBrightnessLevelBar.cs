@@ -87,7 +87,7 @@ namespace Cognex.Windows.Forms
                     newbar.Value = bar_.Value;
                     newbar.Ticks = bar_.Ticks;
                     newbar.CursorCenterOffset = CursorCenterOffset;
-                    newbar.ShowCursors = bar_.ShowCursors;
+                    newbar.ShowCursors = showCursors_ && CursorStyle != CursorStyleValue.None;
 
                     bar_.Dispose();
                     bar_ = newbar;
@@ -110,16 +110,19 @@ namespace Cognex.Windows.Forms
         [DefaultValue(true)]
         public bool ShowCursors
         {
-            get { return bar_.ShowCursors; }
+            get { return showCursors_; }
             set
             {
-                if (value != bar_.ShowCursors)
+                if (value != showCursors_)
                 {
-                    bar_.ShowCursors = value;
+                    showCursors_ = value;
+                    bar_.ShowCursors = value && CursorStyle != CursorStyleValue.None;
                     Invalidate();
                 }
             }
         }
+
+        private bool showCursors_ = true;
 
         /// <summary>
         /// Gets or sets a value indicating whether this instance is locked.
@@ -288,7 +291,7 @@ namespace Cognex.Windows.Forms
         /// </summary>
         [Category("Custom")]
         [Description("Value associated with the last tick accessible to the cursor")]
-        [DefaultValue(0.5f)]
+        [DefaultValue(1.0f)]
         public float RangeMax
         {
             get { return bar_.RangeMax; }
@@ -304,7 +307,7 @@ namespace Cognex.Windows.Forms
         /// </summary>
         [Category("Custom")]
         [Description("Value associated with the cursor")]
-        [DefaultValue(50d)]
+        [DefaultValue(0.5d)]
         public double Value
         {
             get { return bar_.Value; }
@@ -388,6 +391,7 @@ namespace Cognex.Windows.Forms
             if (disposing)
             {
                 bar_.Dispose();
+                tip_.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -482,7 +486,7 @@ namespace Cognex.Windows.Forms
         /// Gets or sets the text align.
         /// </summary>
         /// <value>The text align.</value>
-        [DefaultValue(typeof(ContentAlignment), "ContentAlignment.TopLeft")]
+        [DefaultValue(typeof(ContentAlignment), "TopLeft")]
         public ContentAlignment TextAlign
         {
             get { return textAlign_; }
