@@ -97,6 +97,7 @@ namespace Cognex.Windows.Forms
             if (disposing)
             {
                 bar_.Dispose();
+                tip_.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -140,6 +141,8 @@ namespace Cognex.Windows.Forms
 
                     newBar.RangeMin = bar_.RangeMin;
                     newBar.RangeMax = bar_.RangeMax;
+                    newBar.Precision = bar_.Precision;
+                    newBar.HiliteCursor = bar_.HiliteCursor;
                     newBar.ValueMin = bar_.ValueMin;
                     newBar.ValueMax = bar_.ValueMax;
                     newBar.Ticks = bar_.Ticks;
@@ -421,7 +424,7 @@ namespace Cognex.Windows.Forms
         /// <summary>
         /// where the text label is located relative to the body of the widget
         /// </summary>
-        [DefaultValue(typeof(ContentAlignment), "ContentAlignment.TopLeft")]
+        [DefaultValue(typeof(ContentAlignment), "TopLeft")]
         public ContentAlignment TextAlign
         {
             get
@@ -453,10 +456,10 @@ namespace Cognex.Windows.Forms
                     canTip = false;
                 if (canTip)
                 {
-                    isMin = bar_.CursorMinRegion.IsVisible(e.X, e.Y);
+                    using (Region r = bar_.CursorMinRegion) isMin = r.IsVisible(e.X, e.Y);
                     isMax = !isMin;
                     if (isMax)
-                        isMax = bar_.CursorMaxRegion.IsVisible(e.X, e.Y);
+                        using (Region r = bar_.CursorMaxRegion) isMax = r.IsVisible(e.X, e.Y);
                 }
             }
             if (bar_.Tracking)
