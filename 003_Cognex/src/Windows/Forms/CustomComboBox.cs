@@ -58,6 +58,14 @@ namespace Cognex.Windows.Forms
             toolTip_.Active = true;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            { toolTip_.Dispose(); }
+
+            base.Dispose(disposing);
+        }
+
         [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
         protected override void WndProc(ref Message m)
         {
@@ -125,6 +133,7 @@ namespace Cognex.Windows.Forms
             System.Drawing.Graphics g = CreateGraphics();
             string text = Items[index].ToString();
             double width = g.MeasureString(text, Font).Width;
+            g.Dispose();
             int clientWidth = DropDownWidth;
 
             if (ScrollBars.Vertical == GetVisibleScrollbars(listBoxHandle_))
