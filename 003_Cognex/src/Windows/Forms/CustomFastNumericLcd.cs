@@ -75,7 +75,8 @@ namespace Cognex.Windows.Forms
 				
 					x = TextAlign ? (clientSize.Width - size.Width - 2) : (clientSize.Width - size.Width) >> 1;
 					y = (clientSize.Height - font.Height) / 2;
-					e.Graphics.DrawString(text_, this.Font, Brushes.White, x, y);
+					using(Brush brush = new SolidBrush(this.ForeColor))
+						e.Graphics.DrawString(text_, this.Font, brush, x, y);
 				}
 			}
 
@@ -161,6 +162,7 @@ namespace Cognex.Windows.Forms
         {
             lock (this.lockObject_)
             {
+                formatString_ = null;
                 if (value != text_)
                 {
                     text_ = value;
