@@ -228,6 +228,7 @@ namespace Cognex.Windows.Forms
             int initialValue = rotarySwitch_.Selected;
             rotarySwitch_.IsHit(new Point(e.X, e.Y));
             mouseDown_ = true;
+            Invalidate();
             base.OnMouseDown(e);
             if(initialValue != rotarySwitch_.Selected)
             {
@@ -239,6 +240,7 @@ namespace Cognex.Windows.Forms
         protected override void OnMouseUp(MouseEventArgs e)
         {
             mouseDown_ = false;
+            Invalidate();
             base.OnMouseUp(e);
         }
 
@@ -269,6 +271,7 @@ namespace Cognex.Windows.Forms
         protected override void OnPaint(PaintEventArgs e)
         {
             FixBackground(e.Graphics);
+            rotarySwitch_.HiliteCursor = rotarySwitch_.HiliteCursor && ClientRectangle.Contains(PointToClient(Cursor.Position));
             RotorKnob rotor = rotarySwitch_.Rotor;
             if (!this.Enabled)
             {
@@ -284,10 +287,16 @@ namespace Cognex.Windows.Forms
             }
             rotarySwitch_.DrawingRect = ClientRectangle;
             rotarySwitch_.Draw(e.Graphics, e.ClipRectangle);
-            rotarySwitch_.HiliteCursor = false;
         }
         private RotarySwitch rotarySwitch_ = new RotarySwitch();
         private ToolTip toolTip1 = new ToolTip();
         private bool mouseDown_;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                toolTip1.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }
