@@ -114,10 +114,11 @@ namespace Cognex.Windows.Forms
 
     public void SetValue(Double value, string format)
     {
-      // A null format means no handler is attached, so this check stops a second subscription when
+      // The flag records whether a handler is attached, so this check stops a second subscription when
       // SetValue is called again.
-      if (formatString_ == null)
+      if (!subscribed_)
           CultureUtility.CultureChanged += new EventHandler(OnCultureChanged); 
+      subscribed_ = true;
       value_ = value;
       formatString_ = format;
       // Writing base.Text here skips this class's Text setter, which would otherwise unsubscribe
@@ -134,9 +135,10 @@ namespace Cognex.Windows.Forms
 
       set
       {
-        // A null format afterwards makes the next SetValue subscribe again.
-        if (formatString_ != null)
+        // Clearing the flag afterwards makes the next SetValue subscribe again.
+        if (subscribed_)
             CultureUtility.CultureChanged -= new EventHandler(OnCultureChanged); 
+        subscribed_ = false;
         formatString_ = null;
         base.Text = value;
       }
@@ -154,7 +156,18 @@ namespace Cognex.Windows.Forms
         base.Text = value_.ToString(formatString_, CultureInfo.CurrentUICulture);
     }
 
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && subscribed_)
+        {
+            CultureUtility.CultureChanged -= new EventHandler(OnCultureChanged);
+            subscribed_ = false;
+        }
+        base.Dispose(disposing);
+    }
+
     private bool scaled_ = false;
+    private bool subscribed_ = false;
     private Double value_;
     private string formatString_;
     private ObservableCollection<String> items_ = new ObservableCollection<string>();
