@@ -50,6 +50,7 @@ namespace Cognex.Windows.Forms
             if (disposing)
             {
                 bar_.Dispose();
+                tip_.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -162,7 +163,7 @@ namespace Cognex.Windows.Forms
         /// </summary>
         [Category("Custom"),
         Description("Cursors can be a large or small style."),
-        DefaultValue(CursorStyleValue.Large)]
+        DefaultValue(CursorStyleValue.Line)]
         public CursorStyleValue CursorStyle
         {
             get
@@ -216,6 +217,12 @@ namespace Cognex.Windows.Forms
                     tmpPosometer.Ticks = bar_.Ticks;
                     tmpPosometer.CursorCenterOffset = CursorCenterOffset;
                     tmpPosometer.ShowCursors = bar_.ShowCursors;
+                    tmpPosometer.PassColor = bar_.PassColor;
+                    tmpPosometer.FailColor = bar_.FailColor;
+                    tmpPosometer.NeutralColor = bar_.NeutralColor;
+                    tmpPosometer.Flatten = bar_.Flatten;
+                    tmpPosometer.Enabled = Enabled;
+                    tmpPosometer.ValidData = bar_.ValidData;
 
                     bar_.Dispose();
                     bar_ = tmpPosometer;
@@ -291,7 +298,7 @@ namespace Cognex.Windows.Forms
 
         [Category("Custom"),
         Description("If true, fill the space between Value1 and Value2"),
-        DefaultValue(false)]
+        DefaultValue(true)]
         public bool FillCenter
         {
             get
@@ -411,7 +418,7 @@ namespace Cognex.Windows.Forms
 
         [Category("Custom"),
         Description("Value associated with the 1st tick accessible to the cursor"),
-        DefaultValue(-100.0f)]
+        DefaultValue(0.0f)]
         public float RangeMin
         {
             get
@@ -620,7 +627,7 @@ namespace Cognex.Windows.Forms
             }
         }
 
-        [DefaultValue(typeof(System.Drawing.ContentAlignment), "ContentAlignment.TopLeft")]
+        [DefaultValue(typeof(System.Drawing.ContentAlignment), "TopLeft")]
         public ContentAlignment TextAlign
         {
             get
@@ -646,8 +653,9 @@ namespace Cognex.Windows.Forms
             // set the tooltips
             if (showTip)
             {
-                bubbleMin = bar_.CursorMinRegion.IsVisible(e.Location);
-                bubbleMax = !bubbleMin && bar_.CursorMaxRegion.IsVisible(e.Location);
+                using (Region r = bar_.CursorMinRegion) bubbleMin = r.IsVisible(e.Location);
+                if (!bubbleMin)
+                    using (Region r = bar_.CursorMaxRegion) bubbleMax = r.IsVisible(e.Location);
             }
 
             // if we're tracking the mouse, update the tooltips as we go
@@ -866,6 +874,17 @@ namespace Cognex.Windows.Forms
             }
 
             Size textSize = TextRenderer.MeasureText(g, Text, Font);
+
+            int freeWidth = ClientRectangle.Width - Padding.Horizontal - textSize.Width;
+
+            if ((TextAlign & (ContentAlignment.TopCenter | ContentAlignment.MiddleCenter | ContentAlignment.BottomCenter)) != 0)
+            {
+                drawPoint.X += freeWidth / 2;
+            }
+            else if ((TextAlign & (ContentAlignment.TopRight | ContentAlignment.MiddleRight | ContentAlignment.BottomRight)) != 0)
+            {
+                drawPoint.X += freeWidth;
+            }
 
             TextRenderer.DrawText(g, Text, Font, new Rectangle(drawPoint, textSize), ForeColor);
         }
