@@ -264,6 +264,7 @@ namespace Cognex.Windows.Forms
         protected override void OnPaint(PaintEventArgs e)
         {
             FixBackground(e.Graphics);
+            mouseHover_ = mouseHover_ && ClientRectangle.Contains(PointToClient(Cursor.Position));
             if (!Enabled)
             {
                 // If we don't the user never gets feedback for why the button
@@ -309,7 +310,6 @@ namespace Cognex.Windows.Forms
                 TextEffects.DrawEffects(e.Graphics, ClientRectangle, Text, Font,
                     ftextcolor, effects_);
             }
-            mouseHover_ = false;
         }
 
         #endregion
