@@ -62,7 +62,7 @@ namespace Cognex.Windows.Forms
         {
             // bar_ is owned by this control and is released only on explicit disposal.
             if (disposing)
-            { bar_.Dispose(); }
+            { bar_.Dispose(); tip_.Dispose(); }
 
             base.Dispose(disposing);
         }
@@ -89,7 +89,7 @@ namespace Cognex.Windows.Forms
         ///   Number of tick marks on the column
         /// </summary>
         [Category("Custom"), Description("Number of tick marks on the column")]
-        [DefaultValue(5)]
+        [DefaultValue(21)]
         public int Ticks
         {
             get { return bar_.Ticks; }
@@ -330,6 +330,7 @@ namespace Cognex.Windows.Forms
                     newBar.Value = bar_.Value;
                     newBar.Ticks = bar_.Ticks;
                     newBar.CursorCenterOffset = CursorCenterOffset;
+                    newBar.BarColor = bar_.BarColor;
 
                     // The old bar is disposed only after its values have been copied.
                     bar_.Dispose();
@@ -382,7 +383,9 @@ namespace Cognex.Windows.Forms
             get
             {
                 // The cursor always defines the minimum height.
-                int fixedHeight = Resources.sliderwd.Height;
+                int fixedHeight;
+                using (Bitmap cursorBitmap = Resources.sliderwd)
+                { fixedHeight = cursorBitmap.Height; }
 
                 // The margin is fixed to half the height of the column and the tick marks.
                 int margin = (int)Math.Ceiling((bar_.ColumnHeight + bar_.TickHeight + fixedHeight) / 2f);
@@ -429,7 +432,7 @@ namespace Cognex.Windows.Forms
         /// <summary>
         ///   Align text
         /// </summary>
-        [DefaultValue(typeof(ContentAlignment), "ContentAlignment.TopLeft")]
+        [DefaultValue(typeof(ContentAlignment), "TopLeft")]
         public ContentAlignment TextAlign
         {
             get { return textAlign_; }
@@ -635,7 +638,9 @@ namespace Cognex.Windows.Forms
             get
             {
                 // The band is always as tall as the Large cursor image, whatever style is in use.
-                int rectHeight = Resources.sliderwd.Height;
+                int rectHeight;
+                using (Bitmap cursorBitmap = Resources.sliderwd)
+                { rectHeight = cursorBitmap.Height; }
 
                 Rectangle drawRect = new Rectangle(ClientRectangle.Location, ClientRectangle.Size);
 
