@@ -217,8 +217,11 @@ namespace Cognex.Windows.Forms
             // current font and refilled from the remaining labels.
             tabNames_.Remove(e.Control);
 
+            bool onDiamondPlate = background_.OnDiamondPlate;
+            background_.Dispose();
             background_ = new TabPageBackground();
             background_.Font = Font;
+            background_.OnDiamondPlate = onDiamondPlate;
             foreach (string name in tabNames_.Values)
             { background_.AddTabPage(name);}
 
