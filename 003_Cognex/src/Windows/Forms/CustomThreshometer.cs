@@ -38,6 +38,7 @@ namespace Cognex.Windows.Forms
       if (disposing)
       {
         bar_.Dispose();
+        tip_.Dispose();
       }
       base.Dispose(disposing);
     }
@@ -407,7 +408,7 @@ namespace Cognex.Windows.Forms
 
     private ContentAlignment textAlign_ = ContentAlignment.TopLeft;
 
-    [DefaultValue(typeof(ContentAlignment), "ContentAlignment.TopLeft")]
+    [DefaultValue(typeof(ContentAlignment), "TopLeft")]
     public ContentAlignment TextAlign
     {
       get
@@ -433,7 +434,7 @@ namespace Cognex.Windows.Forms
       if (bar_.Tracking)
       {
         float fOldThreshhold = bar_.Threshhold;
-        bar_.UpdateTrackingValues(e.X);
+        bar_.UpdateTrackingValues(IsVertical ? e.Y : e.X);
         if (bar_.Threshhold != fOldThreshhold)
         {
           OnThresholdChanged();
@@ -478,11 +479,11 @@ namespace Cognex.Windows.Forms
       base.OnMouseDown(e);
       if (!bar_.IsHit(new Point(e.X, e.Y)))
       {
-        bar_.UpdateValueToPoint(e.X);
+        bar_.UpdateValueToPoint(IsVertical ? e.Y : e.X);
         OnThresholdChanged();
         Invalidate();
       }
-      bar_.StartTracking(e.X);
+      bar_.StartTracking(IsVertical ? e.Y : e.X);
     }
     protected override void OnMouseUp(MouseEventArgs e)
     {
