@@ -399,7 +399,7 @@ namespace Cognex.Windows.Forms
         {
           bg_ = new DirectBufferedGraphics(e.Graphics, size);
           if (highQuality_)
-            bg_.Graphics.SmoothingMode = SmoothingMode.None;
+            bg_.Graphics.SmoothingMode = SmoothingMode.HighQuality;
           bg_.Graphics.InterpolationMode = interpolationMode_;
         }
 
@@ -1028,6 +1028,11 @@ namespace Cognex.Windows.Forms
         if (value != interpolationMode_)
         {
           interpolationMode_ = value;
+          if (bg_ != null)
+          {
+            bg_.Dispose();
+            bg_ = null;
+          }
           Invalidate();
         }
       }
@@ -1173,6 +1178,7 @@ namespace Cognex.Windows.Forms
         if (components != null) components.Dispose();
         // Releases the off-screen buffer along with the designer container.
         if (bg_ != null) bg_.Dispose();
+        toolTip_.Dispose();
       }
       base.Dispose(disposing);
     }
