@@ -285,6 +285,10 @@ namespace Cognex.Windows.Forms
         /// <returns></returns>
         public Frame GetSelectedFrame()
         {
+            if (selectedIndex_ < 0 || selectedIndex_ >= frames_.Count)
+            {
+                return null;
+            }
             return frames_[selectedIndex_];
         }
 
@@ -454,7 +458,7 @@ namespace Cognex.Windows.Forms
 
             // Check coordinates. We're only looking at x unless the user has
             // clicked on the left or right padding.
-            int cell = (e.X - xOffset_) / (frameWidth_ + horizontalPad_);
+            int cell = e.X < xOffset_ ? -1 : (e.X - xOffset_) / (frameWidth_ + horizontalPad_);
             if (cell < 0 || cell >= nFramesVisible_)
             {
                 return -1;
@@ -553,6 +557,12 @@ namespace Cognex.Windows.Forms
         #region Disposal
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                animationTimer_.Enabled = false;
+                animationTimer_.Dispose();
+                tip_.Dispose();
+            }
             // Call base to shut everything down properly.
             base.Dispose(disposing);
         }
