@@ -281,6 +281,7 @@ namespace Cognex.Windows.Forms
         {
             if (r.Width == 0 || r.Height == 0) return path;
 
+            if (path.path != null) path.path.Dispose();
             path.path = new GraphicsPath();
 
             path.path.AddArc(0, 0, 2 * radius, 2 * radius, 180, 90);
@@ -291,8 +292,11 @@ namespace Cognex.Windows.Forms
             path.path.CloseFigure();
 
             path.focus = ComputeFocus(BezelDepth, r);
-            GraphicsPath clipPath = ComputeClipPath(r);
-            path.ulRegion = new Region(clipPath);
+            if (path.ulRegion != null) path.ulRegion.Dispose();
+            using (GraphicsPath clipPath = ComputeClipPath(r))
+            {
+                path.ulRegion = new Region(clipPath);
+            }
             return path;
         }
 
@@ -437,6 +441,11 @@ namespace Cognex.Windows.Forms
             if (image_ != null)
             {
                 image_.Dispose();
+            }
+            foreach (PanelSketch ps in allSketchs_)
+            {
+                if (ps.path != null) ps.path.Dispose();
+                if (ps.ulRegion != null) ps.ulRegion.Dispose();
             }
             GC.SuppressFinalize(this);
         }
