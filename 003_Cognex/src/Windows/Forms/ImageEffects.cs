@@ -105,7 +105,7 @@ namespace Cognex.Windows.Forms
 
             // get original data
             BitmapData origData = image.LockBits(
-                r, ImageLockMode.ReadWrite, image.PixelFormat);
+                r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             unsafe
             {
                 byte *t = (byte *)origData.Scan0;
@@ -118,7 +118,7 @@ namespace Cognex.Windows.Forms
                 int origHeight = origImage.Height;
                 Rectangle origRect = new Rectangle(0, 0, origWidth, origHeight);
                 BitmapData getData = origImage.LockBits(
-                    origRect, ImageLockMode.ReadWrite, image.PixelFormat);
+                    origRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
                 byte *p = (byte *)getData.Scan0;
 
