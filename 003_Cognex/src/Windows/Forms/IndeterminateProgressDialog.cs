@@ -14,6 +14,7 @@ namespace Cognex.Windows.Forms {
 
 		private string text_;
 		private CancelDelegate cancelDelegate_;
+		private readonly ManualResetEvent loaded_ = new ManualResetEvent(false);
 
 		/// <summary>Default Constructor</summary>
 		protected IndeterminateProgressDialog() {
@@ -35,6 +36,7 @@ namespace Cognex.Windows.Forms {
 			progressDialog.Text = progressDialog.lblText_.Text = progressDialog.text_;
 
 			// Run the progress dialog
+			progressDialog.Load += delegate { progressDialog.loaded_.Set(); };
 			Application.Run(progressDialog);
         }
 
@@ -68,6 +70,9 @@ namespace Cognex.Windows.Forms {
 			// Create a thread to run the indeterminate progress window
 			Thread thread = new Thread(ProgressThread);
 			thread.Start(dialog);
+
+			// Wait until the dialog is loaded on its own thread
+			dialog.loaded_.WaitOne();
 
 			return dialog;
         }
