@@ -190,6 +190,8 @@ namespace Cognex.Windows.Forms {
             if(disposing) {
                 if(components != null)
                     components.Dispose();
+                if(pictureBox1 != null && pictureBox1.Image != null)
+                    pictureBox1.Image.Dispose();
             }
             base.Dispose(disposing);
         }
