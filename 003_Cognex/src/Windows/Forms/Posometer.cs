@@ -90,6 +90,10 @@ namespace Cognex.Windows.Forms {
         sketch.Dispose();
       }
 
+      if(null != Image) {
+        Image.Dispose();
+      }
+
       GC.SuppressFinalize(this);
     }
     #endregion Constructors, Destructors
@@ -776,14 +780,18 @@ namespace Cognex.Windows.Forms {
     /// 
     public void StartTracking(Point pt)
     {
-      if(CursorMinRegion.IsVisible(pt)) {
+      Region minRegion = CursorMinRegion;
+      Region maxRegion = CursorMaxRegion;
+      if(minRegion.IsVisible(pt)) {
         hitOffset_ = CursorMinRect.X - pt.X;
         trackingMin_ = true;
       } else 
-      if(CursorMaxRegion.IsVisible(pt)) {
+      if(maxRegion.IsVisible(pt)) {
         hitOffset_ = CursorMaxRect.X - pt.X;
         trackingMax_ = true;
       }
+      minRegion.Dispose();
+      maxRegion.Dispose();
     }
 
     /// <summary>
@@ -799,21 +807,26 @@ namespace Cognex.Windows.Forms {
 
     public bool IsHit(Point p)
     {
-      return CursorMinRegion.IsVisible(p) || CursorMaxRegion.IsVisible(p);
+      using (Region minRegion = CursorMinRegion)
+      using (Region maxRegion = CursorMaxRegion) {
+        return minRegion.IsVisible(p) || maxRegion.IsVisible(p);
+      }
     }
 
     public Region CursorMinRegion {
       get { 
-        GraphicsPath path = new GraphicsPath();
-        path.AddRectangle(CursorMinRect);
-        return new Region(path);
+        using (GraphicsPath path = new GraphicsPath()) {
+          path.AddRectangle(CursorMinRect);
+          return new Region(path);
+        }
       }
     }
     public Region CursorMaxRegion {
       get { 
-        GraphicsPath path = new GraphicsPath();
-        path.AddRectangle(CursorMaxRect);
-        return new Region(path);
+        using (GraphicsPath path = new GraphicsPath()) {
+          path.AddRectangle(CursorMaxRect);
+          return new Region(path);
+        }
       }
     }
 
@@ -934,6 +947,9 @@ namespace Cognex.Windows.Forms {
       }
         
 
+        if(null != sketch.path) {
+          sketch.path.Dispose();
+        }
         sketch.path        = new GraphicsPath();
 
         float columnWidth  = this.DrawingRect.Width;
@@ -987,6 +1003,7 @@ namespace Cognex.Windows.Forms {
         tm.Reset();
         tm.Translate(0, (DrawingRect.Height - sketch.path.GetBounds().Height) / 2.0f);
         sketch.path.Transform(tm);
+        tm.Dispose();
         sketch.columnBounds = sketch.path.GetBounds();
 
         // Compute the bounds of the graduated lens bezel effect.  
@@ -1001,18 +1018,28 @@ namespace Cognex.Windows.Forms {
         // Define the region over which we know we'll be clipping the 
         // graduated lens effect.
         //
+        if(null != sketch.region) {
+          sketch.region.Dispose();
+        }
         sketch.region = new Region(sketch.path);
 
         // Compute/Define the clip areas for the bottom-right and the top-left
         // of the column.
         //
+        if(null != sketch.columnPath) {
+          sketch.columnPath.Dispose();
+        }
         sketch.columnPath = new GraphicsPath();
         sketch.columnPath.AddRectangle(sketch.columnBounds);
         sketch.columnPath.CloseFigure();
 
         GraphicsPath ulPath = ComputeClipPath(sketch.columnBounds);
 
+        if(null != sketch.ulRegion) {
+          sketch.ulRegion.Dispose();
+        }
         sketch.ulRegion = new Region(ulPath);
+        ulPath.Dispose();
 
         // Compute the bounds, then reduce for the Gaussian blur 
         // used for the surface finish.
@@ -1036,6 +1063,9 @@ namespace Cognex.Windows.Forms {
       // We work on an intermediate image to avoid "tearing" the column
       // drawn.
       //
+      if(null != Image) {
+        Image.Dispose();
+      }
       Image = (Bitmap) sketch.image.Clone();
 
       using (Graphics cg = Graphics.FromImage(Image)) {
@@ -1145,6 +1175,7 @@ namespace Cognex.Windows.Forms {
           brush1.SurroundColors  = new Color [] { outsideColor };
           g.FillEllipse(brush1, r1);
         }
+        circlePath.Dispose();
 
         if(length != 0) {
           GraphicsPath circlePath2 = new GraphicsPath();
@@ -1155,6 +1186,7 @@ namespace Cognex.Windows.Forms {
             brush2.SurroundColors  = new Color [] { outsideColor };
             g.FillEllipse(brush2, r2);
           }
+          circlePath2.Dispose();
         }
         
         using (Pen pen = new Pen(Color.Gray, 2.0f)) {
