@@ -140,7 +140,7 @@ namespace Cognex.Windows.Forms
             // Note: the value of the mapping can be null, so must
             // check explicitly for that or the equals below will throw a 
             // NullReferenceException
-            if( mapping.Value != null && mapping.Value.Equals( value ) )
+            if( ( mapping.Value == null && value == null ) || ( mapping.Value != null && mapping.Value.Equals( value ) ) )
             {
               mapping.Key.Checked = true;
             }
@@ -219,10 +219,13 @@ namespace Cognex.Windows.Forms
         else
         {
           // cancel the change
-          CustomRadioButton crb = ( ( CustomRadioButton ) sender );
+          CustomRadioButton crb = sender as CustomRadioButton;
           // After a cancel, Value stays the same and the clicked button's MouseDownValue is
-          // cleared. The cast requires the sender to be a CustomRadioButton.
-          crb.MouseDownValue = false;
+          // cleared when the sender is a CustomRadioButton.
+          if( crb != null )
+          {
+            crb.MouseDownValue = false;
+          }
         }
       }
     }
