@@ -193,6 +193,7 @@ namespace Cognex.Windows.Forms
 
 				// Draw the path to the screen.
 				e.Graphics.FillEllipse(pthGrBrush, rect);
+				path.Dispose();
 			}
 				
 		}
@@ -251,6 +252,7 @@ namespace Cognex.Windows.Forms
 					new Color[]{spotColor};
 				// Draw the path to the screen.
 				e.Graphics.FillEllipse(spotPathGrBrush, spotBoundRect);
+				specPath.Dispose();
 			}			
 		}
 
@@ -616,6 +618,8 @@ namespace Cognex.Windows.Forms
 			}
 			if (disposing && (timer_ != null))
 				timer_.Dispose();
+			if (disposing)
+				toolTip_.Dispose();
 			base.Dispose(disposing);
 		}
 
