@@ -254,11 +254,13 @@ namespace Cognex.Windows.Forms
         private int GetNextEnabledPosition()
         {
             int next = Selected;
-            do
+            for (int i = 0; i < allSketchs_.Count; i++)
             {
                 next = (next < allSketchs_.Count) ? next + 1 : 1;
-            } while (next != Selected && !GetSketch(next).enabled);
-            return next;
+                if (GetSketch(next).enabled)
+                    return next;
+            }
+            return Selected;
         }
 
         public bool IsSelectionHit(Point pt)
@@ -410,6 +412,8 @@ namespace Cognex.Windows.Forms
                 new PointF(DrawingRect.Width, DrawingRect.Height);
             PointF bottomLeft = new PointF(0, DrawingRect.Height);
 
+            if (sketch.path != null)
+                sketch.path.Dispose();
             sketch.path = new GraphicsPath();
 
             switch (sketch.start.i)
@@ -467,7 +471,7 @@ namespace Cognex.Windows.Forms
                             sketch.path.AddLine(sketch.start.p, bottomRight);
                             sketch.path.AddLine(bottomRight, bottomLeft);
                             sketch.path.AddLine(bottomLeft, left);
-                            sketch.path.AddArc(rect, 180, 270);
+                            sketch.path.AddArc(rect, 180, 90);
                             sketch.path.AddLine(top, sketch.end.p);
                             sketch.path.AddLine(sketch.end.p, SwitchCenter); // outline
                             sketch.path.CloseFigure();
@@ -588,7 +592,7 @@ namespace Cognex.Windows.Forms
                         case Intercept.arc:
                             sketch.path.AddLine(SwitchCenter, sketch.start.p);
                             sketch.path.AddLine(sketch.start.p, left);
-                            sketch.path.AddArc(rect, 180, sketch.thetaStart - 180);
+                            sketch.path.AddArc(rect, 180, sketch.thetaEnd - 180);
                             sketch.path.AddLine(sketch.end.p, SwitchCenter); // outline
                             sketch.path.CloseFigure();
                             break;
@@ -671,6 +675,8 @@ namespace Cognex.Windows.Forms
 
             sketch.focus = ComputeFocus(BezelDepth, new RectangleF(0, 0, SwitchRadius, SwitchRadius));
 
+            if (sketch.region != null)
+                sketch.region.Dispose();
             sketch.region = new Region(sketch.path);
 
             float sine = (float)Math.Sin(AngleIncrementRadians / 2);
@@ -706,6 +712,7 @@ namespace Cognex.Windows.Forms
             y = q[0].Y - sketch.icon.Height / 2f + sketch.locationTweak.Y;
             sketch.innerIconRect =
                 new RectangleF(x, y, sketch.icon.Width, sketch.icon.Height);
+            transform.Dispose();
             return sketch;
         }
 
@@ -764,6 +771,8 @@ namespace Cognex.Windows.Forms
         {
             foreach (Sketch sketch in allSketchs_)
             {
+                if (sketch.image != null)
+                    sketch.image.Dispose();
                 sketch.image = (Bitmap)Image.Clone();
                 using (Graphics g = Graphics.FromImage(sketch.image))
                 {
@@ -812,6 +821,15 @@ namespace Cognex.Windows.Forms
         {
             if (image_ != null)
                 image_.Dispose();
+            foreach (Sketch sketch in allSketchs_)
+            {
+                if (sketch.image != null)
+                    sketch.image.Dispose();
+                if (sketch.path != null)
+                    sketch.path.Dispose();
+                if (sketch.region != null)
+                    sketch.region.Dispose();
+            }
             if (rotor_ != null)
                 rotor_.Dispose();
             GC.SuppressFinalize(this);
