@@ -138,7 +138,7 @@ namespace Cognex.Windows.Forms
 				if (handleColor_ != value) 
 				{ 
 					handleColor_ = value;
-
+					UpdateDrawing = true;
 				} 
 			}
 		}
@@ -349,6 +349,7 @@ namespace Cognex.Windows.Forms
 			destMatrix.Reset();
 			destMatrix.Translate(sketch.sLocation.X,sketch.sLocation.Y);
 			destMatrix.TransformPoints(areaBackPoints);
+			destMatrix.Dispose();
 
 			float thetaBack = (float)(Math.Asin(BackendHeight) * 180.0 / Math.PI);
 			float thetaFront = (float)(Math.Asin(FrontendHeight) * 180.0 / Math.PI);
@@ -362,6 +363,8 @@ namespace Cognex.Windows.Forms
 				new RectangleF(areaBackPoints[2].X, areaBackPoints[2].Y,
 							   areaBackPoints[3].X - areaBackPoints[2].X, areaBackPoints[3].Y - areaBackPoints[2].Y);
 
+			if (sketch.path != null)
+				sketch.path.Dispose();
 			sketch.path = new GraphicsPath();
 			sketch.path.AddArc(topArc, thetaBack - 180, arcMargins);
 			sketch.path.AddLine(areaTopPoints[1], areaBackPoints[1]);
@@ -452,7 +455,8 @@ namespace Cognex.Windows.Forms
 						
 			
 					// The back surface
-					System.Drawing.Graphics.FromImage(tempImage).FillPath(knobBrush, sketch.path);
+					using(Graphics tempGraphics = System.Drawing.Graphics.FromImage(tempImage))
+						tempGraphics.FillPath(knobBrush, sketch.path);
 				}
 
 				Rectangle imageRect = new Rectangle(0, 0, tempImage.Width, tempImage.Height);
@@ -471,6 +475,7 @@ namespace Cognex.Windows.Forms
 
 					// Draw it to the new bitmap.
 					g.DrawImage(tempImage, new Point(0,0));
+					g.Dispose();
 					transform.Dispose();
 					tempImage.Dispose();
 				}
@@ -534,7 +539,7 @@ namespace Cognex.Windows.Forms
 		public void Draw(Graphics g, System.Drawing.Rectangle clipRectangle)
 		{		
 			// early exit
-			if (DrawingRect.Width <= 0 ||DrawingRect.Height <= 0)
+			if (DrawingRect.Width <= 0 ||DrawingRect.Height <= 0 || allSketchs_.Count == 0)
 				return;
 
 			// update the drawing when we need to
