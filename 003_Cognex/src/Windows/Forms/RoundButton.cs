@@ -200,7 +200,8 @@ namespace Cognex.Windows.Forms
 			r.Inflate(-EdgeDepth,-EdgeDepth);
 			
 			// Encapsulate a GDI+ rectangle into a GraphicsPath structure
-			GraphicsPath path = new GraphicsPath();
+			using(GraphicsPath path = new GraphicsPath())
+			{
 			path.AddEllipse(Rectangle.Inflate(r,1,1));
 
 			using(PathGradientBrush ButtonBrush = new PathGradientBrush(path))
@@ -243,6 +244,7 @@ namespace Cognex.Windows.Forms
 
 				g.FillEllipse(ButtonBrush, r);
 			}
+			}
 		}
 		#endregion
 
@@ -252,9 +254,11 @@ namespace Cognex.Windows.Forms
 			get
 			{
 				// Encapsulate a GDI+ rectangle into a GraphicsPath structure
-				GraphicsPath path = new GraphicsPath();
-				path.AddEllipse(DrawingRect);
-				return new Region(path);
+				using(GraphicsPath path = new GraphicsPath())
+				{
+					path.AddEllipse(DrawingRect);
+					return new Region(path);
+				}
 			}
 		}
 
