@@ -87,9 +87,9 @@ namespace Cognex.Windows.Forms
         public override string ToString()
         {
             // The distance is formatted with the current culture. A distance of 2.5 with a cookie
-            // whose ToString gives "Edge" yields "2.5 - Edge". Cookie must be non-null here, or
-            // this call throws.
-            return (distance_.ToString() + " - " + cookie_.ToString());
+            // whose ToString gives "Edge" yields "2.5 - Edge". A null cookie is shown as empty
+            // text.
+            return (distance_.ToString() + " - " + cookie_);
         }
         #endregion public method(s)
     }
