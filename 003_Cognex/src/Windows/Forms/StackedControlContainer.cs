@@ -111,8 +111,11 @@ namespace Cognex.Windows.Forms
             // Removing a child that is not selected leaves the selection alone.
             if (SelectedControl == e.Control)
             {
+                // The removed child is no longer part of the stack, so it is not validated.
+                e.Control.Visible = false;
+                selectedControl_ = null;
                 if (this.Controls.Count == 0)
-                { SelectedControl = null; }
+                { OnSelectedControlChanged(); }
                 else
                 { SelectedControl = this.Controls[0]; }
             }
