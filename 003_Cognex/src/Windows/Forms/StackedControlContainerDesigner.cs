@@ -130,9 +130,9 @@ namespace Cognex.Windows.Forms
                 MemberDescriptor controlMemberDesc =
                             TypeDescriptor.GetProperties(Component)["Controls"];
 
-                // TableLayoutPanel derives from Panel, so both kinds added by the verbs pass this
-                // cast.
-                Panel selectedChild = container.SelectedControl as Panel;
+                // Any selected child is removed, whether added by the verbs or dropped into the
+                // container.
+                Control selectedChild = container.SelectedControl;
 
                 IDesignerHost host =
                   (IDesignerHost)GetService(typeof(IDesignerHost));
