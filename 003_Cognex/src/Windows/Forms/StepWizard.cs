@@ -258,14 +258,15 @@ namespace Cognex.Windows.Forms
 			// page's predecessor; for A-B-C-D at D with C disabled and B enabled, the walk stops
 			// at C and selects B. Every page reached needs a step button.
 			Info info = InfoOf( Wizard.SelectedControl as Panel);
-			Info prevInfo = InfoOf( info.pagePrevious);
+			Info prevInfo = info.pagePrevious != null ? InfoOf( info.pagePrevious) : null;
 			while (prevInfo != null && !prevInfo.stepButton.Enabled)
 			{
 				info = prevInfo;
-				prevInfo = InfoOf( info.pagePrevious);
+				prevInfo = info.pagePrevious != null ? InfoOf( info.pagePrevious) : null;
 				
 			}
-			Wizard.SelectedControl = info.pagePrevious;
+			if (info.pagePrevious != null)
+				Wizard.SelectedControl = info.pagePrevious;
     }
 
     private void OnForwardClick(object sender, EventArgs e)
@@ -279,13 +280,14 @@ namespace Cognex.Windows.Forms
 			// Mirrors the Back walk: pages with a disabled step button are passed over until an
 			// enabled one or the end of the chain.
 			Info info = InfoOf( Wizard.SelectedControl as Panel);
-			Info nextInfo = InfoOf( info.pageNext);
+			Info nextInfo = info.pageNext != null ? InfoOf( info.pageNext) : null;
 			while (nextInfo != null && !nextInfo.stepButton.Enabled)
 			{
 				info = nextInfo;
-				nextInfo = InfoOf( info.pageNext);
+				nextInfo = info.pageNext != null ? InfoOf( info.pageNext) : null;
 			}
-			Wizard.SelectedControl = info.pageNext;
+			if (info.pageNext != null)
+				Wizard.SelectedControl = info.pageNext;
 		}
 
 		/// <summary>
@@ -317,6 +319,9 @@ namespace Cognex.Windows.Forms
 			if (info.pageNext != null)
 				InfoOf(info.pageNext).pagePrevious = null;
 
+			if (next != null && InfoOf(next).pagePrevious != null)
+				InfoOf(InfoOf(next).pagePrevious).pageNext = null;
+
 			info.pageNext = next;
 			if (next != null)
 				InfoOf(next).pagePrevious = panel;
@@ -337,6 +342,9 @@ namespace Cognex.Windows.Forms
 			Info info = InfoOf(panel);
 			if (info.pagePrevious != null)
 				InfoOf(info.pagePrevious).pageNext = null;
+
+			if (previous != null && InfoOf(previous).pageNext != null)
+				InfoOf(InfoOf(previous).pageNext).pagePrevious = null;
 
 			info.pagePrevious = previous;
 			if (previous != null)
@@ -370,6 +378,9 @@ namespace Cognex.Windows.Forms
 		/// </summary>
 		private void OnWizardControlRemoved(object sender, System.Windows.Forms.ControlEventArgs e)
 		{
+			if (!(e.Control is Panel))
+				return;
+
 			Info info;
 			mappings_.TryGetValue(e.Control as Panel, out info);
 
