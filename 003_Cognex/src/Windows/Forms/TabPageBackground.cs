@@ -394,6 +394,7 @@ namespace Cognex.Windows.Forms
 
         protected void NewImage()
         {
+            if (image_ != null) image_.Dispose();
             image_ = new Bitmap(DrawingRect.Width, DrawingRect.Height,
                                     System.Drawing.Imaging.PixelFormat.Format32bppArgb);
         }
@@ -456,7 +457,10 @@ namespace Cognex.Windows.Forms
             matrix.Translate(r.X, r.Y);
             matrix.TransformPoints(points);
             matrix.Dispose();
-            return new Region(PathFromPoints(points));
+            using (GraphicsPath path = PathFromPoints(points))
+            {
+                return new Region(path);
+            }
         }
 
         private static Region ComputeTabRegion(Rectangle r, float radius)
@@ -486,7 +490,10 @@ namespace Cognex.Windows.Forms
             matrix.Translate(r.X, r.Y);
             matrix.TransformPoints(points);
             matrix.Dispose();
-            return new Region(PathFromPoints(points));
+            using (GraphicsPath path = PathFromPoints(points))
+            {
+                return new Region(path);
+            }
         }
 
         private static Region ComputeTabClipRegion(Rectangle r)
@@ -507,7 +514,10 @@ namespace Cognex.Windows.Forms
             matrix.Translate(r.X, r.Y);
             matrix.TransformPoints(points);
             matrix.Dispose();
-            return new Region(PathFromPoints(points));
+            using (GraphicsPath path = PathFromPoints(points))
+            {
+                return new Region(path);
+            }
         }
 
 
@@ -563,12 +573,17 @@ namespace Cognex.Windows.Forms
                                             new PointF(0, pageRect.Height-BezelOuterRadius)};
                     break;
             }
+            if (sketch.path != null) sketch.path.Dispose();
+            if (sketch.ulRegion != null) sketch.ulRegion.Dispose();
             sketch.path = PathFromPoints(points);
             sketch.backFocus = ComputeFocus(this.BezelDepth, pageRect);
             sketch.frontFocus = ComputeFocus(this.BezelDepth, pageRect);
             sketch.ulRegion = ComputeClipRegion(
                         new Rectangle(0, tab.Height, pageRect.Width, pageRect.Height - tab.Height));
-            sketch.ulRegion.Union(ComputeTabClipRegion(name));
+            using (Region tabClip = ComputeTabClipRegion(name))
+            {
+                sketch.ulRegion.Union(tabClip);
+            }
             sketch.tabRegion = ComputeTabRegion(sketch.tabRect, this.BezelOuterRadius);
         }
 
@@ -590,7 +605,10 @@ namespace Cognex.Windows.Forms
                                 new PointF(sketch.tabRect.Width - inlayDepth + this.BezelDepth,
                                                         sketch.tabRect.Height + this.BezelDepth),
                                 new PointF(sketch.tabRect.Width - inlayDepth, sketch.tabRect.Height)};
-            sketch.ulRegion.Xor(PathFromPoints(points));
+            using (GraphicsPath inlayPath = PathFromPoints(points))
+            {
+                sketch.ulRegion.Xor(inlayPath);
+            }
         }
 
         private void ComputeAllSketchs()
@@ -613,6 +631,7 @@ namespace Cognex.Windows.Forms
             SolidBrush solidBrush = new SolidBrush(this.SelectedColor);
             foreach (TabPageSketch tbs in allSketchs_)
             {
+                if (tbs.image != null) tbs.image.Dispose();
                 tbs.image = (Bitmap)this.Image.Clone();
                 using (Graphics g = Graphics.FromImage(tbs.image))
                 {
@@ -762,6 +781,10 @@ namespace Cognex.Windows.Forms
             if (image_ != null)
             {
                 image_.Dispose();
+            }
+            foreach (TabPageSketch tbs in allSketchs_)
+            {
+                if (tbs.image != null) tbs.image.Dispose();
             }
             this.effects_.Dispose();
             GC.SuppressFinalize(this);
