@@ -123,8 +123,8 @@ namespace Cognex.Windows.Forms
             float fuzzFactor = (1.0f / effects.FuzzFactor);
             float shadowXOffset = (fuzzFactor * effects.ShadowOffset.Width);
             float shadowYOffset = (fuzzFactor * effects.ShadowOffset.Height);
-            Bitmap renderBitmap = new Bitmap((int)(dstRect.Width / effects.FuzzFactor),
-                (int)(dstRect.Height / effects.FuzzFactor));
+            Bitmap renderBitmap = new Bitmap(Math.Max(1, (int)(dstRect.Width / effects.FuzzFactor)),
+                Math.Max(1, (int)(dstRect.Height / effects.FuzzFactor)));
             using (Matrix transform = new Matrix(fuzzFactor, 0.0f, 0.0f, fuzzFactor,
                 shadowXOffset, shadowYOffset))
             {
@@ -138,7 +138,8 @@ namespace Cognex.Windows.Forms
                     g.Transform = transform;
                     using (SolidBrush shadowBrush = new SolidBrush(shadowCol))
                     {
-                        g.DrawString(Text, font, shadowBrush, dstRect, effects.Format);
+                        g.DrawString(Text, font, shadowBrush,
+                            new Rectangle(Point.Empty, dstRect.Size), effects.Format);
                     }
                 }
             }
