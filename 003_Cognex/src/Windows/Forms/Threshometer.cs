@@ -235,7 +235,10 @@ namespace Cognex.Windows.Forms{
 				return isVertical_;
 			}
 			set {
-				isVertical_ = value;
+				if (isVertical_ != value) {
+					isVertical_ = value;
+					UpdateDrawing = true;
+				}
 			}
 		}
 		#endregion
@@ -389,7 +392,7 @@ namespace Cognex.Windows.Forms{
 			get { return tracking_; }
 		}
 		public void StartTracking(int x){
-			hitOffset_ = CursorRect.X-x;
+			hitOffset_ = (IsVertical ? CursorRect.Y : CursorRect.X)-x;
 			tracking_ = true;
 		}
 		public void StopTracking(){ 
@@ -397,13 +400,16 @@ namespace Cognex.Windows.Forms{
 			tracking_=false;
 		}
 		public bool IsHit(Point p) {
-			return CursorRegion.IsVisible(p);
+			using (Region r = CursorRegion) {
+				return r.IsVisible(p);
+			}
 		}
 		public Region CursorRegion {
 			get {
-				GraphicsPath cr = new GraphicsPath();
-				cr.AddRectangle(CursorRect);
-				return new Region(cr);
+				using (GraphicsPath cr = new GraphicsPath()) {
+					cr.AddRectangle(CursorRect);
+					return new Region(cr);
+				}
 			}
 		}
 
@@ -459,6 +465,9 @@ namespace Cognex.Windows.Forms{
 			if((DrawingRect.Width == 0) || (DrawingRect.Height == 0))
 			{
 				return sketch;
+			}
+			if (sketch.path != null) {
+				sketch.path.Dispose();
 			}
 			sketch.path = new GraphicsPath();
 			float bodyWidth;
@@ -519,6 +528,7 @@ namespace Cognex.Windows.Forms{
 				m.Translate(0,(DrawingRect.Height-sketch.path.GetBounds().Height)/2);
 			}
 			sketch.path.Transform(m);
+			m.Dispose();
 			sketch.columnBounds = sketch.path.GetBounds();
 			if (Ticks > 0) {
 				if (IsVertical) {
@@ -531,11 +541,18 @@ namespace Cognex.Windows.Forms{
 			}
 			sketch.focus = ComputeFocus((IsVertical?sketch.columnBounds.Width:sketch.columnBounds.Height)/2.5F,sketch.columnBounds);
 
+			if (sketch.columnPath != null) {
+				sketch.columnPath.Dispose();
+			}
 			sketch.columnPath = new GraphicsPath();
 			sketch.columnPath.AddRectangle(sketch.columnBounds);
 			sketch.columnPath.CloseFigure();
 			GraphicsPath ClipP = Threshometer.ComputeClipPath(sketch.columnBounds);
+			if (sketch.ulRegion != null) {
+				sketch.ulRegion.Dispose();
+			}
 			sketch.ulRegion = new Region(ClipP);
+			ClipP.Dispose();
 			RectangleF gaussRect = 
 				RectangleF.Inflate(sketch.columnBounds,-1.5F,-1.5F);
 			sketch.gaussRect = new Rectangle((int)gaussRect.X,(int)gaussRect.Y,(int)gaussRect.Width,(int)gaussRect.Height);
@@ -550,6 +567,9 @@ namespace Cognex.Windows.Forms{
 		private void DrawCursorAndFill() 
 		{
 			BarSketch sketch = GetSketch(1);
+			if (Image != null) {
+				Image.Dispose();
+			}
 			Image = (Bitmap) sketch.image.Clone();
 			using (Graphics g = Graphics.FromImage(Image)) 
 			{
@@ -577,9 +597,10 @@ namespace Cognex.Windows.Forms{
 			if (Cursor != null) {
 				if (IsVertical) 
 				{
-					Bitmap cursor = new Bitmap(Cursor);
-					cursor.RotateFlip(RotateFlipType.Rotate90FlipNone);
-					g.DrawImage(cursor,CursorRect);
+					using (Bitmap cursor = new Bitmap(Cursor)) {
+						cursor.RotateFlip(RotateFlipType.Rotate90FlipNone);
+						g.DrawImage(cursor,CursorRect);
+					}
 				} else {
 					g.DrawImage(Cursor,CursorRect);
 				}
