@@ -43,6 +43,7 @@ namespace Cognex.Windows.Forms
             {
                 sketch.Dispose();
             }
+            this.Image = null;
             GC.SuppressFinalize(this);
         }
 
@@ -521,15 +522,19 @@ namespace Cognex.Windows.Forms
         /// <param name="pt">The point of the mouse</param>
         public void StartTracking(Point pt)
         {
-            if (this.CursorMinRegion.IsVisible(pt))
+            using (Region minRegion = this.CursorMinRegion)
+            using (Region maxRegion = this.CursorMaxRegion)
             {
-                this.hitOffset_ = this.CursorMinRect.X - pt.X;
-                this.trackingMin_ = true;
-            }
-            else if (this.CursorMaxRegion.IsVisible(pt))
-            {
-                this.hitOffset_ = this.CursorMaxRect.X - pt.X;
-                this.trackingMax_ = true;
+                if (minRegion.IsVisible(pt))
+                {
+                    this.hitOffset_ = this.CursorMinRect.X - pt.X;
+                    this.trackingMin_ = true;
+                }
+                else if (maxRegion.IsVisible(pt))
+                {
+                    this.hitOffset_ = this.CursorMaxRect.X - pt.X;
+                    this.trackingMax_ = true;
+                }
             }
         }
 
@@ -550,8 +555,12 @@ namespace Cognex.Windows.Forms
         /// <returns>True if the point hit a cursor</returns>
         public bool IsHit(Point p)
         {
-            return this.CursorMinRegion.IsVisible(p) ||
-            this.CursorMaxRegion.IsVisible(p);
+            using (Region minRegion = this.CursorMinRegion)
+            using (Region maxRegion = this.CursorMaxRegion)
+            {
+                return minRegion.IsVisible(p) ||
+                maxRegion.IsVisible(p);
+            }
         }
 
         /// <summary>
@@ -561,9 +570,11 @@ namespace Cognex.Windows.Forms
         {
             get
             {
-                GraphicsPath p = new GraphicsPath();
-                p.AddRectangle(this.CursorMinRect);
-                return new Region(p);
+                using (GraphicsPath p = new GraphicsPath())
+                {
+                    p.AddRectangle(this.CursorMinRect);
+                    return new Region(p);
+                }
             }
         }
 
@@ -574,9 +585,11 @@ namespace Cognex.Windows.Forms
         {
             get
             {
-                GraphicsPath p = new GraphicsPath();
-                p.AddRectangle(this.CursorMaxRect);
-                return new Region(p);
+                using (GraphicsPath p = new GraphicsPath())
+                {
+                    p.AddRectangle(this.CursorMaxRect);
+                    return new Region(p);
+                }
             }
         }
 
@@ -652,6 +665,10 @@ namespace Cognex.Windows.Forms
         {
             if ((DrawingRect.Width == 0) || (DrawingRect.Height == 0))
                 return sketch;
+            if (sketch.path != null)
+            {
+                sketch.path.Dispose();
+            }
             sketch.path = new GraphicsPath();
             float width = DrawingRect.Width;
             float columnHeight = this.Cursor.Height * this.ColumnScale;
@@ -691,12 +708,24 @@ namespace Cognex.Windows.Forms
             sketch.columnBounds.Y += tickHeight;
             sketch.columnBounds.Height -= tickHeight - 1;
             sketch.focus = ComputeFocus(sketch.columnBounds.Height / 2.5f, sketch.columnBounds);
+            if (sketch.region != null)
+            {
+                sketch.region.Dispose();
+            }
             sketch.region = new Region(sketch.path);
+            if (sketch.columnPath != null)
+            {
+                sketch.columnPath.Dispose();
+            }
             sketch.columnPath = new GraphicsPath();
             sketch.columnPath.AddRectangle(sketch.columnBounds);
             sketch.columnPath.CloseFigure();
             using (GraphicsPath ulPath = Tolerometer.ComputeClipPath(sketch.columnBounds))
             {
+                if (sketch.ulRegion != null)
+                {
+                    sketch.ulRegion.Dispose();
+                }
                 sketch.ulRegion = new Region(ulPath);
             }
             RectangleF gaussRectF = RectangleF.Inflate(sketch.columnBounds, -1.5f, -1.5f);
