@@ -48,7 +48,10 @@ namespace Cognex.Checker.SDK.Utilities
         {
             // Lower values run earlier. A true result means AddHandler with the same priority
             // returns false until that handler is removed.
-            return delegates_.ContainsKey(priority);
+            lock (privateLock_)
+            {
+                return delegates_.ContainsKey(priority);
+            }
         }
 
         /// <summary>
