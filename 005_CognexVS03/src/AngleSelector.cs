@@ -107,6 +107,7 @@ namespace Cognex.VS03 {
 			// Position the text in the middle of the outer end of the angle line
 			// position the text a little out past the end of the angle line
 			Drawing.PointF textSize = new Drawing.PointF(textPath.GetBounds(new Drawing.Drawing2D.Matrix(), Gadget.BorderPen).Width, font.Height);
+			font.Dispose();
 			double r = (angleLine.End - angleLine.Start).Angle.Normalized().ToRadians();
 			double idealTextLeftP = angleLine.End.X + (Math.Cos(r) * ((textSize.X / 2) + 4)) - (textSize.X / 2);
 			double idealTextTopP = angleLine.End.Y + (Math.Sin(r) * ((textSize.Y / 2) + 4)) - (textSize.Y / 2);
