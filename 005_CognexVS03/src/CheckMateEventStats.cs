@@ -102,8 +102,8 @@ public class CheckMateEventStats {
         thisEvent.numberOfEvents++;
         eventCount++;
         CheckMateEventStats.currentTime = Stopwatch.GetTimestamp();
-        System.Threading.Interlocked.Increment(ref CheckMateEventStats.busy);
-        if (CheckMateEventStats.busy != 1) {
+        thisEvent.startTime = CheckMateEventStats.currentTime;
+        if (System.Threading.Interlocked.Increment(ref CheckMateEventStats.busy) != 1) {
             thisEvent.skipThisEvent = true;
             thisEvent.numberAlreadyBusy++;
         }
