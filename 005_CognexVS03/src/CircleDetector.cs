@@ -483,7 +483,7 @@ namespace Cognex.VS03
                             Sensitivity, IsLightCircle,
                             (int)EdgeSelectionMode,
                             ExpectedPosition1,
-                            ExpectedPosition1,
+                            ExpectedPosition2,
                             Threshold,
                             ThresholdHigh);
 
@@ -1049,6 +1049,10 @@ namespace Cognex.VS03
 
                 DrawCircle(displayFromImage, thisPen, centre, innerDiameter, graphics);
                 DrawCircle(displayFromImage, thisPen, centre, outerDiameter, graphics);
+            }
+            if (isSelected)
+            {
+                thisPen.Dispose();
             }
 
             if (outOfBounds)
