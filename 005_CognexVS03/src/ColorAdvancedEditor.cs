@@ -33,6 +33,8 @@ namespace Cognex.VS03
         public ColorAdvancedEditor()
         {
             InitializeComponent();
+
+            RefreshInstructions();
         }
 
         /// <summary>
