@@ -364,7 +364,7 @@ namespace Cognex.VS03
             {
                 return min_;
             }
-            // Accepts any reference, including null; GetHashCode and Copy dereference both bounds.
+            // Accepts any reference, including null; Copy dereferences both bounds.
             set
             {
                 min_ = value;
@@ -412,7 +412,8 @@ namespace Cognex.VS03
 
         public override int GetHashCode()
         {
-            return min_.GetHashCode() ^ max_.GetHashCode();
+            return (!object.ReferenceEquals(min_, null) ? min_.GetHashCode() : 0)
+                ^  (!object.ReferenceEquals(max_, null) ? max_.GetHashCode() : 0);
         }
 
         /// <summary>
@@ -482,11 +483,11 @@ namespace Cognex.VS03
 
         public override int GetHashCode()
         {
-            // Calls GetHashCode on TrainingColor and ColorRange, so both must be set before
-            // hashing.
+            // Calls GetHashCode on TrainingColor and ColorRange, using 0 for either when it is
+            // null.
             return Op.GetHashCode()
-                ^  TrainingColor.GetHashCode()
-                ^  ColorRange.GetHashCode();
+                ^  (!object.ReferenceEquals(TrainingColor, null) ? TrainingColor.GetHashCode() : 0)
+                ^  (!object.ReferenceEquals(ColorRange, null) ? ColorRange.GetHashCode() : 0);
         }
 
         /// <summary>
@@ -622,8 +623,8 @@ namespace Cognex.VS03
 
                 trainingHistory_ = result;
 
-                // The sender passed to listeners is the newly stored array, not this model.
-                if (PropertyChanged != null) { PropertyChanged(result, new PropertyChangedEventArgs("TrainingHistory")); }
+                // The sender passed to listeners is this model.
+                if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("TrainingHistory")); }
             }
         }
 
@@ -708,11 +709,11 @@ namespace Cognex.VS03
 
         public override int GetHashCode()
         {
-            // Combines the offset hash, the RLE hash (or 0 when no mask is set) and the hash of
+            // Combines the offset hash, the RLE hash (or 0 when no mask is set) and the length of
             // the history array; the pixel counts are not included.
             return trainingMaskOffset_.GetHashCode()
                 ^  (trainingMaskRle_ != null ? trainingMaskRle_.GetHashCode() : 0)
-                ^  trainingHistory_.GetHashCode();
+                ^  trainingHistory_.Length;
 
         }
 
@@ -726,7 +727,7 @@ namespace Cognex.VS03
             lhs.trainingMaskRle_ = (RleImage)((ICloneable)rhs.TrainingMask.Rle()).Clone();
 
             // Goes through the TrainingHistory setter, which copies the actions and already raises
-            // one TrainingHistory notification with the array as sender.
+            // one TrainingHistory notification with lhs as sender.
             lhs.TrainingHistory = rhs.TrainingHistory;
 
             lhs.nominalPixelCount_ = rhs.NominalPixelCount;
