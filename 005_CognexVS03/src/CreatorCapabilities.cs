@@ -98,7 +98,7 @@ namespace Cognex.VS03
 
         public bool HasCapability( CapabilityEnum cap )
         {
-            return ( Array.IndexOf( capabilities, cap) != -1);
+            return ( capabilities != null && Array.IndexOf( capabilities, cap) != -1);
         }
     }
 }
