@@ -613,7 +613,7 @@ namespace Cognex.VS03
 			else
 			{
 				// Make sure the outline is not out of bounds.
-				result = SearchBox.ClipCentre(size, result, RectangleBox, Angle, 1);
+				result = SearchBox.ClipCentre(size, result, RectangleBox, angle, 1);
 				newSize = RectangleSize;
 			}
 
