@@ -23,13 +23,14 @@ namespace Cognex.VS03
 				e.Handled = true;
 			} else if(e.KeyChar == 27) {
 				// pressed esc - restore the name
-				Text = detector_.Name;
+				if(detector_ != null) Text = detector_.Name;
 				e.Handled = true;
 			} else 
 				base.OnKeyPress (e);
 		}
 
 		protected override void OnValidating(CancelEventArgs e) {
+			if(detector_ == null) return;
 			if(!detector_.NameValid(Text)) {
 				e.Cancel = true;
 				Utility.ShowMessageBox(this, VS03.Properties.Resources.InvalidName, 
