@@ -632,7 +632,7 @@ namespace Cognex.VS03
           private set {
             if (value != lastUserInputState_) {
               lastUserInputState_ = value;
-              OnPropertyChanged("LastInputStates");
+              OnPropertyChanged("LastUserInputState");
             }
           }
         }
@@ -1247,7 +1247,7 @@ namespace Cognex.VS03
             // The sensor's detailed output counts are compared by index: 1 with the job's discrete
             // outputs and 2 with its virtual outputs.
             int[] NumOutputLines = sensor.GetDetailedNumOutputLines();
-            if ((info.noOfOutputs.discreteOutputs != NumOutputLines[1]) && (info.noOfOutputs.virtualOutputs != NumOutputLines[2]))
+            if ((info.noOfOutputs.discreteOutputs != NumOutputLines[1]) || (info.noOfOutputs.virtualOutputs != NumOutputLines[2]))
                 return TranslatableStatus.NotTranslatable;
 
             // A job whose creator name differs from the sensor's preferred firmware name is never
