@@ -178,6 +178,8 @@ namespace Cognex.VS03
             CnxCogNamerDevice response = listener_.Resolve(m.IPAddress);
             bool removeDevice = false;
             bool addDevice = false;
+            lock (this)
+            {
             if (response != null)
             {
                 if (!currentHosts_.ContainsKey(response.MacAddress))
@@ -198,6 +200,7 @@ namespace Cognex.VS03
             {
                 currentHosts_.Remove(m.MacAddress);
                 removeDevice = true;
+            }
             }
             if (removeDevice)
             {
@@ -334,6 +337,7 @@ namespace Cognex.VS03
         {
             lock (this)
             {
+                if (refreshTimer_ == null) return;
                 refreshing_ = false;
                 refreshTimer_.Dispose();
                 refreshTimer_ = null;
@@ -486,6 +490,14 @@ namespace Cognex.VS03
 		    Tracer.WriteLine("+ENetSensorConnectionManager Dispose");
 		    if (!disposed)
 			{
+                lock (this)
+                {
+                    if (refreshTimer_ != null)
+                    {
+                        refreshTimer_.Dispose();
+                        refreshTimer_ = null;
+                    }
+                }
                 if (listener_ != null)
                 {
                     Tracer.WriteLine("++ENetSensorConnectionManager Listener != null");
