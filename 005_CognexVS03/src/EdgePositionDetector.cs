@@ -1325,7 +1325,7 @@ namespace Cognex.VS03
 							newCenter = newCenter + searchFromImage * oldCenter;
 							EdgeCentre = ClipLine(SearchRegion, newCenter, EdgeLength, Angle);
 								
-							Polarity = lightToDark ? EdgePolarity.DarkToLight : EdgePolarity.LightToDark;
+							Polarity = lightToDark ? EdgePolarity.LightToDark : EdgePolarity.DarkToLight;
 							EdgeSelectionMode = SingleEdgeSelectionModeEnum.FirstEdge;
 						}
 					}
