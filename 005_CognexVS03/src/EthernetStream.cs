@@ -74,10 +74,10 @@ namespace Cognex.VS03
 					try
 					{
 						client_.Shutdown(SocketShutdown.Both);
-						client_.Close();
 					}
 					catch (Exception) { }
 				}
+				client_.Close();
 			}
 
 
@@ -148,12 +148,18 @@ namespace Cognex.VS03
 			public bool Complete(int msecs)
 			{
 				if (done_.WaitOne(msecs, false))
+				{
+					closeHandles();
 					return s_.Connected;
+				}
 
 				lock (this)
 				{
 					if (done_.WaitOne(0, false)) // check once more while holding lock
+					{
+						closeHandles();
 						return s_.Connected;
+					}
 
 					Abort();
 				}
@@ -167,6 +173,11 @@ namespace Cognex.VS03
 			private bool Aborted()
 			{
 				return abort_.WaitOne(0, false);
+			}
+			private void closeHandles()
+			{
+				abort_.Close();
+				done_.Close();
 			}
 			public IPEndPoint EndPoint { get { return ep_; } }
 			public Socket Socket { get { return s_; } }
@@ -256,6 +267,8 @@ namespace Cognex.VS03
 
 		public override void Close()
 		{
+			if (!disposed)
+				base.Close();
 			connection_.Close();
 		}
 
@@ -287,6 +300,8 @@ namespace Cognex.VS03
 			ca.Begin();
 			if (ca.Complete(msecs))
 			{
+				if (connection_.Client != null)
+					connection_.Close();
 				connection_.Client = ca.Socket;
 				connection_.Device = d; // identity can change, need to update
 
@@ -406,7 +421,7 @@ namespace Cognex.VS03
 		public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
 			Tracer.WriteLine("+ENetSteam BeginWrite");
-			if (connection_.Client.Connected)
+			if (connection_.Client != null && connection_.Client.Connected)
 			{
 				keepAlive_.Snooze();
 				EthernetStreamAsyncResult esAr = new EthernetStreamAsyncResult();
