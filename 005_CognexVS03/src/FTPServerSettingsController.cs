@@ -291,12 +291,16 @@ namespace Cognex.VS03
 
 
         /// <summary>
-        /// Fires when focus leaves the whole password table and copies the first box. The
-        /// confirmation box is never stored; ValidateControls only compares it with the first.
+        /// Fires when focus leaves the whole password table and copies the first box when it is
+        /// not empty. The confirmation box is never stored; ValidateControls only compares it with
+        /// the first.
         /// </summary>
         private void OnPasswordsTableLeaved(object sender, EventArgs e) 
         {
-            this.FTPConfig_.password_ = this.txtPassword_.Text;
+            if (string.IsNullOrEmpty(this.txtPassword_.Text) == false)
+            {
+                this.FTPConfig_.password_ = this.txtPassword_.Text;
+            }
         }
 
 
