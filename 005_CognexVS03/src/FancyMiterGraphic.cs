@@ -224,7 +224,9 @@ namespace Cognex.VS03 {
         graphics.TranslateTransform((float) rulerLocation.X,
                                     (float) rulerLocation.Y);
         graphics.RotateTransform(rulerAngle);
-        graphics.DrawImage(resizeRulerBitmap(ruler, rulerExtent), rulerDest);
+        using (Bitmap resizedRuler = resizeRulerBitmap(ruler, rulerExtent)) {
+          graphics.DrawImage(resizedRuler, rulerDest);
+        }
       }
 
       // Center
