@@ -14,6 +14,7 @@ using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Runtime.Serialization;
 using Cognex.Mathematics;
 using Cognex.Checker.SDK.Utilities.Mathematics;
 using Cognex.Windows.Forms;
@@ -525,7 +526,7 @@ namespace Cognex.VS03
     {
         RefreshThresholdFrom(sensor, false);
         PositionOfSensorMeter positionOfSensorMeter
-           = sensor.Rpc.GetPositionInSensorMeterTable(Name);
+           = sensor.Rpc.GetPositionInSensorMeterTable(Id);
         // The sensor's report flag and slot replace the local values as they are, without the
         // range check done by UpdatePosInSensorMeterTable.
         ReportMeterValues = positionOfSensorMeter.report;
@@ -999,6 +1000,12 @@ namespace Cognex.VS03
 
     [NonSerialized]
     bool canSelect_ = true;
+
+    [OnDeserialized]
+    private void RestoreCanSelect(StreamingContext context)
+    {
+        canSelect_ = true;
+    }
 
     /// <summary>
     /// Free slot for the display's selection details; this class only stores it.
