@@ -102,7 +102,6 @@ namespace Cognex.VS03
             set
             {
                 tolerometer_.ShowToolTip = trackBarSensitivity_.ShowToolTip = value;
-                paneLength_.Visible = paneLength_.Visible = value;
             }
         }
     }
