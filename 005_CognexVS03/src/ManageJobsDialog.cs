@@ -459,7 +459,7 @@ namespace Cognex.VS03
 					if (enumerator.Current is ListItem)
 					{
 						ListItem checkerItem = enumerator.Current as ListItem;
-						if (checkerItem.Path == e.Item.Path)
+						if (e.Item != null && checkerItem.Path == e.Item.Path)
 						{
 							disableAllPastes();
 							break;
@@ -874,7 +874,7 @@ namespace Cognex.VS03
 				else
 				{
 					// Step 5 : else clean-up temp files.
-					foreach (ListViewItem viewItem in checkerFilesControl1.SelectedItems)
+					foreach (ListViewItem viewItem in checkerFilesControl1.PasteItems)
 					{
 						FileNode fileNode = viewItem.Tag as FileNode;
 						String backupFileName = GetBackupFileName(fileNode.FileName);
@@ -1036,14 +1036,23 @@ namespace Cognex.VS03
 
 		/// <summary>
 		/// For a local cut, the sources are deleted only after the sensor paste completes. The
-		/// delete runs with shell dialogs turned off and turns them back on afterwards. It deletes
-		/// what is selected in the list at that moment, not the queued items, and then clears the
-		/// queue.
+		/// delete runs with shell dialogs turned off and turns them back on afterwards. It selects
+		/// the queued items in the list, deletes them, and then clears the queue.
 		/// </summary>
 		private void checkerFilesControl1_PasteComplete(object sender, System.EventArgs e)
 		{
 			if (checkerFilesControl1.PasteItems.Type == SensorFiles.PasteQueue.QueueType.CutFromPC)
 			{
+				clearFileViewSelection();
+				IEnumerator cutEnum = checkerFilesControl1.PasteItems.GetEnumerator();
+				while (cutEnum.MoveNext())
+				{
+					ListItem cutItem = cutEnum.Current as ListItem;
+					if (cutItem != null)
+					{
+						cutItem.Selected = true;
+					}
+				}
 				fileView1.ShowUIDialogs = false;
 				fileView1.ExecuteCmdForAllSelected(ShellCommands.Delete);
 				fileView1.ShowUIDialogs = true;
