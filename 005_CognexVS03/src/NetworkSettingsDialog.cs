@@ -288,7 +288,7 @@ namespace Cognex.VS03
                 grdCheckers_.Rows[index].SetValues( dev.HostName, dev.SerialNumber, macAddress, ipAddress );
 
                 grdCheckers_.Rows[index].Tag = dev;
-                if( dev.IPAddress == IPAddress.None )
+                if( IPAddress.None.Equals( dev.IPAddress ) )
                 {
                     grdCheckers_.Rows[index].DefaultCellStyle.BackColor = Color.Red;
                 }
@@ -379,8 +379,8 @@ namespace Cognex.VS03
                 {
                     // The first attempt goes without credentials. A login-not-set or not-allowed
                     // error opens LoginDialog and retries once with the default user name and the
-                    // entered password. Any other CnxCogNamerException ends the method with no
-                    // message and no refresh.
+                    // entered password. Any other CnxCogNamerException shows its message and ends
+                    // the method with no refresh.
                     listener_.SendSetNetwork(dev, "", "", newHostName, isNewDhcpEnabled, newAddress, newSubnetMask,
                                              newDefaultGateway, newDns, newDomain, false);
                 }
@@ -389,6 +389,7 @@ namespace Cognex.VS03
                     if (x.CogNamerErrorCode != CnxCogNamerErrorCode.CommandLoginNotSet &&
                         x.CogNamerErrorCode != CnxCogNamerErrorCode.CommandNotAllowed)
                     {
+                        MessageBox.Show(this, x.Message, Resources.ErrorMsg, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
 
@@ -477,11 +478,13 @@ namespace Cognex.VS03
             // If the user canceled the dialog, return.
             if (result != DialogResult.OK)
             {
+                dlg.Dispose();
                 return;
             }
 
             // Resolve the IP address the user entered into a CnxCogNamerDevice object.            
             CnxCogNamerDevice dev = listener_.Resolve(dlg.IPAddress);
+            dlg.Dispose();
 
             // Verify that the device type is in the supported sensor range and that the device isn't already in the manual list.
             if (dev != null && ((1536 <= (int)dev.Type && (int)dev.Type <= 1791) && 
