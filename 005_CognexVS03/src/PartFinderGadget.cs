@@ -239,7 +239,7 @@ namespace Cognex.VS03
       }
       else
       {
-        SearchBoxSide useSide = this.Document.MachineDirectionHorizontal ? SearchBoxSide.Right : SearchBoxSide.Bottom;
+        SearchBoxSide useSide = this.Document.MachineDirectionHorizontal ? SearchBoxSide.Bottom : SearchBoxSide.Right;
         if (SearchBox.HandleHitTest(point, display.HitDistance, sboxSize, window, useSide, ref dist))
         {
           return new ShapeHitInfo(dist, HitKind.SizeHandlePartFinder);
@@ -537,7 +537,7 @@ namespace Cognex.VS03
          this.selStart_.X + width : this.selStart_.X - width;
       this.selNow_.Y = (this.selStart_.Y < this.selNow_.Y) ?
          this.selStart_.Y + height : this.selStart_.Y - height;
-      Vector2D center = new Vector2D(this.selNow_.X + width / 2.0, this.selNow_.Y + height / 2.0);
+      Vector2D center = new Vector2D(System.Math.Min(this.selStart_.X, this.selNow_.X) + width / 2.0, System.Math.Min(this.selStart_.Y, this.selNow_.Y) + height / 2.0);
 
       this.AnimatedSize = new Size(width, height);
       this.AnimatedCenter = center;
