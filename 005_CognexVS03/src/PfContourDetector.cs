@@ -162,9 +162,9 @@ namespace Cognex.VS03
       PfContourDetector result = (PfContourDetector)base.Clone();
       result.modelSize_ = new Vector2D(modelSize_.X, modelSize_.Y);
       result.trainedAngle_ = trainedAngle_;
-      result.pattern_ = pattern_.Window(0, 0,
+      result.pattern_ = pattern_ == null ? null : pattern_.Window(0, 0,
         pattern_.Width, pattern_.Height);
-      result.displayedPattern_ = displayedPattern_.Window(0, 0,
+      result.displayedPattern_ = displayedPattern_ == null ? null : displayedPattern_.Window(0, 0,
         displayedPattern_.Width, displayedPattern_.Height);
       return result;
     }
