@@ -168,6 +168,8 @@ namespace Cognex.VS03 {
         /// <param name="disposing">dtto.</param>
         protected override void Dispose(bool disposing) {
             if (disposing) {
+                if (detector_ != null)
+                    detector_.PropertyChanged -= detector__PropertyChanged;
                 bc_.Dispose();
                 if (components != null)
                     components.Dispose();
