@@ -347,7 +347,7 @@ namespace Cognex.VS03
 		private Transform2D PoseToDisplay(Display display)
 		{
 			if (result_ == null || !result_.Found) {
-				return display.ImageToDisplay * new Transform2D(Angle.FromDegrees(0), 1, SearchRegionCentre);
+				return display.ImageToDisplay * new Transform2D(Angle.FromDegrees(0), 1, NominalCenter);
 			} else {
 				return display.ImageToDisplay * new Transform2D(Angle.FromDegrees(result_.Rotation), 1, result_.Position);
 			}
