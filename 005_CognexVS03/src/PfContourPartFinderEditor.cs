@@ -163,6 +163,10 @@ namespace Cognex.VS03
       if (disposing)
       {
         bc_.Dispose();
+        if (detector_ != null)
+        {
+          detector_.PropertyChanged -= new PropertyChangedEventHandler(detector__PropertyChanged);
+        }
         if (components != null)
         {
           components.Dispose();
