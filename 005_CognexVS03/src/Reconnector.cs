@@ -103,10 +103,13 @@ namespace Cognex.VS03
 			Tracer.WriteLine("+ReconnectionManager Dispose");
 		    if (!disposed)
 			{
-                foreach (KeyValuePair<string, Reconnector> pair in connectors_)
+                lock(connectors_)
                 {
-                    pair.Value.DeviceReconnect -= reconnector_DeviceReconnected;
-                    pair.Value.Dispose();
+                    foreach (KeyValuePair<string, Reconnector> pair in connectors_)
+                    {
+                        pair.Value.DeviceReconnect -= reconnector_DeviceReconnected;
+                        pair.Value.StopPolling();
+                    }
                 }
 			}
 			disposed = true;
