@@ -132,7 +132,8 @@ namespace Cognex.VS03 {
         /// <returns>Returns true if the detector would support the provided size, returns false
         /// otherwise.</returns>
         public virtual bool IsSizeValid(Vector2D size) {
-            return size.X <= MaxSize.Width && size.Y <= MaxSize.Height;
+            return size.X >= MinSize.Width && size.Y >= MinSize.Height &&
+                   size.X <= MaxSize.Width && size.Y <= MaxSize.Height;
         }
 
         /// <summary>
