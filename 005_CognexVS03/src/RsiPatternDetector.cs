@@ -93,8 +93,8 @@ namespace Cognex.VS03 {
             RsiPatternDetector result = (RsiPatternDetector) base.Clone();
             result.modelSize_ = this.modelSize_;
             result.trainedAngle_ = this.trainedAngle_;
-            result.pattern_ = pattern_.Window(0,0,pattern_.Width,pattern_.Height);
-            result.displayedPattern_ = displayedPattern_.Window(0,0,displayedPattern_.Width,displayedPattern_.Height);
+            result.pattern_ = pattern_ == null ? null : pattern_.Window(0,0,pattern_.Width,pattern_.Height);
+            result.displayedPattern_ = displayedPattern_ == null ? null : displayedPattern_.Window(0,0,displayedPattern_.Width,displayedPattern_.Height);
             return result;
         }
 
@@ -379,6 +379,7 @@ namespace Cognex.VS03 {
             base.Upload(sensor);
 
             trainable_  = sensor.Rpc.GetTemplateDetectorIsRetrainable(this.Id);
+            this.OnPropertyChanged("Trainable");
             rotation_ = sensor.Rpc.GetTemplateDetectorRotationRange(this.Id);
             this.OnPropertyChanged("Rotation");
             scale_ = sensor.Rpc.GetTemplateDetectorScaleRange(this.Id);
