@@ -64,9 +64,9 @@ namespace Cognex.VS03
             set {
                 ImageWrapper wrapper = new ImageWrapper(value);
                 pattern_ = value;
+                isSubsampled_ = false;
                 DisplayedPattern = value;
                 TrainedAngle = Angle.ToRadians();
-                isSubsampled_ = false;
 
                 // Local
                 LocalSensor.Rpc.SetTemplateDetectorImage(Id, wrapper, modelSize_, trainedAngle_);
@@ -110,8 +110,8 @@ namespace Cognex.VS03
             RsiPatternPositionDetector pd = (RsiPatternPositionDetector)base.Clone();
             pd.modelSize_ = new Vector2D(modelSize_.X, modelSize_.Y);
             pd.trainedAngle_ = trainedAngle_;
-            pd.pattern_ = pattern_.Window(0, 0, pattern_.Width, pattern_.Height);
-            pd.displayedPattern_ = displayedPattern_.Window(0, 0, displayedPattern_.Width, displayedPattern_.Height);
+            pd.pattern_ = pattern_ == null ? null : pattern_.Window(0, 0, pattern_.Width, pattern_.Height);
+            pd.displayedPattern_ = displayedPattern_ == null ? null : displayedPattern_.Window(0, 0, displayedPattern_.Width, displayedPattern_.Height);
             return pd;
         }
 
@@ -983,7 +983,7 @@ namespace Cognex.VS03
             }
             else
             {
-                resultAngle = Cognex.Mathematics.Angle.FromDegrees(0); //could have no result until online
+                resultAngle = Angle; //could have no result until online
                 result = imageFromDisplay * new Transform2D(resultAngle, 1, DisplayedTrainCenter);
             }
             Vector2D HalfSize = new Vector2D(RectangleSize.Width, RectangleSize.Height) * .5;
@@ -1507,6 +1507,7 @@ namespace Cognex.VS03
         {
             base.Upload(sensor);
             trainable_ = sensor.Rpc.GetTemplateDetectorIsRetrainable(Id);
+            OnPropertyChanged("Trainable");
             rotation_ = sensor.Rpc.GetTemplateDetectorRotationRange(Id);
             OnPropertyChanged("Rotation");
             scale_ = sensor.Rpc.GetTemplateDetectorScaleRange(Id);
