@@ -370,7 +370,7 @@ namespace Cognex.VS03
 
                 // Uses the snapshot strings taken at construction; an empty personality or I/O
                 // mode counts as missing.
-                bool sensorHasBoth = this.currentPersonality_.Length != 0 && this.currentIOMode_.Length != 0;
+                bool sensorHasBoth = !string.IsNullOrEmpty( this.currentPersonality_ ) && !string.IsNullOrEmpty( this.currentIOMode_ );
 
                 bool valueIsDifferentFromSensor = ( this.selectedPersonality_ != null && this.selectedPersonality_ != this.currentPersonality_ ) ||
                                                   ( this.selectedIOMode_ != null && this.selectedIOMode_ != this.currentIOMode_ );
