@@ -118,8 +118,8 @@ namespace Cognex.VS03
             set
             {
                 if (imageResolution_ == value) return;
-                if (null == ResolutionChanged) return;
                 System.ComponentModel.CancelEventArgs a = new System.ComponentModel.CancelEventArgs();
+                if (null != ResolutionChanged) ResolutionChanged(this, a);
                 if (a.Cancel) return;
                 imageResolution_ = value;
             }
