@@ -216,8 +216,11 @@ namespace Cognex.VS03
                     connectionMonitor_.tickle();
                 }
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                PurgeCalls();
+                Disconnect();
+                HandleError(ex, "Reset");
             }
         }
 
@@ -302,6 +305,8 @@ namespace Cognex.VS03
 			{
 				outboundCalls_.Add(pending.sequenceNumber, pending);
 			}
+			try
+			{
 
 			int byteSize = (bytes != null ? bytes.Length : 0);
 			int paddingSize = stream_.PaddingSize(byteSize);
@@ -375,6 +380,15 @@ namespace Cognex.VS03
 			}
 
 			return pending.returnBytes;
+			}
+			finally
+			{
+				lock (outboundCalls_.SyncRoot)
+				{
+					outboundCalls_.Remove(pending.sequenceNumber);
+				}
+				pending.Dispose();
+			}
 		}
 
 		//
@@ -447,7 +461,8 @@ namespace Cognex.VS03
         private EventHandler disconnectHandlers_;
         public virtual void Disconnect()
         {
-            connectionMonitor_.Enabled = false;
+            if (connectionMonitor_ != null)
+                connectionMonitor_.Enabled = false;
             if (disconnectHandlers_ != null)
             {
                 disconnectHandlers_(this, new EventArgs());
@@ -685,7 +700,7 @@ namespace Cognex.VS03
             {
                 Init();
                 Reset();
-                return true;
+                return !Stream.Closed;
             }
 
             return false;
