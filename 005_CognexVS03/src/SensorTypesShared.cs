@@ -899,16 +899,15 @@ namespace Cognex.VS03
       FtpConnectionConfig original
     )
     {
-      // Every field compared by == is assigned, so lhs == rhs holds afterwards. However, filename
-      // is assigned by reference, so target and original then share one FtpFilenameConfig object,
-      // and a later edit to one's filename settings shows in the other. Strings are immutable, so
-      // sharing them has no such effect.
+      // Every field compared by == is assigned, so lhs == rhs holds afterwards. The filename
+      // settings are copied into the target's own FtpFilenameConfig, so the two objects stay
+      // separate. Strings are immutable, so sharing them has no such effect.
       target.username = original.username;
       target.password = original.password;
       target.hostname = original.hostname;
       target.port     = original.port;
       target.directory        = original.directory;
-      target.filename = original.filename;
+      FtpFilenameConfig.Copy(target.filename, original.filename);
       target.enable   = original.enable;
       target.dataTransferEnabled = original.dataTransferEnabled;
       target.dataTransferFileName = original.dataTransferFileName;
