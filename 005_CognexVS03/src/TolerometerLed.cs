@@ -98,6 +98,7 @@ public class TolerometerLed : UserControl {
 				if (subject_ != null) {
 					subject_.PropertyChanged -= new PropertyChangedEventHandler(this.OnPropertyChanged);
 					bc_.RemoveTwoWay(tolerometer_, "Value", subject_, "AnalogOut");
+					if ((subject_ as Detector)?.InvertOutput == true) {OnInvertOutputChanged(null, null);}
 				}
 				subject_ = value;
 				// bind to new detector
