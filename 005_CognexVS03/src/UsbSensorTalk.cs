@@ -54,6 +54,7 @@ class UsbSensorTalk : SensorTalk, IDisposable {
 			(new Guid("DCA6AE10-77F8-4841-A327-43EAB9DBF97D"), @"\\?\USB#Vid_1447&Pid_0431");}
 	}
 	public void Dispose() {
+		Manager.DeviceRemoved -= new EventHandler<PlugAndPlayDeviceEventArgs>(this.OnDeviceRemoved);
 		stream_.Dispose();
 		GC.SuppressFinalize(this);
 	}
