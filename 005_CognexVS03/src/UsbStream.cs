@@ -109,7 +109,7 @@ namespace Cognex.VS03
         //----------------------------------------------------------------------------
         public void Open(string sensorPath)
         {
-            if ((m_hFile != null) && !m_hFile.IsInvalid)
+            if ((m_hFile != null) && !m_hFile.IsInvalid && !m_hFile.IsClosed)
             {
                 throw new IOException("Stream already opened.");
             }
@@ -196,7 +196,16 @@ namespace Cognex.VS03
             }
             else
             {
-                HandleError("BeginRead");
+                try
+                {
+                    HandleError("BeginRead");
+                }
+                catch
+                {
+                    Overlapped.Free(pOverlapped);
+                    readFileAR.Dispose();
+                    throw;
+                }
             }
 
             GC.KeepAlive(this);
@@ -233,7 +242,16 @@ namespace Cognex.VS03
             }
             else
             {
-                HandleError("BeginWrite");
+                try
+                {
+                    HandleError("BeginWrite");
+                }
+                catch
+                {
+                    Overlapped.Free(pOverlapped);
+                    writeFileAR.Dispose();
+                    throw;
+                }
             }
 
             GC.KeepAlive(this);
