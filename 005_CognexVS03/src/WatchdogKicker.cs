@@ -135,7 +135,7 @@ namespace Cognex.VS03
                 {
                     kickerTimer_ = new System.Threading.Timer(
                         new TimerCallback(KickWatchdog), null,
-                        0, kickInterval_);
+                        0, CalcKickInterval());
                 }
             }
         }
@@ -215,6 +215,14 @@ namespace Cognex.VS03
         public void UpdateWatchdogTimoutOnSensorView()
         {
             StartWatchDogOnSensorView();
+
+            lock (kickerTimeLock_)
+            {
+                if (kickerTimer_ != null)
+                {
+                    kickerTimer_.Change(0, CalcKickInterval());
+                }
+            }
         }
 
         public void StartUIThreadCheckIn()
