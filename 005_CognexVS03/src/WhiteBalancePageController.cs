@@ -89,6 +89,11 @@ namespace Cognex.VS03
         /// <exclude >
         public override void RevertChanges()
         {
+            if (localSensor_ == null)
+            {
+                return;
+            }
+
             try
             {
                 sensor_.WhiteBalance = origWhiteBalance_;
