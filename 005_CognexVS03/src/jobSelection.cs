@@ -220,6 +220,7 @@ namespace Cognex.VS03
             BeginInvoke(new MethodInvoker(() =>
             {
                 progressForm_.ShowDialog();
+                progressForm_.Dispose();
             }));
 
             // start background worker
@@ -282,11 +283,14 @@ namespace Cognex.VS03
         private void OnBackgroundWorkerRunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             progressForm_.Close();
-            jobStatus_.Add(Cognex.VS03.Properties.Resources.NoJobSelected, Document.TranslatableStatus.NotNeeded);
             if (e.Error != null)
             {
-                MessageBox.Show("MrNice");
+                Utility.ShowMessageBox(this, e.Error.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                cmdOK_.Enabled = false;
+                System.Windows.Forms.Cursor.Current = Cursors.Default;
+                return;
             }
+            jobStatus_.Add(Cognex.VS03.Properties.Resources.NoJobSelected, Document.TranslatableStatus.NotNeeded);
             // Fill in the job selection combo boxes.
             FillJobComboBoxes();
             Initialize(cboBootJobs_, explicitBootJob_, picTranslateBootJob_, Document.TranslatableStatus.Translatable);
@@ -1054,17 +1058,21 @@ namespace Cognex.VS03
                state of the item and if it is the combo box's
                edit control or a drop down menu item */
             Brush brush;
+            SolidBrush ownedBrush = null;
 
             if ((e.State & DrawItemState.ComboBoxEdit) != 0)
             {
-                brush = new SolidBrush(combo.ForeColor);
-                e.Graphics.FillRectangle(new SolidBrush(combo.BackColor), e.Bounds);
+                brush = ownedBrush = new SolidBrush(combo.ForeColor);
+                using (SolidBrush backBrush = new SolidBrush(combo.BackColor))
+                {
+                    e.Graphics.FillRectangle(backBrush, e.Bounds);
+                }
             }
             else
             {
                 if ((e.State & DrawItemState.Focus) == 0)
                 {
-                    brush = new SolidBrush(combo.ForeColor);
+                    brush = ownedBrush = new SolidBrush(combo.ForeColor);
                     e.Graphics.FillRectangle(SystemBrushes.Window, e.Bounds);
                 }
                 else
@@ -1081,6 +1089,11 @@ namespace Cognex.VS03
             {
                 e.Graphics.DrawString(combo.Items[e.Index].ToString(), combo.Font,
                     brush, e.Bounds);
+            }
+
+            if (ownedBrush != null)
+            {
+                ownedBrush.Dispose();
             }
         }
 
