@@ -153,9 +153,12 @@ RleScanline : XmlSerializable, IEnumerable<RleRun>, ICloneable
 	public override int
 		GetHashCode()
 	{
-		// Hashes the array reference, so two equal scanlines with different arrays may hash
-		// differently.
-		return (this.runs_.GetHashCode());
+		// Hashes the runs in order, so equal scanlines hash alike.
+		int hash = 17;
+		foreach (RleRun run in this) {
+			hash = unchecked(hash * 31 + run.Length * 256 + run.Value);
+		}
+		return (hash);
 	}
 
 	// IEnumerable<RleRun> Members
@@ -258,8 +261,13 @@ RleImage : XmlSerializable, IEnumerable<RleScanline>, ICloneable
 	public override int
 		GetHashCode()
 	{
-		// Hashes the array reference, so equal images may hash differently.
-		return this.scanlines_.GetHashCode();
+		// Hashes the scanlines in order, so equal images hash alike.
+		int hash = 17;
+		foreach (RleScanline scanline in this) {
+			hash = unchecked(hash * 31
+				+ (Object.ReferenceEquals(scanline, null) ? 0 : scanline.GetHashCode()));
+		}
+		return hash;
 	}
 
 	// IEnumerable<RleScanline> Members
