@@ -78,7 +78,7 @@ namespace Cognex.VS03
     public bool ShowValueToolTips
     {
       get { return this.tolerometer_.ShowToolTip; }
-      set { this.tolerometer_.ShowToolTip = this.trackBarSensitivity_.ShowToolTip = ((Control)paneCircle_).Visible = ((Control)paneCircle_).Visible = value; }
+      set { this.tolerometer_.ShowToolTip = this.trackBarSensitivity_.ShowToolTip = value; }
     }
 
     #endregion
