@@ -244,7 +244,6 @@ namespace Cognex.VS03
                 xPosometer_.ShowToolTip =
                 rotationPosometer_.ShowToolTip =
                 trackBarSensitivity_.ShowToolTip = value;
-                panelPosition_.Visible = panelRotation_.Visible = value;
             }
 
             get
