@@ -172,7 +172,7 @@ namespace Cognex.Checker.SDK.Core
             {
                 this.Init();
                 this.Reset();
-                return true;
+                return !this.Stream.Closed;
             }
             return false;
         }
