@@ -36,6 +36,7 @@ namespace Cognex.Checker.SDK.UserInterface
 			this.DrawRectangularRegion(g, -w/2, -h/2, w, h, false, pen, false);
 			/// Transform the image back.
 			g.Transform = oldTransorm;
+			oldTransorm.Dispose();
 
 			int X1, Y1, X2, Y2;
 			if (this.IsFound)
@@ -51,6 +52,7 @@ namespace Cognex.Checker.SDK.UserInterface
 				g.RotateTransform(90.0f - (float)this.sd.FeatureAngle);				
 				g.DrawLine(IsPass ? GraphicsUtils.PassPen : GraphicsUtils.FailPen, X1, X2, Y1, Y2);
 				g.Transform = oldTransorm;
+				oldTransorm.Dispose();
 			}
             System.Drawing.Image image = Image;
             int imageOffset = 6;
