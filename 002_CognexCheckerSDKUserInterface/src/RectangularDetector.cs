@@ -37,7 +37,7 @@ namespace Cognex.Checker.SDK.UserInterface
 
             System.Drawing.Image image = Image;
             int imageOffset = 4;
-            Point imagePoint = RotatePointAroundACenterPoint(TLS, new Point((int)sd.SensorCenterX, (int)sd.SensorCenterY), sd.SensorAngle);
+            Point imagePoint = RotatePointAroundACenterPoint(new Point(x, y), new Point(XMath.IRound(sd.SensorCenterX * aspX), XMath.IRound(sd.SensorCenterY * aspY)), sd.SensorAngle);
             g.DrawImage(image, imagePoint.X - image.Width - imageOffset, imagePoint.Y - image.Height - imageOffset);
         }
     }
