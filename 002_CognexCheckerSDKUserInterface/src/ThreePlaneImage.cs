@@ -824,7 +824,10 @@ namespace Cognex.Checker.SDK.UserInterface
             byte[] bmData = info.GetValue("data", typeof(byte[])) as byte[];
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream(bmData))
             {
-                InitFromBitmap(new Bitmap(ms));
+                using (Bitmap bm = new Bitmap(ms))
+                {
+                    InitFromBitmap(bm);
+                }
             }
         }
 
