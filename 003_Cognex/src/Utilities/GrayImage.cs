@@ -482,7 +482,10 @@ namespace Cognex.Utilities
             {
                 if (ms.Length > 0)
                 {
-                    InitFromBitmap(new Bitmap(ms));
+                    using (Bitmap bm = new Bitmap(ms))
+                    {
+                        InitFromBitmap(bm);
+                    }
                 }
             }            
         }
