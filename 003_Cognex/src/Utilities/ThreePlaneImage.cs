@@ -618,7 +618,10 @@ namespace Cognex.Utilities
             byte[] arrayBmpFileImage = info.GetValue("data", typeof(byte[])) as byte[];
             using (MemoryStream stBmp = new MemoryStream(arrayBmpFileImage))
             {
-                this.InitFromBitmap(new Bitmap(stBmp));
+                using (Bitmap bm = new Bitmap(stBmp))
+                {
+                    this.InitFromBitmap(bm);
+                }
             }
         }
 
