@@ -18,13 +18,13 @@ namespace Cognex.Utilities
 		// Utilities 
 		public static int LoWord(IntPtr intPtr)
 		{
-			return (int)(intPtr.ToInt32()) & 0xffff;
+			return (int)(intPtr.ToInt64()) & 0xffff;
 		} 
 
 		public static int HiWord (IntPtr intPtr) 
 		{ 
 			// The shift keeps the sign, so 0xFFFF0010 gives HiWord -1 and LoWord 16.
-			return (int)(intPtr.ToInt32()) >> 16; 
+			return (int)(intPtr.ToInt64()) >> 16; 
 		} 
 	}
 }
