@@ -104,6 +104,11 @@ namespace Cognex.Utilities
                     new System.Collections.ArrayList();
 
                 Type elemType = objType.GetElementType();
+                if (reader.IsEmptyElement)
+                {
+                    reader.Read();
+                    return items.ToArray(elemType);
+                }
                 reader.Read();
                 while (reader.Name == "element")
                 {
@@ -115,6 +120,11 @@ namespace Cognex.Utilities
 
             if (typeof(IXmlSerializable).IsAssignableFrom(objType))
             {
+                if (reader.IsEmptyElement)
+                {
+                    reader.Read();
+                    return null;
+                }
                 IXmlSerializable newObj =
                     Activator.CreateInstance(objType) as IXmlSerializable;
 
@@ -179,7 +189,7 @@ namespace Cognex.Utilities
 
             if (isPrimitive(objType))
             {
-                writer.WriteElementString(name, obj.ToString());
+                writer.WriteElementString(name, Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture));
                 return;
             }
 
