@@ -38,8 +38,7 @@ namespace Cognex.Windows.Forms
         // internal state
 		private bool mouseDown_;
 		/// <summary>
-		/// Set only by OnMouseHover and cleared at the end of every OnPaint, so the hover look
-		/// lasts one paint.
+		/// Set only by OnMouseHover; OnPaint clears it once the pointer has left the control.
 		/// </summary>
 		private bool mouseHover_;
 		/// <summary>
@@ -414,6 +413,7 @@ namespace Cognex.Windows.Forms
             // Must come first: with Opaque set nothing else clears the area, and everything after
             // draws over it.
             this.FixBackground(e.Graphics);
+            this.mouseHover_ = this.mouseHover_ && this.ClientRectangle.Contains(this.PointToClient(Cursor.Position));
 
             // Order of precedence: disabled overrides pressed, pressed overrides hover, and hover
             // overrides the idle look. Only the disabled look is flat, with a shallower recess of
@@ -478,10 +478,6 @@ namespace Cognex.Windows.Forms
                 TextEffects.DrawEffects(e.Graphics, this.ClientRectangle, this.Text, this.Font, 
                     this.ForeColor, this.effects_);
             }
-
-            // Cleared after drawing, so the next repaint without a new hover event shows the idle
-            // look again.
-            this.mouseHover_ = false;
         }
         #endregion
     }
