@@ -110,8 +110,11 @@ namespace Cognex.Windows.Forms
                 bar_.UpdateTrackingValues(e.X);
                 RaiseMoved(min, max);
             }
-            bool onMin = ShowToolTip && bar_.CursorMinRegion.IsVisible(e.Location);
-            bool onMax = ShowToolTip && !onMin && bar_.CursorMaxRegion.IsVisible(e.Location);
+            bool onMin = false, onMax = false;
+            if (ShowToolTip)
+                using (Region r = bar_.CursorMinRegion) onMin = r.IsVisible(e.Location);
+            if (ShowToolTip && !onMin)
+                using (Region r = bar_.CursorMaxRegion) onMax = r.IsVisible(e.Location);
             tip_.Active = onMin || onMax;
             if (tip_.Active)
             {
