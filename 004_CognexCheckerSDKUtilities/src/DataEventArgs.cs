@@ -43,9 +43,8 @@ namespace Cognex.Checker.SDK.Utilities
         /// <returns>A string representation of the object.</returns>
         public override string ToString()
         {
-            // ToString is called on the stored value directly, so a null reference-type value
-            // makes this throw a NullReferenceException.
-            return data_.ToString();
+            // A null reference-type value gives an empty string instead of throwing.
+            return data_ == null ? string.Empty : data_.ToString();
         }
 
         private T data_;
@@ -99,8 +98,8 @@ namespace Cognex.Checker.SDK.Utilities
         public override string ToString()
         {
             // Example: first 3 and second "mm" give "3 mm". A null reference in either value
-            // throws, as in the one-value form.
-            return first_.ToString() + " " + second_.ToString();
+            // gives an empty string for that value, as in the one-value form.
+            return (first_ == null ? string.Empty : first_.ToString()) + " " + (second_ == null ? string.Empty : second_.ToString());
         }
 
         private T1 first_;
