@@ -101,7 +101,7 @@ namespace Cognex.Checker.SDK.Core
                     {
                         Tracer.WriteLine("++Disposing Connection " + client_.LocalEndPoint);
                         Close();
-                        ((IDisposable)client_).Dispose();
+                        client_.Dispose();
                         disposed = true;
                         GC.SuppressFinalize(this);
                     }

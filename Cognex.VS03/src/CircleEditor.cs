@@ -95,7 +95,7 @@ namespace Cognex.VS03
       oldSensitivity_ = circleDetector_.Sensitivity;
       circleDetector_.DrawAllCircles = true;
       undoBuffer_.Suspend();
-      ((Control)display_).Invalidate();
+      display_.Invalidate();
     }
 
     private void OnRangeMouseUp(object sender, MouseEventArgs e)
@@ -106,7 +106,7 @@ namespace Cognex.VS03
         undoBuffer_.Push(circleDetector_.Document);
 
       circleDetector_.DrawAllCircles = false;
-      ((Control)display_).Invalidate();
+      display_.Invalidate();
     }
 
     #endregion

@@ -67,7 +67,7 @@ namespace Cognex.VS03
 			{
                 if (bc_ != null)
                 {
-                    ((IDisposable)bc_).Dispose();
+                    bc_.Dispose();
                 }
 				if (components != null) 
 				{

@@ -90,7 +90,7 @@ namespace Cognex.VS03
 				{
 					Tracer.WriteLine("++Disposing Connection " + client_.LocalEndPoint);
 					Close();
-					((IDisposable)client_).Dispose();
+					client_.Dispose();
 					disposed = true;
 					GC.SuppressFinalize(this);
 				}

@@ -283,7 +283,7 @@ namespace Cognex.Windows.Forms
             }
             finally
             {
-                if (m != null) ((IDisposable)m).Dispose();
+                if (m != null) m.Dispose();
             }
         }
         private RectangleF NoGaussRect

@@ -652,7 +652,7 @@ namespace Cognex.Windows.Forms
                     case ContentAlignment.TopCenter:
                     case ContentAlignment.TopRight:
                         drawRect.Y += ClientRectangle.Height - Padding.Bottom - rectHeight;
-                        drawRect.Height = drawRect.Height = rectHeight;
+                        drawRect.Height = rectHeight;
                         break;
 
                     case ContentAlignment.BottomLeft:
