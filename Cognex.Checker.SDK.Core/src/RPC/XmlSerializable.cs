@@ -87,17 +87,9 @@ namespace Cognex.Checker.SDK.Core.RPC
                 }
                 reader.Read();
 
-                if (!isPrimitive(elementType))
+                while (reader.Name == "element")
                 {
-                    while (reader.Name == "element")
-                    {
-                        list.Add(DeserializeObject(reader, elementType));
-                    }
-                }
-                else
-                {
-                    while (reader.Name == "element")
-                        list.Add(DeserializeObject(reader, elementType));
+                    list.Add(DeserializeObject(reader, elementType));
                 }
 
                 reader.ReadEndElement();
