@@ -258,11 +258,11 @@ namespace Cognex.Windows.Forms
 			// page's predecessor; for A-B-C-D at D with C disabled and B enabled, the walk stops
 			// at C and selects B. Every page reached needs a step button.
 			Info info = InfoOf( Wizard.SelectedControl as Panel);
-			Info prevInfo = info.pagePrevious != null ? InfoOf( info.pagePrevious) : null;
+			Info prevInfo = InfoOf( info.pagePrevious);
 			while (prevInfo != null && !prevInfo.stepButton.Enabled)
 			{
 				info = prevInfo;
-				prevInfo = info.pagePrevious != null ? InfoOf( info.pagePrevious) : null;
+				prevInfo = InfoOf( info.pagePrevious);
 				
 			}
 			if (info.pagePrevious != null)
@@ -280,11 +280,11 @@ namespace Cognex.Windows.Forms
 			// Mirrors the Back walk: pages with a disabled step button are passed over until an
 			// enabled one or the end of the chain.
 			Info info = InfoOf( Wizard.SelectedControl as Panel);
-			Info nextInfo = info.pageNext != null ? InfoOf( info.pageNext) : null;
+			Info nextInfo = InfoOf( info.pageNext);
 			while (nextInfo != null && !nextInfo.stepButton.Enabled)
 			{
 				info = nextInfo;
-				nextInfo = info.pageNext != null ? InfoOf( info.pageNext) : null;
+				nextInfo = InfoOf( info.pageNext);
 			}
 			if (info.pageNext != null)
 				Wizard.SelectedControl = info.pageNext;
@@ -292,10 +292,12 @@ namespace Cognex.Windows.Forms
 
 		/// <summary>
 		/// Creates and stores an empty record on first use, so the getters return null links
-		/// instead of failing, at the cost of adding an entry.
+		/// instead of failing, at the cost of adding an entry. No panel has no record.
 		/// </summary>
 		private Info InfoOf(Panel panel)
 		{
+			if (panel == null)
+				return null;
 			Info info;
 			mappings_.TryGetValue(panel, out info);
 			if (info == null)
