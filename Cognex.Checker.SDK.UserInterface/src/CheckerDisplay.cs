@@ -282,9 +282,6 @@ namespace Cognex.Checker.SDK.UserInterface
                 a.Graphics.Clear(BackColor);
                 return;
             }
-            // The copy is a 32-bit ARGB bitmap; Graphics.FromImage cannot draw on indexed formats,
-            // so gray frames need this copy before shapes can be drawn on them.
-            Bitmap canvas = new Bitmap(bitmapImage_);
             // Move the origin to the letterbox corner and clip to the image rectangle, so all
             // later drawing uses 0..resizedImageSize_ coordinates and nothing spills into the
             // bars.
@@ -293,7 +290,6 @@ namespace Cognex.Checker.SDK.UserInterface
 
             if (result_ == null || !showResultGraphics_) {
                 a.Graphics.DrawImage(bitmapImage_, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
-                canvas.Dispose();
                 return;
             }
 
@@ -301,11 +297,14 @@ namespace Cognex.Checker.SDK.UserInterface
             // A result with no sensors has nothing to overlay, so the plain frame is drawn.
             if (header.NumOfSensors == 0) {
                 a.Graphics.DrawImage(bitmapImage_, 0, 0, resizedImageSize_.Width, resizedImageSize_.Height);
-                canvas.Dispose();
                 return;
             }
 
             System.Console.WriteLine(result_.ResultDataHeader.NumOfSensors.ToString());
+
+            // The copy is a 32-bit ARGB bitmap; Graphics.FromImage cannot draw on indexed formats,
+            // so gray frames need this copy before shapes can be drawn on them.
+            Bitmap canvas = new Bitmap(bitmapImage_);
 
             if (drawShapesOnBitmap_)
             {
