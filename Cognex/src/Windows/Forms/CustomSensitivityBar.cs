@@ -370,6 +370,12 @@ namespace Cognex.Windows.Forms
         public void UseCoarseTenRuling()
         { bar_.useCoarseTenRuling(); }
 
+        /// <summary>Height of the Large cursor image; the resource gives a new bitmap on each read.</summary>
+        private static int LargeCursorHeight
+        {
+            get { using (Bitmap cursorBitmap = Resources.sliderwd) { return cursorBitmap.Height; } }
+        }
+
         // Base class asks for the height to be at least this
         // but size given controls actual size.  We return our
         // own height to indicated fixed sized based upon our look.
@@ -383,9 +389,7 @@ namespace Cognex.Windows.Forms
             get
             {
                 // The cursor always defines the minimum height.
-                int fixedHeight;
-                using (Bitmap cursorBitmap = Resources.sliderwd)
-                { fixedHeight = cursorBitmap.Height; }
+                int fixedHeight = LargeCursorHeight;
 
                 // The margin is fixed to half the height of the column and the tick marks.
                 int margin = (int)Math.Ceiling((bar_.ColumnHeight + bar_.TickHeight + fixedHeight) / 2f);
@@ -638,9 +642,7 @@ namespace Cognex.Windows.Forms
             get
             {
                 // The band is always as tall as the Large cursor image, whatever style is in use.
-                int rectHeight;
-                using (Bitmap cursorBitmap = Resources.sliderwd)
-                { rectHeight = cursorBitmap.Height; }
+                int rectHeight = LargeCursorHeight;
 
                 Rectangle drawRect = new Rectangle(ClientRectangle.Location, ClientRectangle.Size);
 
