@@ -63,4 +63,23 @@ public class CognexUtilitiesTests
         Assert.False(undo.CanRedo);
         Assert.Equal(2, undo.Undo().Width);
     }
+
+    [Fact]
+    public void ThreePlaneSetPixelShowsInTheKeptBitmap()
+    {
+        ThreePlaneImage image = new ThreePlaneImage(2, 1);
+        for (int i = 0; i < 3; i++)
+            image.ToBitmap();
+        image.SetPixel(1, 0, 200, 100, 50);
+        Assert.Equal(Color.FromArgb(200, 100, 50), image.ToBitmap().GetPixel(1, 0));
+    }
+
+    [Fact]
+    public void DisposedPlugAndPlayManagerIsReplaced()
+    {
+        System.Guid usb = System.Guid.NewGuid();
+        PlugAndPlayManager manager = PlugAndPlayManager.Only(usb, "usb");
+        manager.Dispose();
+        Assert.NotSame(manager, PlugAndPlayManager.Only(usb, "usb"));
+    }
 }

@@ -23,4 +23,15 @@ public class SdkBayerTests
             1, 1, 1, 0.3, 0.59, 0.11, out r, out g, out b, out gray, 6);
         Assert.All(gray.Skip(18), v => Assert.NotEqual(0, v));
     }
+
+    // From the third ToBitmap on the bitmap is kept; a SetPixel after that shows in the next one.
+    [Fact]
+    public void SetPixelShowsInTheKeptBitmap()
+    {
+        ThreePlaneImage image = new ThreePlaneImage(2, 1);
+        for (int i = 0; i < 3; i++)
+            image.ToBitmap();
+        image.SetPixel(1, 0, 200, 100, 50);
+        Assert.Equal(Color.FromArgb(200, 100, 50), image.ToBitmap().GetPixel(1, 0));
+    }
 }

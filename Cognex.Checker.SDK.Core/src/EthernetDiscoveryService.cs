@@ -402,8 +402,7 @@ namespace Cognex.Checker.SDK.Core {
                 userAddedOnlineDevices_.Add(device);
             }
 
-            AddChecker(device, out tokenTalkPair);
-            return DiscoveryResult.Found; 
+            return AddChecker(device, out tokenTalkPair) ? DiscoveryResult.Found : DiscoveryResult.NotFound;
         }
 
         //------------------------------------------------------------------------------------------------------

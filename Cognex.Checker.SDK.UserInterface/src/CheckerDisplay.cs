@@ -125,6 +125,8 @@ namespace Cognex.Checker.SDK.UserInterface
         /// </summary>
         public void Clear()
         {
+            if (this.bitmapImage_ != null)
+                this.bitmapImage_.Dispose();
             this.bitmapImage_ = null;
             this.result_ = null;
 

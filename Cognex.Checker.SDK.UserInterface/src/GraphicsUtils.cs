@@ -11,9 +11,9 @@ namespace Cognex.Checker.SDK.UserInterface
     {
         private static Pen borderPen_ = Pens.Black;
         private static Pen dashedBorderPen_ = InitializeDashedBorderPen();
-        private static Pen failedMeasureSensorPen_ = InitializeFailedMeasureSensorPen();
         internal static readonly Color PassColor = Color.Green;
         internal static readonly Color FailColor = Color.Red;
+        private static Pen failedMeasureSensorPen_ = InitializeFailedMeasureSensorPen();
         internal static readonly Color SearchRegionColor = Color.Yellow;
         internal static readonly Color BorderColor = Color.Black;
         private const int transparency_ = 70;

@@ -138,6 +138,8 @@ namespace Cognex.Checker.SDK.UserInterface
                     System.Runtime.InteropServices.Marshal.Copy(args.ImageData, args.ImageDataOffset + row * args.ImageSize.Width, new IntPtr(data.Scan0.ToInt64() + (long)row * data.Stride), args.ImageSize.Width);
                 bitMap.UnlockBits(data);
             }
+            if (this.bitmapImage_ != null)
+                this.bitmapImage_.Dispose();
             this.bitmapImage_ = bitMap;
         }
 

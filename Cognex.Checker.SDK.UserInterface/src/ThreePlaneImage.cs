@@ -252,6 +252,7 @@ namespace Cognex.Checker.SDK.UserInterface
             RedPixels[Offset + y * Stride + x] = redValue;
             GreenPixels[Offset + y * Stride + x] = greenValue;
             BluePixels[Offset + y * Stride + x] = blueValue;
+            cachedBitmap_ = null;
         }
 
         public Bitmap ToBitmapNoCache()

@@ -276,9 +276,13 @@ namespace Cognex.Utilities
         /// <summary>Dispose of the PlugAndPlayManager.</summary>
         public void Dispose()
         {
-            // Dispose only releases the notification registration. The window handle stays alive
-            // and the instance stays in the static table, so Only still returns it.
+            // Dispose releases the notification registration and the window, and drops the
+            // instance from the static table, so Only creates a new one.
             DisposeUnmanaged();
+            DestroyHandle();
+            foreach (object key in new ArrayList(managers_.Keys))
+                if (managers_[key] == this)
+                    managers_.Remove(key);
             // The registration is already released, so the finalizer has nothing left to do.
             GC.SuppressFinalize(this);
         }

@@ -326,6 +326,7 @@ namespace Cognex.Utilities
             this.RedPixels[this.Offset + y * this.Stride + x] = redValue;
             this.GreenPixels[this.Offset + y * this.Stride + x] = greenValue;
             this.BluePixels[this.Offset + y * this.Stride + x] = blueValue;
+            this.cachedBitmap_ = null;
         }
         #endregion
 
@@ -386,8 +387,8 @@ namespace Cognex.Utilities
 
             // countToBitmap_ is 0 on the first call and 1 on the second, so those two callers get
             // bitmaps of their own. From the third call on, the bitmap is stored and the same
-            // instance is returned to every later caller. Pixel changes made after that point do
-            // not show in it, because nothing here rebuilds a cache that is already held.
+            // instance is returned to every later caller. SetPixel drops it; pixel changes written
+            // straight into the planes or through a window do not show in it.
             if (this.countToBitmap_++ > 1)
             {
                 this.cachedBitmap_ = newBitmap;
@@ -653,8 +654,8 @@ namespace Cognex.Utilities
         private int offset_;
         private int stride_;
         /// <summary>
-        /// cachedBitmap_ and countToBitmap_ are used only by ToBitmap, where the count decides when
-        /// a bitmap is kept.
+        /// cachedBitmap_ and countToBitmap_ are used by ToBitmap, where the count decides when
+        /// a bitmap is kept; SetPixel drops the kept bitmap.
         /// </summary>
         private Bitmap cachedBitmap_;
         private int countToBitmap_;

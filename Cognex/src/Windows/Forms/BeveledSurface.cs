@@ -238,7 +238,7 @@ namespace Cognex.Windows.Forms
             // Draw calls this before CreateBitmap because the outline, clip path and focus must
             // all exist when the bitmap is painted.
             this.ComputeBezel();
-            this.clipPath_ = ComputeClipPath(this.DrawingRect);
+            this.clipPath_ = ComputeClipPath(new Rectangle(Point.Empty, this.DrawingRect.Size));
             this.focus_ = ComputeFocus(this.BezelDepth, this.DrawingRect);
         }
         protected virtual void ComputeBezel()
@@ -297,10 +297,10 @@ namespace Cognex.Windows.Forms
                 {
                     if (2 * gaussSize < DrawingRect.Height)
                     {
-                        return RectangleF.Inflate(DrawingRect, -gaussSize, -gaussSize);
+                        return RectangleF.Inflate(new Rectangle(Point.Empty, DrawingRect.Size), -gaussSize, -gaussSize);
                     }
                 }
-                return DrawingRect;
+                return new Rectangle(Point.Empty, DrawingRect.Size);
             }
         }
         protected virtual void CreateBitmap()

@@ -373,7 +373,7 @@ namespace Cognex.Windows.Forms
                  | ControlStyles.OptimizedDoubleBuffer, true);
             UpdateStyles();
 
-            bar_ = new BrightnessLevelBar(Resources.sliderthnlt);
+            bar_ = new BrightnessLevelBar(Resources.sliderwd);
             bar_.SpecularAngle = 55.0f;
             bar_.RangeMin = 0;
             bar_.RangeMax = 1.0f;

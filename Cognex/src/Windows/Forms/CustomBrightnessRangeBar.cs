@@ -72,7 +72,7 @@ namespace Cognex.Windows.Forms
             SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
             UpdateStyles();
 
-            bar_ = new BrightnessRangeBar(Resources.sliderthnlt);
+            bar_ = new BrightnessRangeBar(Resources.sliderwd);
             bar_.SpecularAngle = 55.0f;
             bar_.BezelDepth = 3.0f;
             bar_.RangeMin = 0;

@@ -106,8 +106,8 @@ namespace Cognex.Windows.Forms
 					bitmap_.Dispose();
 				return;
 			}
-			SafeNativeMethods.DeleteObject(dib_);
 			SafeNativeMethods.DeleteDC(dc_);
+			SafeNativeMethods.DeleteObject(dib_);
 		}
 
 		public void Dispose()
