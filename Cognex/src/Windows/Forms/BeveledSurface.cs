@@ -165,6 +165,8 @@ namespace Cognex.Windows.Forms
         }
         private Bitmap image_;
         protected Bitmap Image { get { return this.image_; } }
+        /// <summary>The bitmap's own rectangle: DrawingRect's size at the origin 0,0.</summary>
+        protected Rectangle ImageRect { get { return new Rectangle(Point.Empty, this.DrawingRect.Size); } }
 
         protected void NewImage()
         {
@@ -238,7 +240,7 @@ namespace Cognex.Windows.Forms
             // Draw calls this before CreateBitmap because the outline, clip path and focus must
             // all exist when the bitmap is painted.
             this.ComputeBezel();
-            this.clipPath_ = ComputeClipPath(new Rectangle(Point.Empty, this.DrawingRect.Size));
+            this.clipPath_ = ComputeClipPath(this.ImageRect);
             this.focus_ = ComputeFocus(this.BezelDepth, this.DrawingRect);
         }
         protected virtual void ComputeBezel()
@@ -297,10 +299,10 @@ namespace Cognex.Windows.Forms
                 {
                     if (2 * gaussSize < DrawingRect.Height)
                     {
-                        return RectangleF.Inflate(new Rectangle(Point.Empty, DrawingRect.Size), -gaussSize, -gaussSize);
+                        return RectangleF.Inflate(ImageRect, -gaussSize, -gaussSize);
                     }
                 }
-                return new Rectangle(Point.Empty, DrawingRect.Size);
+                return ImageRect;
             }
         }
         protected virtual void CreateBitmap()

@@ -35,7 +35,7 @@ namespace Cognex.Windows.Forms
         protected override void ComputeDrawingData()
         {
             this.ComputeBezel();
-            this.clipPath_ = TransparentPadding.ComputeClipPath(new Rectangle(Point.Empty, this.DrawingRect.Size));
+            this.clipPath_ = TransparentPadding.ComputeClipPath(this.ImageRect);
             this.focus_ = TransparentPadding.ComputeFocus(this.BezelDepth, this.DrawingRect);
         }
 
@@ -52,7 +52,7 @@ namespace Cognex.Windows.Forms
             Color toSemi = Color.FromArgb(4, LowerRight);
             Color toSolid = Color.FromArgb(128, LowerRight);
             DrawBezelBitmap(fromSemi, fromSolid, toSemi, toSolid);
-            ImageEffects.ApplyGaussianToEdges(Image, new Rectangle(Point.Empty, DrawingRect.Size));
+            ImageEffects.ApplyGaussianToEdges(Image, ImageRect);
         }
     }
 }
